@@ -1,0 +1,11 @@
+public enum AuthModeOption
+{
+    /// <summary>
+    /// Auth is 0, the default when nothing else is set.
+    /// </summary>
+    Auth,
+
+    AuthOnce,
+
+    AuthOnceWss
+}

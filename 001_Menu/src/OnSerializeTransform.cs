@@ -1,0 +1,15 @@
+public enum OnSerializeTransform
+{
+    OnlyPosition,
+
+    OnlyRotation,
+
+    OnlyScale,
+
+    /// <summary>
+    /// PositionAndRotation leaves out scale; only All includes everything.
+    /// </summary>
+    PositionAndRotation,
+
+    All
+}

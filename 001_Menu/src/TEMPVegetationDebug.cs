@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty debug component with no behaviour.
+/// </summary>
+public class TEMPVegetationDebug : MonoBehaviour
+{
+}
