@@ -1,0 +1,10 @@
+// Stand-in for UnityDI, the dependency container library: marks a field the container fills.
+using System;
+
+namespace UnityDI
+{
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
+    public class DependencyAttribute : Attribute
+    {
+    }
+}
