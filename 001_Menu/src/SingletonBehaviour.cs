@@ -2,15 +2,29 @@ using UnityEngine;
 
 /// <summary>
 /// Base of the scene singletons. Instance is set when the object wakes and cleared when it is
-/// destroyed, so it stays null until then; the singleton does not create itself.
+/// destroyed; a subclass whose own Awake hides this one is still found in the scene. The singleton
+/// does not create itself.
 /// </summary>
 public abstract class SingletonBehaviour<T> : MonoBehaviour where T : MonoBehaviour
 {
-    public static T Instance { get; private set; }
+    private static T _Instance;
+
+    public static T Instance
+    {
+        get
+        {
+            if (_Instance == null)
+            {
+                _Instance = FindObjectOfType<T>();
+            }
+
+            return _Instance;
+        }
+    }
 
     protected virtual void Awake()
     {
-        Instance = this as T;
+        _Instance = this as T;
     }
 
     protected virtual void OnEnable()
@@ -19,9 +33,9 @@ public abstract class SingletonBehaviour<T> : MonoBehaviour where T : MonoBehavi
 
     protected virtual void OnDestroy()
     {
-        if (Instance == this)
+        if (_Instance == this)
         {
-            Instance = null;
+            _Instance = null;
         }
     }
 }
