@@ -1,0 +1,261 @@
+// Stand-in for the Unity engine's API: Application, Screen, SystemInfo and Input (which answers that there is no input).
+using System;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform
+    {
+        OSXEditor = 0,
+        OSXPlayer = 1,
+        WindowsPlayer = 2,
+        WindowsEditor = 7,
+        IPhonePlayer = 8,
+        Android = 11,
+        LinuxPlayer = 13,
+        LinuxEditor = 16,
+        WebGLPlayer = 17
+    }
+
+    public enum NetworkReachability
+    {
+        NotReachable,
+        ReachableViaCarrierDataNetwork,
+        ReachableViaLocalAreaNetwork
+    }
+
+    public enum SystemLanguage
+    {
+        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
+        Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian,
+        Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
+        Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown,
+        Hungarian = Hugarian
+    }
+
+    public static class Application
+    {
+        internal static bool _QuitRequested;
+
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        public static event LogCallback logMessageReceived;
+
+        public static bool isPlaying => true;
+        public static bool isEditor => false;
+        public static bool isMobilePlatform => false;
+        public static bool isFocused => true;
+
+        public static RuntimePlatform platform
+        {
+            get
+            {
+                if (OperatingSystem.IsWindows())
+                    return RuntimePlatform.WindowsPlayer;
+                if (OperatingSystem.IsMacOS())
+                    return RuntimePlatform.OSXPlayer;
+                return RuntimePlatform.LinuxPlayer;
+            }
+        }
+
+        public static string version
+        {
+            get
+            {
+                Version v = (Assembly.GetEntryAssembly() ?? typeof(Application).Assembly).GetName().Version;
+                return v == null ? "1.0" : v.Major + "." + v.Minor;
+            }
+        }
+
+        public static string productName => (Assembly.GetEntryAssembly() ?? typeof(Application).Assembly).GetName().Name;
+        public static string identifier => productName;
+        public static string companyName => "";
+        public static string unityVersion => "2018.4.0f1";
+        public static string dataPath => Path.Combine(AppContext.BaseDirectory, "Data");
+        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+        public static string persistentDataPath => AppContext.BaseDirectory;
+        public static string temporaryCachePath => Path.GetTempPath();
+
+        public static bool runInBackground { get; set; }
+        public static int targetFrameRate { get; set; } = -1;
+        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
+
+        public static SystemLanguage systemLanguage
+        {
+            get
+            {
+                string english = CultureInfo.CurrentUICulture.EnglishName;
+                foreach (SystemLanguage language in Enum.GetValues(typeof(SystemLanguage)))
+                    if (english.StartsWith(language.ToString(), StringComparison.Ordinal))
+                        return language;
+                return CultureInfo.CurrentUICulture.Name.Length == 0 ? SystemLanguage.English : SystemLanguage.Unknown;
+            }
+        }
+
+        public static void OpenURL(string url)
+        {
+            Debug.Log("Application.OpenURL: " + url);
+        }
+
+        /// <summary>Ends the host's loop after this frame (EngineHost.QuitRequested).</summary>
+        public static void Quit()
+        {
+            _QuitRequested = true;
+        }
+
+        internal static void RaiseLog(string condition, string stackTrace, LogType type)
+        {
+            logMessageReceived?.Invoke(condition, stackTrace, type);
+        }
+    }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
+    }
+
+    public enum ScreenOrientation
+    {
+        Unknown,
+        Portrait,
+        PortraitUpsideDown,
+        LandscapeLeft,
+        LandscapeRight,
+        AutoRotation,
+        Landscape = 3
+    }
+
+    public struct Resolution
+    {
+        public int width { get; set; }
+        public int height { get; set; }
+        public int refreshRate { get; set; }
+    }
+
+    public static class Screen
+    {
+        public static int width { get; private set; } = 1280;
+        public static int height { get; private set; } = 720;
+        public static float dpi => 96f;
+        public static bool fullScreen { get; set; } = true;
+        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
+        public static Rect safeArea => new Rect(0f, 0f, width, height);
+
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            Screen.width = width;
+            Screen.height = height;
+            fullScreen = fullscreen;
+        }
+
+        public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) => SetResolution(width, height, fullscreen);
+    }
+
+    public static class SystemInfo
+    {
+        private static string _DeviceId;
+
+        /// <summary>Stable on one machine: a hash of the machine id (or the machine and user name).</summary>
+        public static string deviceUniqueIdentifier
+        {
+            get
+            {
+                if (_DeviceId == null)
+                {
+                    string seed = Environment.MachineName + "/" + Environment.UserName;
+                    foreach (string path in new[] { "/etc/machine-id", "/var/lib/dbus/machine-id" })
+                    {
+                        if (File.Exists(path))
+                        {
+                            seed = File.ReadAllText(path).Trim();
+                            break;
+                        }
+                    }
+                    byte[] hash = SHA1.HashData(Encoding.UTF8.GetBytes(seed));
+                    _DeviceId = Convert.ToHexString(hash).ToLowerInvariant();
+                }
+                return _DeviceId;
+            }
+        }
+
+        public static string deviceModel => "PC";
+        public static string deviceName => Environment.MachineName;
+        public static string operatingSystem => Environment.OSVersion.ToString();
+        public static int processorCount => Environment.ProcessorCount;
+        public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
+        public static int graphicsMemorySize => 0;
+        public static string graphicsDeviceName => "None";
+        public static bool supportsImageEffects => false;
+        public static bool supportsRenderTextures => false;
+        public static bool SupportsRenderTextureFormat(RenderTextureFormat format) => false;
+    }
+
+    public enum TouchPhase
+    {
+        Began,
+        Moved,
+        Stationary,
+        Ended,
+        Canceled
+    }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public TouchPhase phase { get; set; }
+    }
+
+    /// <summary>No keyboard, mouse or touch here: every query answers that nothing is pressed.</summary>
+    public static class Input
+    {
+        public static bool anyKey => false;
+        public static bool anyKeyDown => false;
+        public static Vector3 mousePosition => Vector3.zero;
+        public static int touchCount => 0;
+        public static Touch[] touches => new Touch[0];
+        public static bool multiTouchEnabled { get; set; } = true;
+        public static Vector3 acceleration => Vector3.zero;
+
+        public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
+        public static bool GetKey(KeyCode key) => false;
+        public static bool GetKey(string name) => false;
+        public static bool GetKeyDown(KeyCode key) => false;
+        public static bool GetKeyDown(string name) => false;
+        public static bool GetKeyUp(KeyCode key) => false;
+        public static bool GetKeyUp(string name) => false;
+        public static bool GetMouseButton(int button) => false;
+        public static bool GetMouseButtonDown(int button) => false;
+        public static bool GetMouseButtonUp(int button) => false;
+        public static bool GetButton(string buttonName) => false;
+        public static bool GetButtonDown(string buttonName) => false;
+        public static bool GetButtonUp(string buttonName) => false;
+        public static float GetAxis(string axisName) => 0f;
+        public static float GetAxisRaw(string axisName) => 0f;
+    }
+
+    public enum KeyCode
+    {
+        None = 0,
+        Backspace = 8,
+        Tab = 9,
+        Return = 13,
+        Escape = 27,
+        Space = 32,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        Delete = 127,
+        UpArrow = 273, DownArrow, RightArrow, LeftArrow,
+        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
+        RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
+        Mouse0 = 323, Mouse1, Mouse2
+    }
+}

@@ -1,0 +1,86 @@
+// Stand-in for the Unity engine's API: Component and Behaviour, the parts of a GameObject.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        [NonSerialized] internal GameObject _GameObject;
+
+        public GameObject gameObject => _GameObject;
+        public Transform transform => _GameObject?._Transform;
+
+        public override string name
+        {
+            get => _GameObject != null ? _GameObject.name : base.name;
+            set
+            {
+                if (_GameObject != null)
+                    _GameObject.name = value;
+                else
+                    base.name = value;
+            }
+        }
+
+        public string tag
+        {
+            get => gameObject.tag;
+            set => gameObject.tag = value;
+        }
+
+        public bool CompareTag(string tag) => gameObject.CompareTag(tag);
+
+        public T GetComponent<T>() => gameObject.GetComponent<T>();
+        public Component GetComponent(Type type) => gameObject.GetComponent(type);
+        public bool TryGetComponent<T>(out T component) => gameObject.TryGetComponent(out component);
+        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
+        public Component[] GetComponents(Type type) => gameObject.GetComponents(type);
+        public void GetComponents<T>(List<T> results) => gameObject.GetComponents(results);
+        public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>(false);
+        public T GetComponentInChildren<T>(bool includeInactive) => gameObject.GetComponentInChildren<T>(includeInactive);
+        public Component GetComponentInChildren(Type t) => gameObject.GetComponentInChildren(t, false);
+        public Component GetComponentInChildren(Type t, bool includeInactive) => gameObject.GetComponentInChildren(t, includeInactive);
+        public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>(false);
+        public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObject.GetComponentsInChildren<T>(includeInactive);
+        public void GetComponentsInChildren<T>(List<T> results) => gameObject.GetComponentsInChildren(false, results);
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) => gameObject.GetComponentsInChildren(includeInactive, results);
+        public Component[] GetComponentsInChildren(Type t, bool includeInactive = false) => gameObject.GetComponentsInChildren(t, includeInactive);
+        public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
+        public Component GetComponentInParent(Type t) => gameObject.GetComponentInParent(t);
+        public T[] GetComponentsInParent<T>() => gameObject.GetComponentsInParent<T>(false);
+        public T[] GetComponentsInParent<T>(bool includeInactive) => gameObject.GetComponentsInParent<T>(includeInactive);
+
+        public void SendMessage(string methodName) => gameObject.SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
+        public void SendMessage(string methodName, object value) => gameObject.SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
+        public void SendMessage(string methodName, SendMessageOptions options) => gameObject.SendMessage(methodName, null, options);
+        public void SendMessage(string methodName, object value, SendMessageOptions options) => gameObject.SendMessage(methodName, value, options);
+        public void BroadcastMessage(string methodName) => gameObject.BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
+        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options = SendMessageOptions.RequireReceiver) => gameObject.BroadcastMessage(methodName, parameter, options);
+    }
+
+    public class Behaviour : Component
+    {
+        [NonSerialized] internal bool _Enabled = true;
+
+        public bool enabled
+        {
+            get => _Enabled;
+            set
+            {
+                if (_Enabled == value)
+                    return;
+                _Enabled = value;
+                Runtime.OnEnabledChanged(this);
+            }
+        }
+
+        public bool isActiveAndEnabled => _Enabled && _GameObject != null && !_GameObject._IsAsset && _GameObject.activeInHierarchy;
+    }
+
+    public enum SendMessageOptions
+    {
+        RequireReceiver,
+        DontRequireReceiver
+    }
+}

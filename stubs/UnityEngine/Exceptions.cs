@@ -1,0 +1,30 @@
+// Stand-in for the Unity engine's API: the engine's exception types.
+using System;
+
+namespace UnityEngine
+{
+    public class UnityException : Exception
+    {
+        public UnityException()
+        {
+        }
+
+        public UnityException(string message) : base(message)
+        {
+        }
+    }
+
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message)
+        {
+        }
+    }
+
+    public class MissingComponentException : Exception
+    {
+        public MissingComponentException(string message) : base(message)
+        {
+        }
+    }
+}

@@ -1,0 +1,341 @@
+// Stand-in for the Unity engine's API: GameObject, a named, activatable holder of components in a scene.
+using System;
+using System.Collections.Generic;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        [NonSerialized] internal readonly List<Component> _Components = new List<Component>();
+        [NonSerialized] internal Transform _Transform;
+        [NonSerialized] internal bool _ActiveSelf = true;
+        // A prefab loaded from Resources: a template that Instantiate copies; it gets no life cycle.
+        [NonSerialized] internal bool _IsAsset;
+        // The scene of a root object; children belong to their root's scene.
+        [NonSerialized] internal int _SceneHandle;
+        [NonSerialized] private string _Tag = "Untagged";
+        [NonSerialized] private int _Layer;
+
+        public GameObject() : this("New Game Object")
+        {
+        }
+
+        public GameObject(string name) : this(name, false, null)
+        {
+        }
+
+        public GameObject(string name, params Type[] components) : this(name, false, components)
+        {
+        }
+
+        internal GameObject(string name, bool asset, Type[] components)
+        {
+            this.name = name;
+            _IsAsset = asset;
+            bool rect = components != null && Array.IndexOf(components, typeof(RectTransform)) >= 0;
+            _Transform = rect ? new RectTransform() : new Transform();
+            _Transform._GameObject = this;
+            _Components.Add(_Transform);
+            if (!asset)
+                Runtime.RegisterGameObject(this);
+            if (components != null)
+                foreach (Type t in components)
+                    if (t != typeof(Transform) && t != typeof(RectTransform))
+                        AddComponent(t);
+        }
+
+        public Transform transform => _Transform;
+        public GameObject gameObject => this;
+
+        public string tag
+        {
+            get => _Tag;
+            set => _Tag = value;
+        }
+
+        public int layer
+        {
+            get => _Layer;
+            set
+            {
+                if (value < 0 || value > 31)
+                {
+                    Debug.LogError("A game object can only be in one layer. The layer needs to be in the range [0...31]");
+                    return;
+                }
+                _Layer = value;
+            }
+        }
+
+        public bool isStatic { get; set; }
+
+        public bool activeSelf => _ActiveSelf;
+
+        public bool activeInHierarchy
+        {
+            get
+            {
+                if (_IsAsset)
+                    return false;
+                for (Transform t = _Transform; t != null; t = t._Parent)
+                    if (!t._GameObject._ActiveSelf)
+                        return false;
+                return true;
+            }
+        }
+
+        [Obsolete("gameObject.active is obsolete. Use GameObject.SetActive(), GameObject.activeSelf or GameObject.activeInHierarchy.")]
+        public bool active
+        {
+            get => activeInHierarchy;
+            set => SetActive(value);
+        }
+
+        public Scene scene => SceneManager.SceneOf(this);
+
+        public void SetActive(bool value)
+        {
+            if (_ActiveSelf == value)
+                return;
+            bool wasActive = activeInHierarchy;
+            _ActiveSelf = value;
+            bool isActive = activeInHierarchy;
+            if (wasActive != isActive)
+                Runtime.HierarchyActiveChanged(this, isActive);
+        }
+
+        public bool CompareTag(string tag) => _Tag == tag;
+
+        #region Components
+
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+
+        public Component AddComponent(Type componentType) => Runtime.AddComponent(this, componentType);
+
+        public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
+
+        public Component GetComponent(Type type)
+        {
+            foreach (Component c in _Components)
+                if (!c._Destroyed && type.IsInstanceOfType(c))
+                    return c;
+            return null;
+        }
+
+        public Component GetComponent(string type)
+        {
+            foreach (Component c in _Components)
+                if (!c._Destroyed && c.GetType().Name == type)
+                    return c;
+            return null;
+        }
+
+        public bool TryGetComponent<T>(out T component)
+        {
+            component = GetComponent<T>();
+            return component != null;
+        }
+
+        public T[] GetComponents<T>()
+        {
+            List<T> results = new List<T>();
+            GetComponents(results);
+            return results.ToArray();
+        }
+
+        public void GetComponents<T>(List<T> results)
+        {
+            results.Clear();
+            foreach (Component c in _Components)
+                if (!c._Destroyed && c is T t)
+                    results.Add(t);
+        }
+
+        public Component[] GetComponents(Type type)
+        {
+            List<Component> results = new List<Component>();
+            foreach (Component c in _Components)
+                if (!c._Destroyed && type.IsInstanceOfType(c))
+                    results.Add(c);
+            return results.ToArray();
+        }
+
+        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
+
+        public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
+
+        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
+
+        public Component GetComponentInChildren(Type type, bool includeInactive)
+        {
+            if (!includeInactive && !activeInHierarchy && !_IsAsset)
+                return null;
+            return FindInChildren(this, type, includeInactive);
+        }
+
+        static Component FindInChildren(GameObject go, Type type, bool includeInactive)
+        {
+            if (!includeInactive && !go._ActiveSelf)
+                return null;
+            Component found = go.GetComponent(type);
+            if (found != null)
+                return found;
+            foreach (Transform child in go._Transform._Children)
+            {
+                found = FindInChildren(child._GameObject, type, includeInactive);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        {
+            List<T> results = new List<T>();
+            GetComponentsInChildren(includeInactive, results);
+            return results.ToArray();
+        }
+
+        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
+
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
+        {
+            results.Clear();
+            CollectInChildren(this, includeInactive, results);
+        }
+
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+        {
+            List<Component> results = new List<Component>();
+            foreach (Component c in GetComponentsInChildren<Component>(includeInactive))
+                if (type.IsInstanceOfType(c))
+                    results.Add(c);
+            return results.ToArray();
+        }
+
+        static void CollectInChildren<T>(GameObject go, bool includeInactive, List<T> results)
+        {
+            if (!includeInactive && !go._ActiveSelf)
+                return;
+            foreach (Component c in go._Components)
+                if (!c._Destroyed && c is T t)
+                    results.Add(t);
+            foreach (Transform child in go._Transform._Children)
+                CollectInChildren(child._GameObject, includeInactive, results);
+        }
+
+        public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
+
+        public Component GetComponentInParent(Type type)
+        {
+            for (Transform t = _Transform; t != null; t = t._Parent)
+            {
+                if (!_IsAsset && !t._GameObject.activeInHierarchy)
+                    continue;
+                Component found = t._GameObject.GetComponent(type);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
+
+        public T[] GetComponentsInParent<T>(bool includeInactive)
+        {
+            List<T> results = new List<T>();
+            for (Transform t = _Transform; t != null; t = t._Parent)
+            {
+                if (!includeInactive && !_IsAsset && !t._GameObject.activeInHierarchy)
+                    continue;
+                foreach (Component c in t._GameObject._Components)
+                    if (!c._Destroyed && c is T found)
+                        results.Add(found);
+            }
+            return results.ToArray();
+        }
+
+        #endregion
+
+        #region Messages
+
+        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
+
+        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
+
+        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
+
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            bool received = false;
+            foreach (Component c in _Components.ToArray())
+                if (c is MonoBehaviour mb && !mb._Destroyed)
+                    received |= Runtime.TrySendMessage(mb, methodName, value);
+            if (!received && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+        }
+
+        public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
+
+        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            foreach (MonoBehaviour mb in GetComponentsInChildren<MonoBehaviour>())
+                Runtime.TrySendMessage(mb, methodName, parameter);
+        }
+
+        #endregion
+
+        #region Find
+
+        public static GameObject Find(string name)
+        {
+            if (string.IsNullOrEmpty(name))
+                return null;
+            if (name.Contains("/"))
+            {
+                string path = name.TrimStart('/');
+                int slash = path.IndexOf('/');
+                string rootName = slash < 0 ? path : path.Substring(0, slash);
+                foreach (GameObject go in Runtime.LiveGameObjects())
+                {
+                    if (go._Transform._Parent != null || go.name != rootName || !go.activeInHierarchy)
+                        continue;
+                    if (slash < 0)
+                        return go;
+                    Transform found = go._Transform.Find(path.Substring(slash + 1));
+                    if (found != null && found.gameObject.activeInHierarchy)
+                        return found.gameObject;
+                }
+                return null;
+            }
+            foreach (GameObject go in Runtime.LiveGameObjects())
+                if (go.name == name && go.activeInHierarchy)
+                    return go;
+            return null;
+        }
+
+        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
+
+        public static GameObject FindGameObjectWithTag(string tag)
+        {
+            foreach (GameObject go in Runtime.LiveGameObjects())
+                if (go._Tag == tag && go.activeInHierarchy)
+                    return go;
+            return null;
+        }
+
+        public static GameObject[] FindGameObjectsWithTag(string tag)
+        {
+            List<GameObject> results = new List<GameObject>();
+            foreach (GameObject go in Runtime.LiveGameObjects())
+                if (go._Tag == tag && go.activeInHierarchy)
+                    results.Add(go);
+            return results.ToArray();
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,186 @@
+// Stand-in for the Unity engine's API: RectTransform, the UI transform with anchors, pivot and size. Its rect follows the
+// engine's formula from the parent's rect; no layout pass runs.
+using System;
+
+namespace UnityEngine
+{
+    public sealed class RectTransform : Transform
+    {
+        public enum Axis
+        {
+            Horizontal,
+            Vertical
+        }
+
+        public enum Edge
+        {
+            Left,
+            Right,
+            Top,
+            Bottom
+        }
+
+        [NonSerialized] private Vector2 _AnchorMin = new Vector2(0.5f, 0.5f);
+        [NonSerialized] private Vector2 _AnchorMax = new Vector2(0.5f, 0.5f);
+        [NonSerialized] private Vector2 _SizeDelta = new Vector2(100f, 100f);
+        [NonSerialized] private Vector2 _Pivot = new Vector2(0.5f, 0.5f);
+
+        internal RectTransform()
+        {
+        }
+
+        internal void CopyLayout(RectTransform from)
+        {
+            _AnchorMin = from._AnchorMin;
+            _AnchorMax = from._AnchorMax;
+            _SizeDelta = from._SizeDelta;
+            _Pivot = from._Pivot;
+        }
+
+        public Vector2 anchorMin
+        {
+            get => _AnchorMin;
+            set => SetKeepingAnchoredPosition(() => _AnchorMin = value);
+        }
+
+        public Vector2 anchorMax
+        {
+            get => _AnchorMax;
+            set => SetKeepingAnchoredPosition(() => _AnchorMax = value);
+        }
+
+        public Vector2 pivot
+        {
+            get => _Pivot;
+            set => SetKeepingAnchoredPosition(() => _Pivot = value);
+        }
+
+        public Vector2 sizeDelta
+        {
+            get => _SizeDelta;
+            set => SetKeepingAnchoredPosition(() => _SizeDelta = value);
+        }
+
+        void SetKeepingAnchoredPosition(Action change)
+        {
+            Vector2 anchored = anchoredPosition;
+            change();
+            anchoredPosition = anchored;
+        }
+
+        Rect ParentRect => _Parent is RectTransform p ? p.rect : new Rect(0f, 0f, Screen.width, Screen.height);
+
+        // Where the anchors put the pivot in the parent's local space.
+        Vector2 AnchorReference
+        {
+            get
+            {
+                Rect parentRect = ParentRect;
+                Vector2 anchor = new Vector2(Mathf.LerpUnclamped(_AnchorMin.x, _AnchorMax.x, _Pivot.x), Mathf.LerpUnclamped(_AnchorMin.y, _AnchorMax.y, _Pivot.y));
+                return parentRect.position + Vector2.Scale(parentRect.size, anchor);
+            }
+        }
+
+        public Vector2 anchoredPosition
+        {
+            get => (Vector2)localPosition - AnchorReference;
+            set
+            {
+                Vector2 p = value + AnchorReference;
+                localPosition = new Vector3(p.x, p.y, localPosition.z);
+            }
+        }
+
+        public Vector3 anchoredPosition3D
+        {
+            get
+            {
+                Vector2 a = anchoredPosition;
+                return new Vector3(a.x, a.y, localPosition.z);
+            }
+            set
+            {
+                anchoredPosition = value;
+                localPosition = new Vector3(localPosition.x, localPosition.y, value.z);
+            }
+        }
+
+        public Rect rect
+        {
+            get
+            {
+                Vector2 size = Vector2.Scale(ParentRect.size, _AnchorMax - _AnchorMin) + _SizeDelta;
+                return new Rect(-_Pivot.x * size.x, -_Pivot.y * size.y, size.x, size.y);
+            }
+        }
+
+        public Vector2 offsetMin
+        {
+            get => anchoredPosition - Vector2.Scale(_SizeDelta, _Pivot);
+            set
+            {
+                Vector2 offset = value - offsetMin;
+                _SizeDelta -= offset;
+                anchoredPosition += Vector2.Scale(offset, Vector2.one - _Pivot);
+            }
+        }
+
+        public Vector2 offsetMax
+        {
+            get => anchoredPosition + Vector2.Scale(_SizeDelta, Vector2.one - _Pivot);
+            set
+            {
+                Vector2 offset = value - offsetMax;
+                _SizeDelta += offset;
+                anchoredPosition += Vector2.Scale(offset, _Pivot);
+            }
+        }
+
+        public void SetSizeWithCurrentAnchors(Axis axis, float size)
+        {
+            int i = (int)axis;
+            Vector2 delta = _SizeDelta;
+            delta[i] = size - ParentRect.size[i] * (_AnchorMax[i] - _AnchorMin[i]);
+            sizeDelta = delta;
+        }
+
+        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
+        {
+            int axis = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
+            bool end = edge == Edge.Top || edge == Edge.Right;
+            float anchor = end ? 1f : 0f;
+            Vector2 min = _AnchorMin;
+            Vector2 max = _AnchorMax;
+            min[axis] = anchor;
+            max[axis] = anchor;
+            _AnchorMin = min;
+            _AnchorMax = max;
+            Vector2 delta = _SizeDelta;
+            delta[axis] = size;
+            _SizeDelta = delta;
+            Vector2 position = anchoredPosition;
+            position[axis] = end ? -inset - size * (1f - _Pivot[axis]) : inset + size * _Pivot[axis];
+            anchoredPosition = position;
+        }
+
+        public void GetLocalCorners(Vector3[] fourCornersArray)
+        {
+            Rect r = rect;
+            fourCornersArray[0] = new Vector3(r.xMin, r.yMin, 0f);
+            fourCornersArray[1] = new Vector3(r.xMin, r.yMax, 0f);
+            fourCornersArray[2] = new Vector3(r.xMax, r.yMax, 0f);
+            fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0f);
+        }
+
+        public void GetWorldCorners(Vector3[] fourCornersArray)
+        {
+            GetLocalCorners(fourCornersArray);
+            for (int i = 0; i < 4; i++)
+                fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
+        }
+
+        public void ForceUpdateRectTransforms()
+        {
+        }
+    }
+}

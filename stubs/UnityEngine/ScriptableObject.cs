@@ -1,0 +1,28 @@
+// Stand-in for the Unity engine's API: ScriptableObject, a data asset (loaded by Resources from JSON) or a runtime instance.
+using System;
+
+namespace UnityEngine
+{
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
+
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Runtime.Call(so, "Awake");
+            Runtime.Call(so, "OnEnable");
+            return so;
+        }
+
+        public static ScriptableObject CreateInstance(string className)
+        {
+            Type type = TypeResolver.Find(className, typeof(ScriptableObject));
+            return type != null ? CreateInstance(type) : null;
+        }
+
+        public void SetDirty()
+        {
+        }
+    }
+}
