@@ -119,6 +119,10 @@ namespace UnityEngine
         public void SetVector(int nameID, Vector4 value) => _Properties[nameID] = value;
         public Vector4 GetVector(string name) => Get(Shader.PropertyToID(name), Vector4.zero);
         public Vector4 GetVector(int nameID) => Get(nameID, Vector4.zero);
+        public void SetVectorArray(string name, Vector4[] values) => _Properties[Shader.PropertyToID(name)] = (Vector4[])values.Clone();
+        public void SetVectorArray(int nameID, Vector4[] values) => _Properties[nameID] = (Vector4[])values.Clone();
+        public void SetVectorArray(string name, List<Vector4> values) => _Properties[Shader.PropertyToID(name)] = values.ToArray();
+        public void SetFloatArray(string name, float[] values) => _Properties[Shader.PropertyToID(name)] = (float[])values.Clone();
         public void SetMatrix(string name, Matrix4x4 value) => _Properties[Shader.PropertyToID(name)] = value;
         public void SetMatrix(int nameID, Matrix4x4 value) => _Properties[nameID] = value;
         public Matrix4x4 GetMatrix(string name) => Get(Shader.PropertyToID(name), Matrix4x4.identity);

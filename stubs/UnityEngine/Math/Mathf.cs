@@ -188,6 +188,57 @@ namespace UnityEngine
             return Abs(b - a) < Max(1E-06f * Max(Abs(a), Abs(b)), Epsilon * 8f);
         }
 
+        private static readonly int[] _Permutation = BuildPermutation();
+
+        static int[] BuildPermutation()
+        {
+            int[] p = new int[512];
+            System.Random random = new System.Random(0);
+            int[] values = new int[256];
+            for (int i = 0; i < 256; i++)
+                values[i] = i;
+            for (int i = 255; i > 0; i--)
+            {
+                int j = random.Next(i + 1);
+                (values[i], values[j]) = (values[j], values[i]);
+            }
+            for (int i = 0; i < 512; i++)
+                p[i] = values[i & 255];
+            return p;
+        }
+
+        /// <summary>2D gradient noise, about 0..1, smooth and the same for the same point.</summary>
+        public static float PerlinNoise(float x, float y)
+        {
+            int xi = (int)Math.Floor(x) & 255;
+            int yi = (int)Math.Floor(y) & 255;
+            float xf = x - (float)Math.Floor(x);
+            float yf = y - (float)Math.Floor(y);
+            float u = Fade(xf);
+            float v = Fade(yf);
+            int[] p = _Permutation;
+            int aa = p[p[xi] + yi];
+            int ab = p[p[xi] + yi + 1];
+            int ba = p[p[xi + 1] + yi];
+            int bb = p[p[xi + 1] + yi + 1];
+            float x1 = LerpUnclamped(Grad(aa, xf, yf), Grad(ba, xf - 1f, yf), u);
+            float x2 = LerpUnclamped(Grad(ab, xf, yf - 1f), Grad(bb, xf - 1f, yf - 1f), u);
+            return Clamp01((LerpUnclamped(x1, x2, v) + 1f) * 0.5f);
+        }
+
+        static float Fade(float t) => t * t * t * (t * (t * 6f - 15f) + 10f);
+
+        static float Grad(int hash, float x, float y)
+        {
+            switch (hash & 3)
+            {
+                case 0: return x + y;
+                case 1: return -x + y;
+                case 2: return x - y;
+                default: return -x - y;
+            }
+        }
+
         public static bool IsPowerOfTwo(int value) => value > 0 && (value & (value - 1)) == 0;
 
         public static int NextPowerOfTwo(int value)

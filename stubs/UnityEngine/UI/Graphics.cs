@@ -138,6 +138,7 @@ namespace UnityEngine.UI
         public int fillOrigin { get => m_FillOrigin; set => m_FillOrigin = value; }
         public override Texture mainTexture => overrideSprite != null ? overrideSprite.texture : null;
         public bool hasBorder => false;
+        public float alphaHitTestMinimumThreshold { get; set; }
 
         public override void SetNativeSize()
         {

@@ -1,0 +1,59 @@
+// Stand-in for the Unity engine's API: UnityEngine.AI navigation. No NavMesh is baked here, so path and position queries
+// answer that nothing is found.
+namespace UnityEngine.AI
+{
+    public enum NavMeshPathStatus
+    {
+        PathComplete,
+        PathPartial,
+        PathInvalid
+    }
+
+    public sealed class NavMeshPath
+    {
+        private Vector3[] _Corners = new Vector3[0];
+
+        public Vector3[] corners => _Corners;
+        public NavMeshPathStatus status { get; private set; } = NavMeshPathStatus.PathInvalid;
+
+        public int GetCornersNonAlloc(Vector3[] results) => 0;
+
+        public void ClearCorners()
+        {
+            _Corners = new Vector3[0];
+            status = NavMeshPathStatus.PathInvalid;
+        }
+    }
+
+    public struct NavMeshHit
+    {
+        public Vector3 position { get; set; }
+        public Vector3 normal { get; set; }
+        public float distance { get; set; }
+        public int mask { get; set; }
+        public bool hit { get; set; }
+    }
+
+    public static class NavMesh
+    {
+        public const int AllAreas = -1;
+
+        public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)
+        {
+            path.ClearCorners();
+            return false;
+        }
+
+        public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
+        {
+            hit = new NavMeshHit { position = new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity), distance = float.PositiveInfinity };
+            return false;
+        }
+
+        public static bool Raycast(Vector3 sourcePosition, Vector3 targetPosition, out NavMeshHit hit, int areaMask)
+        {
+            hit = new NavMeshHit();
+            return false;
+        }
+    }
+}
