@@ -366,7 +366,13 @@ namespace UnityEngine
             if (!go._IsAsset)
             {
                 if (go.activeInHierarchy)
-                    HierarchyActiveChanged(go, false);
+                {
+                    List<GameObject> active = new List<GameObject>();
+                    CollectActiveSubtree(go, active);
+                    foreach (GameObject g in active)
+                        foreach (Component c in g._Components.ToArray())
+                            Deactivate(c, true);
+                }
                 foreach (GameObject g in subtree)
                     foreach (Component c in g._Components.ToArray())
                         if (c is MonoBehaviour mb && mb._Awoken && !mb._Destroyed)
