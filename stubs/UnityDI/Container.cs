@@ -84,16 +84,19 @@ namespace UnityDI
             return registration.Instance;
         }
 
-        /// <summary>Fills the [Dependency] fields and properties of an object, private ones and those of base classes included.</summary>
+        /// <summary>
+        /// Fills the [Dependency] fields and properties of an object, private ones and those of base classes included.
+        /// A dependency with no registration is left as it is (null), so that its users can do without it.
+        /// </summary>
         public void BuildUp(object obj)
         {
             for (Type t = obj.GetType(); t != null && t != typeof(object); t = t.BaseType)
             {
                 foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (field.IsDefined(typeof(DependencyAttribute), true))
+                    if (field.IsDefined(typeof(DependencyAttribute), true) && _Registrations.ContainsKey(field.FieldType))
                         field.SetValue(obj, Resolve(field.FieldType));
                 foreach (PropertyInfo property in t.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (property.IsDefined(typeof(DependencyAttribute), true) && property.CanWrite)
+                    if (property.IsDefined(typeof(DependencyAttribute), true) && property.CanWrite && _Registrations.ContainsKey(property.PropertyType))
                         property.SetValue(obj, Resolve(property.PropertyType));
             }
         }
