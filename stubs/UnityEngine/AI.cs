@@ -2,26 +2,15 @@
 // answer that nothing is found.
 namespace UnityEngine.AI
 {
-    public enum NavMeshPathStatus
-    {
-        PathComplete,
-        PathPartial,
-        PathInvalid
-    }
-
     public sealed class NavMeshPath
     {
         private Vector3[] _Corners = new Vector3[0];
 
         public Vector3[] corners => _Corners;
-        public NavMeshPathStatus status { get; private set; } = NavMeshPathStatus.PathInvalid;
-
-        public int GetCornersNonAlloc(Vector3[] results) => 0;
 
         public void ClearCorners()
         {
             _Corners = new Vector3[0];
-            status = NavMeshPathStatus.PathInvalid;
         }
     }
 

@@ -11,31 +11,17 @@ namespace UnityEngine
         internal float _NormalizedTime;
         internal float _Length;
 
-        public int fullPathHash => _Hash;
-        public int shortNameHash => _Hash;
-        public float normalizedTime => _NormalizedTime;
         public float length => _Length;
         public float speed => 1f;
         public bool loop => false;
-
-        public bool IsName(string name) => Animator.StringToHash(name) == _Hash;
-    }
-
-    public class RuntimeAnimatorController : Object
-    {
     }
 
     public class Animator : Behaviour
     {
-        [SerializeField] private RuntimeAnimatorController m_Controller;
         [NonSerialized] private readonly Dictionary<int, object> _Parameters = new Dictionary<int, object>();
         [NonSerialized] private int _State;
 
-        public RuntimeAnimatorController runtimeAnimatorController { get => m_Controller; set => m_Controller = value; }
         public float speed { get; set; } = 1f;
-        public bool applyRootMotion { get; set; }
-        public bool isInitialized => true;
-        public int layerCount => 1;
 
         // A stable hash of the name (FNV-1a), the same in every run.
         public static int StringToHash(string name)
@@ -49,22 +35,12 @@ namespace UnityEngine
             return (int)hash;
         }
 
-        public void SetBool(string name, bool value) => _Parameters[StringToHash(name)] = value;
-        public void SetBool(int id, bool value) => _Parameters[id] = value;
-        public bool GetBool(string name) => GetBool(StringToHash(name));
-        public bool GetBool(int id) => _Parameters.TryGetValue(id, out object v) && v is bool b && b;
         public void SetFloat(string name, float value) => _Parameters[StringToHash(name)] = value;
         public void SetFloat(int id, float value) => _Parameters[id] = value;
         public float GetFloat(string name) => GetFloat(StringToHash(name));
         public float GetFloat(int id) => _Parameters.TryGetValue(id, out object v) && v is float f ? f : 0f;
-        public void SetInteger(string name, int value) => _Parameters[StringToHash(name)] = value;
-        public void SetInteger(int id, int value) => _Parameters[id] = value;
-        public int GetInteger(string name) => GetInteger(StringToHash(name));
-        public int GetInteger(int id) => _Parameters.TryGetValue(id, out object v) && v is int i ? i : 0;
         public void SetTrigger(string name) => _Parameters[StringToHash(name)] = true;
         public void SetTrigger(int id) => _Parameters[id] = true;
-        public void ResetTrigger(string name) => _Parameters.Remove(StringToHash(name));
-        public void ResetTrigger(int id) => _Parameters.Remove(id);
 
         public void Play(string stateName) => Play(StringToHash(stateName), -1, 0f);
         public void Play(string stateName, int layer) => Play(StringToHash(stateName), layer, 0f);
@@ -75,12 +51,6 @@ namespace UnityEngine
         public void Play(int stateNameHash, int layer, float normalizedTime)
         {
             _State = stateNameHash;
-        }
-
-        public void CrossFade(string stateName, float normalizedTransitionDuration) => Play(stateName);
-
-        public void Rebind()
-        {
         }
 
         public void Update(float deltaTime)
@@ -96,14 +66,6 @@ namespace UnityEngine
     public abstract class StateMachineBehaviour : ScriptableObject
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
-        {
-        }
-
-        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
-        {
-        }
-
-        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
         }
     }

@@ -21,13 +21,6 @@ namespace UnityEngine
         WebGLPlayer = 17
     }
 
-    public enum NetworkReachability
-    {
-        NotReachable,
-        ReachableViaCarrierDataNetwork,
-        ReachableViaLocalAreaNetwork
-    }
-
     public enum SystemLanguage
     {
         Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
@@ -41,14 +34,8 @@ namespace UnityEngine
     {
         internal static bool _QuitRequested;
 
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
-
-        public static event LogCallback logMessageReceived;
-
         public static bool isPlaying => true;
         public static bool isEditor => false;
-        public static bool isMobilePlatform => false;
-        public static bool isFocused => true;
 
         public static RuntimePlatform platform
         {
@@ -71,18 +58,10 @@ namespace UnityEngine
             }
         }
 
-        public static string productName => (Assembly.GetEntryAssembly() ?? typeof(Application).Assembly).GetName().Name;
-        public static string identifier => productName;
-        public static string companyName => "";
-        public static string unityVersion => "2018.4.0f1";
         public static string dataPath => Path.Combine(AppContext.BaseDirectory, "Data");
-        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-        public static string persistentDataPath => AppContext.BaseDirectory;
-        public static string temporaryCachePath => Path.GetTempPath();
 
         public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; } = -1;
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
 
         public static SystemLanguage systemLanguage
         {
@@ -106,11 +85,6 @@ namespace UnityEngine
         {
             _QuitRequested = true;
         }
-
-        internal static void RaiseLog(string condition, string stackTrace, LogType type)
-        {
-            logMessageReceived?.Invoke(condition, stackTrace, type);
-        }
     }
 
     public static class SleepTimeout
@@ -119,43 +93,19 @@ namespace UnityEngine
         public const int SystemSetting = -2;
     }
 
-    public enum ScreenOrientation
-    {
-        Unknown,
-        Portrait,
-        PortraitUpsideDown,
-        LandscapeLeft,
-        LandscapeRight,
-        AutoRotation,
-        Landscape = 3
-    }
-
-    public struct Resolution
-    {
-        public int width { get; set; }
-        public int height { get; set; }
-        public int refreshRate { get; set; }
-    }
-
     public static class Screen
     {
         public static int width { get; private set; } = 1280;
         public static int height { get; private set; } = 720;
         public static float dpi => 96f;
-        public static bool fullScreen { get; set; } = true;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
-        public static Rect safeArea => new Rect(0f, 0f, width, height);
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             Screen.width = width;
             Screen.height = height;
-            fullScreen = fullscreen;
         }
 
-        public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) => SetResolution(width, height, fullscreen);
     }
 
     public static class SystemInfo
@@ -184,17 +134,6 @@ namespace UnityEngine
                 return _DeviceId;
             }
         }
-
-        public static string deviceModel => "PC";
-        public static string deviceName => Environment.MachineName;
-        public static string operatingSystem => Environment.OSVersion.ToString();
-        public static int processorCount => Environment.ProcessorCount;
-        public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
-        public static int graphicsMemorySize => 0;
-        public static string graphicsDeviceName => "None";
-        public static bool supportsImageEffects => false;
-        public static bool supportsRenderTextures => false;
-        public static bool SupportsRenderTextureFormat(RenderTextureFormat format) => false;
     }
 
     public enum TouchPhase
@@ -217,29 +156,11 @@ namespace UnityEngine
     /// <summary>No keyboard, mouse or touch here: every query answers that nothing is pressed.</summary>
     public static class Input
     {
-        public static bool anyKey => false;
-        public static bool anyKeyDown => false;
-        public static Vector3 mousePosition => Vector3.zero;
-        public static int touchCount => 0;
         public static Touch[] touches => new Touch[0];
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static Vector3 acceleration => Vector3.zero;
 
-        public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
         public static bool GetKey(KeyCode key) => false;
-        public static bool GetKey(string name) => false;
         public static bool GetKeyDown(KeyCode key) => false;
-        public static bool GetKeyDown(string name) => false;
         public static bool GetKeyUp(KeyCode key) => false;
-        public static bool GetKeyUp(string name) => false;
-        public static bool GetMouseButton(int button) => false;
-        public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
-        public static bool GetButton(string buttonName) => false;
-        public static bool GetButtonDown(string buttonName) => false;
-        public static bool GetButtonUp(string buttonName) => false;
-        public static float GetAxis(string axisName) => 0f;
-        public static float GetAxisRaw(string axisName) => 0f;
     }
 
     public enum KeyCode

@@ -91,7 +91,6 @@ namespace UnityEngine
             go._ActiveSelf = source._ActiveSelf;
             go.tag = source.tag;
             go.layer = source.layer;
-            go.isStatic = source.isStatic;
             go.hideFlags = source.hideFlags;
             map[source] = go;
             map[source._Transform] = go._Transform;

@@ -18,7 +18,6 @@ namespace UnityEngine
             Seconds,
             Realtime,
             EndOfFrame,
-            FixedUpdate,
             Routine,
             Operation
         }
@@ -53,10 +52,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction
     {
     }
 
@@ -130,7 +125,6 @@ namespace UnityEngine
 
         public bool isDone => _IsDone;
         public float progress => _Progress;
-        public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
 
         public event Action<AsyncOperation> completed
@@ -159,7 +153,6 @@ namespace UnityEngine
     {
         internal enum Phase
         {
-            FixedUpdate,
             Update,
             EndOfFrame
         }
@@ -237,9 +230,6 @@ namespace UnityEngine
                 case WaitForEndOfFrame _:
                     c._Wait = Coroutine.WaitKind.EndOfFrame;
                     return false;
-                case WaitForFixedUpdate _:
-                    c._Wait = Coroutine.WaitKind.FixedUpdate;
-                    return false;
                 case Coroutine other:
                     if (other._Done)
                         return true;
@@ -310,8 +300,6 @@ namespace UnityEngine
                     return phase == Phase.Update && c._WaitOperation.isDone;
                 case Coroutine.WaitKind.EndOfFrame:
                     return phase == Phase.EndOfFrame;
-                case Coroutine.WaitKind.FixedUpdate:
-                    return phase == Phase.FixedUpdate;
                 default:
                     return false;
             }
@@ -359,16 +347,6 @@ namespace UnityEngine
         internal static void Invoke(MonoBehaviour owner, string methodName, float time, float repeatRate)
         {
             _Invocations.Add(new Invocation { Owner = owner, Method = methodName, Time = Time.time + time, Repeat = repeatRate });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string methodName)
-        {
-            _Invocations.RemoveAll(i => ReferenceEquals(i.Owner, owner) && (methodName == null || i.Method == methodName));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string methodName)
-        {
-            return _Invocations.Exists(i => ReferenceEquals(i.Owner, owner) && (methodName == null || i.Method == methodName));
         }
 
         static void RunInvocations()

@@ -32,8 +32,6 @@ namespace UnityEngine.Events
         internal Delegate[] Snapshot() => Listeners.ToArray();
 
         public void RemoveAllListeners() => Listeners.Clear();
-
-        public int GetPersistentEventCount() => 0;
     }
 
     [Serializable]

@@ -68,8 +68,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isStatic { get; set; }
-
         public bool activeSelf => _ActiveSelf;
 
         public bool activeInHierarchy
@@ -105,8 +103,6 @@ namespace UnityEngine
                 Runtime.HierarchyActiveChanged(this, isActive);
         }
 
-        public bool CompareTag(string tag) => _Tag == tag;
-
         #region Components
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
@@ -129,12 +125,6 @@ namespace UnityEngine
                 if (!c._Destroyed && c.GetType().Name == type)
                     return c;
             return null;
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
         }
 
         public T[] GetComponents<T>()
@@ -242,50 +232,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            List<T> results = new List<T>();
-            for (Transform t = _Transform; t != null; t = t._Parent)
-            {
-                if (!includeInactive && !_IsAsset && !t._GameObject.activeInHierarchy)
-                    continue;
-                foreach (Component c in t._GameObject._Components)
-                    if (!c._Destroyed && c is T found)
-                        results.Add(found);
-            }
-            return results.ToArray();
-        }
-
-        #endregion
-
-        #region Messages
-
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            bool received = false;
-            foreach (Component c in _Components.ToArray())
-                if (c is MonoBehaviour mb && !mb._Destroyed)
-                    received |= Runtime.TrySendMessage(mb, methodName, value);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (MonoBehaviour mb in GetComponentsInChildren<MonoBehaviour>())
-                Runtime.TrySendMessage(mb, methodName, parameter);
-        }
-
         #endregion
 
         #region Find
@@ -315,25 +261,6 @@ namespace UnityEngine
                 if (go.name == name && go.activeInHierarchy)
                     return go;
             return null;
-        }
-
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in Runtime.LiveGameObjects())
-                if (go._Tag == tag && go.activeInHierarchy)
-                    return go;
-            return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> results = new List<GameObject>();
-            foreach (GameObject go in Runtime.LiveGameObjects())
-                if (go._Tag == tag && go.activeInHierarchy)
-                    results.Add(go);
-            return results.ToArray();
         }
 
         #endregion

@@ -14,8 +14,6 @@ namespace UnityEngine
         [NonSerialized] internal int _ExecutionOrder;
         [NonSerialized] internal long _Sequence;
 
-        public bool useGUILayout { get; set; } = true;
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null)
@@ -47,14 +45,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) => Coroutines.Invoke(this, methodName, time, -1f);
 
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Coroutines.Invoke(this, methodName, time, repeatRate);
-
-        public void CancelInvoke() => Coroutines.CancelInvoke(this, null);
-
-        public void CancelInvoke(string methodName) => Coroutines.CancelInvoke(this, methodName);
-
-        public bool IsInvoking() => Coroutines.IsInvoking(this, null);
-
-        public bool IsInvoking(string methodName) => Coroutines.IsInvoking(this, methodName);
 
         public static void print(object message) => Debug.Log(message);
     }

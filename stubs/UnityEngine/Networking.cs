@@ -36,11 +36,6 @@ namespace UnityEngine.Networking
     {
     }
 
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        public UnityWebRequest webRequest { get; internal set; }
-    }
-
     /// <summary>A real HTTP request, sent on a worker thread; its operation is done once the answer (or error) came.</summary>
     public class UnityWebRequest : IDisposable
     {
@@ -68,28 +63,22 @@ namespace UnityEngine.Networking
         public long responseCode { get; private set; }
         public string error { get; private set; }
         public bool isNetworkError { get; private set; }
-        public bool isHttpError => responseCode >= 400;
         public bool isDone => _Task != null && _Task.IsCompleted;
         public int timeout { get; set; }
-        public float downloadProgress => isDone ? 1f : 0f;
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, "GET") { downloadHandler = new DownloadHandlerBuffer() };
-
-        public static UnityWebRequest Post(string uri, WWWForm formData) => new UnityWebRequest(uri, "POST", formData) { downloadHandler = new DownloadHandlerBuffer() };
-
-        public void SetRequestHeader(string name, string value) => _Headers[name] = value;
 
         [Obsolete("Use SendWebRequest.")]
         public AsyncOperation Send() => SendWebRequest();
 
-        public UnityWebRequestAsyncOperation SendWebRequest()
+        public AsyncOperation SendWebRequest()
         {
-            UnityWebRequestAsyncOperation operation = new UnityWebRequestAsyncOperation { webRequest = this };
+            AsyncOperation operation = new AsyncOperation();
             _Task = Run(operation);
             return operation;
         }
 
-        async Task Run(UnityWebRequestAsyncOperation operation)
+        async Task Run(AsyncOperation operation)
         {
             try
             {
@@ -120,10 +109,6 @@ namespace UnityEngine.Networking
                 downloadHandler.isDone = true;
             operation._Progress = 1f;
             operation._IsDone = true;
-        }
-
-        public void Abort()
-        {
         }
 
         public void Dispose()

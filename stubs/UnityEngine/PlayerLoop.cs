@@ -432,8 +432,6 @@ namespace UnityEngine
             return found;
         }
 
-        internal static bool HasMessage(Object target, string message) => FindMessage(target.GetType(), message, 0) != null;
-
         internal static object Call(Object target, string message, params object[] args)
         {
             MethodInfo m = FindMessage(target.GetType(), message, args.Length);
@@ -448,21 +446,6 @@ namespace UnityEngine
                 Debug.LogException(e.InnerException ?? e, target);
                 return null;
             }
-        }
-
-        internal static bool TrySendMessage(MonoBehaviour target, string message, object value)
-        {
-            if (value != null && FindMessage(target.GetType(), message, 1) != null)
-            {
-                Call(target, message, value);
-                return true;
-            }
-            if (FindMessage(target.GetType(), message, 0) != null)
-            {
-                Call(target, message);
-                return true;
-            }
-            return false;
         }
 
         internal static void InvokeStatic(MethodInfo method)
@@ -504,7 +487,6 @@ namespace UnityEngine
                 foreach (MonoBehaviour mb in _Behaviours.ToArray())
                     if (mb._Started && mb._OnEnableCalled && !mb._Destroyed)
                         Call(mb, "FixedUpdate");
-                Coroutines.Tick(Coroutines.Phase.FixedUpdate);
                 Time.EndFixedStep();
             }
             FlushStarts();

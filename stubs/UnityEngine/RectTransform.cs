@@ -12,14 +12,6 @@ namespace UnityEngine
             Vertical
         }
 
-        public enum Edge
-        {
-            Left,
-            Right,
-            Top,
-            Bottom
-        }
-
         [NonSerialized] private Vector2 _AnchorMin = new Vector2(0.5f, 0.5f);
         [NonSerialized] private Vector2 _AnchorMax = new Vector2(0.5f, 0.5f);
         [NonSerialized] private Vector2 _SizeDelta = new Vector2(100f, 100f);
@@ -134,53 +126,6 @@ namespace UnityEngine
                 _SizeDelta += offset;
                 anchoredPosition += Vector2.Scale(offset, _Pivot);
             }
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            int i = (int)axis;
-            Vector2 delta = _SizeDelta;
-            delta[i] = size - ParentRect.size[i] * (_AnchorMax[i] - _AnchorMin[i]);
-            sizeDelta = delta;
-        }
-
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-        {
-            int axis = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
-            bool end = edge == Edge.Top || edge == Edge.Right;
-            float anchor = end ? 1f : 0f;
-            Vector2 min = _AnchorMin;
-            Vector2 max = _AnchorMax;
-            min[axis] = anchor;
-            max[axis] = anchor;
-            _AnchorMin = min;
-            _AnchorMax = max;
-            Vector2 delta = _SizeDelta;
-            delta[axis] = size;
-            _SizeDelta = delta;
-            Vector2 position = anchoredPosition;
-            position[axis] = end ? -inset - size * (1f - _Pivot[axis]) : inset + size * _Pivot[axis];
-            anchoredPosition = position;
-        }
-
-        public void GetLocalCorners(Vector3[] fourCornersArray)
-        {
-            Rect r = rect;
-            fourCornersArray[0] = new Vector3(r.xMin, r.yMin, 0f);
-            fourCornersArray[1] = new Vector3(r.xMin, r.yMax, 0f);
-            fourCornersArray[2] = new Vector3(r.xMax, r.yMax, 0f);
-            fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0f);
-        }
-
-        public void GetWorldCorners(Vector3[] fourCornersArray)
-        {
-            GetLocalCorners(fourCornersArray);
-            for (int i = 0; i < 4; i++)
-                fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
-        }
-
-        public void ForceUpdateRectTransforms()
-        {
         }
     }
 }

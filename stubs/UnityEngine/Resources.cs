@@ -93,17 +93,6 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        public static void UnloadAsset(Object assetToUnload)
-        {
-        }
-
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            AsyncOperation operation = new AsyncOperation();
-            operation.Finish();
-            return operation;
-        }
-
         // The asset itself, or for a component type the component on a prefab's root.
         static Object Match(Object asset, Type type)
         {

@@ -24,9 +24,7 @@ namespace UnityEngine.SceneManagement
         public int handle => _Handle;
         public int buildIndex => SceneManager.Data(_Handle)?.BuildIndex ?? -1;
         public string name => SceneManager.Data(_Handle)?.Name;
-        public string path => SceneManager.Data(_Handle) != null ? "Assets/Scenes/" + name + ".unity" : null;
         public bool isLoaded => SceneManager.Data(_Handle)?.Loaded ?? false;
-        public int rootCount => GetRootGameObjects().Length;
 
         public bool IsValid() => SceneManager.Data(_Handle) != null;
 
@@ -98,17 +96,9 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() => new Scene(_ActiveHandle);
 
-        public static Scene GetSceneAt(int index) => new Scene(_Scenes[index].Handle);
-
         public static Scene GetSceneByBuildIndex(int buildIndex)
         {
             SceneData data = _Scenes.Find(s => s.BuildIndex == buildIndex);
-            return new Scene(data?.Handle ?? 0);
-        }
-
-        public static Scene GetSceneByName(string name)
-        {
-            SceneData data = _Scenes.Find(s => s.Name == name);
             return new Scene(data?.Handle ?? 0);
         }
 
@@ -119,12 +109,6 @@ namespace UnityEngine.SceneManagement
                 return false;
             ChangeActive(data.Handle);
             return true;
-        }
-
-        public static void MoveGameObjectToScene(GameObject go, Scene scene)
-        {
-            if (go.transform.parent == null && scene.IsValid())
-                go._SceneHandle = scene.handle;
         }
 
         #region Loading
@@ -146,8 +130,6 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => Queue(IndexOfName(sceneName), mode);
 
         public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex));
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
 
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {

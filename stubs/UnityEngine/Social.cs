@@ -14,7 +14,6 @@ namespace UnityEngine.SocialPlatforms
     {
         void Authenticate(Action<bool> callback);
         void Authenticate(Action<bool, string> callback);
-        bool authenticated { get; }
     }
 
     public interface ISocialPlatform
@@ -26,7 +25,6 @@ namespace UnityEngine.SocialPlatforms
     {
         public string userName => "";
         public string id => "0";
-        public bool authenticated => false;
 
         public void Authenticate(Action<bool> callback) => callback?.Invoke(false);
 

@@ -20,14 +20,10 @@ namespace UnityEngine
         public static float unscaledTime => _UnscaledTime;
         public static float unscaledDeltaTime => _UnscaledDeltaTime;
         public static float fixedTime => _FixedTime;
-        public static float fixedUnscaledTime => _FixedTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
-        public static float smoothDeltaTime => _DeltaTime;
         public static float timeSinceLevelLoad => _Time - _SceneLoadTime;
         public static int frameCount => _FrameCount;
-        public static bool inFixedTimeStep => _InFixedStep;
 
         /// <summary>Seconds since the start: the real clock, or the sum of the delta times the host passed.</summary>
         public static float realtimeSinceStartup => (float)(_Realtime + (Runtime.RealClock - _RealtimeFrameStart));

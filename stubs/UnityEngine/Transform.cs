@@ -5,12 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space
-    {
-        World,
-        Self
-    }
-
     public class Transform : Component, IEnumerable
     {
         [NonSerialized] internal Transform _Parent;
@@ -23,38 +17,24 @@ namespace UnityEngine
         {
         }
 
-        public bool hasChanged { get; set; }
-
         #region Local and world values
 
         public Vector3 localPosition
         {
             get => _LocalPosition;
-            set
-            {
-                _LocalPosition = value;
-                hasChanged = true;
-            }
+            set => _LocalPosition = value;
         }
 
         public Quaternion localRotation
         {
             get => _LocalRotation;
-            set
-            {
-                _LocalRotation = value;
-                hasChanged = true;
-            }
+            set => _LocalRotation = value;
         }
 
         public Vector3 localScale
         {
             get => _LocalScale;
-            set
-            {
-                _LocalScale = value;
-                hasChanged = true;
-            }
+            set => _LocalScale = value;
         }
 
         public Vector3 localEulerAngles
@@ -112,12 +92,6 @@ namespace UnityEngine
 
         public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
 
-        public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
-        {
-            this.position = position;
-            this.rotation = rotation;
-        }
-
         #endregion
 
         #region Space conversions
@@ -138,17 +112,6 @@ namespace UnityEngine
 
         public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
 
-        public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
-        public Vector3 TransformDirection(float x, float y, float z) => TransformDirection(new Vector3(x, y, z));
-        public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
-        public Vector3 InverseTransformDirection(float x, float y, float z) => InverseTransformDirection(new Vector3(x, y, z));
-
-        public Vector3 TransformVector(Vector3 vector)
-        {
-            Vector3 v = _LocalRotation * Vector3.Scale(_LocalScale, vector);
-            return _Parent == null ? v : _Parent.TransformVector(v);
-        }
-
         public Vector3 InverseTransformVector(Vector3 vector)
         {
             Vector3 v = _Parent == null ? vector : _Parent.InverseTransformVector(vector);
@@ -161,67 +124,9 @@ namespace UnityEngine
 
         #region Movement
 
-        public void Translate(Vector3 translation) => Translate(translation, Space.Self);
-
-        public void Translate(Vector3 translation, Space relativeTo)
+        public void Rotate(Vector3 axis, float angle)
         {
-            if (relativeTo == Space.World)
-                position += translation;
-            else
-                position += TransformDirection(translation);
-        }
-
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
-        public void Translate(float x, float y, float z, Space relativeTo) => Translate(new Vector3(x, y, z), relativeTo);
-
-        public void Translate(Vector3 translation, Transform relativeTo)
-        {
-            if (relativeTo != null)
-                position += relativeTo.TransformDirection(translation);
-            else
-                position += translation;
-        }
-
-        public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
-
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self)
-                localRotation = _LocalRotation * q;
-            else
-                rotation = q * rotation;
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) => Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
-
-        public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
-
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
-        {
-            if (relativeTo == Space.Self)
-                localRotation = _LocalRotation * Quaternion.AngleAxis(angle, axis);
-            else
-                rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-        }
-
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
-
-        public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-        public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
-        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
-
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-        {
-            Vector3 dir = worldPosition - position;
-            if (dir.sqrMagnitude > 0f)
-                rotation = Quaternion.LookRotation(dir, worldUp);
+            localRotation = _LocalRotation * Quaternion.AngleAxis(angle, axis);
         }
 
         #endregion
@@ -283,16 +188,9 @@ namespace UnityEngine
                 Vector3 parentScale = parent == null ? Vector3.one : parent.lossyScale;
                 localScale = Vector3.Scale(worldScale, InverseScale(parentScale));
             }
-            hasChanged = true;
             bool isActive = _GameObject.activeInHierarchy;
             if (wasActive != isActive)
                 Runtime.HierarchyActiveChanged(_GameObject, isActive);
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform child in _Children.ToArray())
-                child.SetParent(null, true);
         }
 
         public bool IsChildOf(Transform parent)
@@ -324,9 +222,6 @@ namespace UnityEngine
             return current;
         }
 
-        [Obsolete("FindChild has been deprecated. Use Find instead (UnityUpgradable) -> Find([mscorlib] System.String)", false)]
-        public Transform FindChild(string n) => Find(n);
-
         public int GetSiblingIndex() => _Parent == null ? Runtime.RootSiblingIndex(this) : _Parent._Children.IndexOf(this);
 
         public void SetSiblingIndex(int index)
@@ -337,8 +232,6 @@ namespace UnityEngine
             siblings.Remove(this);
             siblings.Insert(Mathf.Clamp(index, 0, siblings.Count), this);
         }
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
 
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 

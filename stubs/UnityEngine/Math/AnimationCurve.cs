@@ -70,8 +70,6 @@ namespace UnityEngine
             return _Keys.IndexOf(key);
         }
 
-        public void RemoveKey(int index) => _Keys.RemoveAt(index);
-
         public float Evaluate(float time)
         {
             if (_Keys.Count == 0)
@@ -110,11 +108,6 @@ namespace UnityEngine
         public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, value, 0f, 0f), new Keyframe(timeEnd, value, 0f, 0f));
         }
 
         void Sort() => _Keys.Sort((a, b) => a.time.CompareTo(b.time));

@@ -27,8 +27,6 @@ namespace UnityEngine
 
         public static Rect zero => new Rect(0f, 0f, 0f, 0f);
 
-        public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) => new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
-
         public float x { get => _X; set => _X = value; }
         public float y { get => _Y; set => _Y = value; }
         public float width { get => _Width; set => _Width = value; }
@@ -104,8 +102,6 @@ namespace UnityEngine
         public bool Contains(Vector2 point) => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
         public bool Contains(Vector3 point) => Contains((Vector2)point);
 
-        public bool Overlaps(Rect other) => other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
-
         public static bool operator ==(Rect a, Rect b) => a.Equals(b);
         public static bool operator !=(Rect a, Rect b) => !a.Equals(b);
 
@@ -162,28 +158,12 @@ namespace UnityEngine
             Encapsulate(bounds.center + bounds.extents);
         }
 
-        public void Expand(float amount) => _Extents += new Vector3(amount, amount, amount) * 0.5f;
-        public void Expand(Vector3 amount) => _Extents += amount * 0.5f;
-
         public bool Contains(Vector3 point)
         {
             Vector3 mn = min;
             Vector3 mx = max;
             return point.x >= mn.x && point.x <= mx.x && point.y >= mn.y && point.y <= mx.y && point.z >= mn.z && point.z <= mx.z;
         }
-
-        public bool Intersects(Bounds bounds)
-        {
-            Vector3 mn = min;
-            Vector3 mx = max;
-            Vector3 omn = bounds.min;
-            Vector3 omx = bounds.max;
-            return mn.x <= omx.x && mx.x >= omn.x && mn.y <= omx.y && mx.y >= omn.y && mn.z <= omx.z && mx.z >= omn.z;
-        }
-
-        public Vector3 ClosestPoint(Vector3 point) => Vector3.Max(min, Vector3.Min(max, point));
-
-        public float SqrDistance(Vector3 point) => (ClosestPoint(point) - point).sqrMagnitude;
 
         public static bool operator ==(Bounds a, Bounds b) => a._Center == b._Center && a._Extents == b._Extents;
         public static bool operator !=(Bounds a, Bounds b) => !(a == b);
@@ -240,17 +220,6 @@ namespace UnityEngine
         public Vector3 normal { get => _Normal; set => _Normal = value; }
         public float distance { get => _Distance; set => _Distance = value; }
 
-        public void SetNormalAndPosition(Vector3 inNormal, Vector3 inPoint)
-        {
-            _Normal = inNormal.normalized;
-            _Distance = -Vector3.Dot(_Normal, inPoint);
-        }
-
-        public float GetDistanceToPoint(Vector3 point) => Vector3.Dot(_Normal, point) + _Distance;
-        public bool GetSide(Vector3 point) => GetDistanceToPoint(point) > 0f;
-        public bool SameSide(Vector3 a, Vector3 b) => GetSide(a) == GetSide(b);
-        public Vector3 ClosestPointOnPlane(Vector3 point) => point - _Normal * GetDistanceToPoint(point);
-
         public bool Raycast(Ray ray, out float enter)
         {
             float vdot = Vector3.Dot(ray.direction, _Normal);
@@ -293,8 +262,6 @@ namespace UnityEngine
             _LayerNames.Add(layerName);
             return _LayerNames.Count - 1;
         }
-
-        public static string LayerToName(int layer) => layer >= 0 && layer < _LayerNames.Count ? _LayerNames[layer] : "";
 
         public static int GetMask(params string[] layerNames)
         {

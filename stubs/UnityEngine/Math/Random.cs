@@ -5,11 +5,6 @@ namespace UnityEngine
     {
         private static System.Random _Random = new System.Random();
 
-        public static void InitState(int seed)
-        {
-            _Random = new System.Random(seed);
-        }
-
         public static float value => (float)_Random.NextDouble();
 
         public static float Range(float min, float max)
@@ -44,8 +39,6 @@ namespace UnityEngine
                 return new Vector3(r * Mathf.Cos(angle), r * Mathf.Sin(angle), z);
             }
         }
-
-        public static Vector3 insideUnitSphere => onUnitSphere * Mathf.Pow(value, 1f / 3f);
 
         public static Quaternion rotation => Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f));
     }
