@@ -6,12 +6,6 @@ namespace UnityEngine
 {
     public sealed class RectTransform : Transform
     {
-        public enum Axis
-        {
-            Horizontal,
-            Vertical
-        }
-
         [NonSerialized] private Vector2 _AnchorMin = new Vector2(0.5f, 0.5f);
         [NonSerialized] private Vector2 _AnchorMax = new Vector2(0.5f, 0.5f);
         [NonSerialized] private Vector2 _SizeDelta = new Vector2(100f, 100f);
@@ -32,13 +26,13 @@ namespace UnityEngine
         public Vector2 anchorMin
         {
             get => _AnchorMin;
-            set => SetKeepingAnchoredPosition(() => _AnchorMin = value);
+            set => Resize(() => _AnchorMin = value);
         }
 
         public Vector2 anchorMax
         {
             get => _AnchorMax;
-            set => SetKeepingAnchoredPosition(() => _AnchorMax = value);
+            set => Resize(() => _AnchorMax = value);
         }
 
         public Vector2 pivot
@@ -50,7 +44,7 @@ namespace UnityEngine
         public Vector2 sizeDelta
         {
             get => _SizeDelta;
-            set => SetKeepingAnchoredPosition(() => _SizeDelta = value);
+            set => Resize(() => _SizeDelta = value);
         }
 
         void SetKeepingAnchoredPosition(Action change)
@@ -58,6 +52,18 @@ namespace UnityEngine
             Vector2 anchored = anchoredPosition;
             change();
             anchoredPosition = anchored;
+        }
+
+        // A change of size is told to the UI behaviours of the object, as the engine does.
+        void Resize(Action change)
+        {
+            Vector2 size = rect.size;
+            SetKeepingAnchoredPosition(change);
+            if (rect.size == size || _GameObject._IsAsset || !_GameObject.activeInHierarchy)
+                return;
+            foreach (Component c in _GameObject._Components.ToArray())
+                if (c is EventSystems.UIBehaviour ui && ui._Awoken && !ui._Destroyed)
+                    Runtime.Call(ui, "OnRectTransformDimensionsChange");
         }
 
         Rect ParentRect => _Parent is RectTransform p ? p.rect : new Rect(0f, 0f, Screen.width, Screen.height);
