@@ -156,6 +156,7 @@ namespace UnityEngine
                 return type.IsValueType ? value : null;
             object nested = type.IsValueType ? value : SerializedFields.NewInstance(type);
             CopyFields(value, nested, map, depth + 1);
+            SerializedFields.AfterDeserialize(nested);
             return nested;
         }
     }
