@@ -217,7 +217,7 @@ namespace UnityEngine.SceneManagement
             _Scenes.Remove(data);
             if (_ActiveHandle == handle && reactivate)
                 _ActiveHandle = 0;
-            sceneUnloaded?.Invoke(new Scene(handle));
+            Raise(() => sceneUnloaded?.Invoke(new Scene(handle)));
             if (reactivate && _ActiveHandle == 0 && _Scenes.Count > 0)
                 ChangeActive(_Scenes[0].Handle);
         }
@@ -227,12 +227,25 @@ namespace UnityEngine.SceneManagement
             Scene old = new Scene(_ActiveHandle);
             _ActiveHandle = handle;
             if (old.handle != handle)
-                activeSceneChanged?.Invoke(old, new Scene(handle));
+                Raise(() => activeSceneChanged?.Invoke(old, new Scene(handle)));
         }
 
         internal static void RaiseSceneLoaded(Scene scene, LoadSceneMode mode)
         {
-            sceneLoaded?.Invoke(scene, mode);
+            Raise(() => sceneLoaded?.Invoke(scene, mode));
+        }
+
+        // A failing handler is logged, as the engine does, and the load goes on.
+        static void Raise(Action raise)
+        {
+            try
+            {
+                raise();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
         }
 
         #endregion
