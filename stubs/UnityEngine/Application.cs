@@ -105,7 +105,6 @@ namespace UnityEngine
             Screen.width = width;
             Screen.height = height;
         }
-
     }
 
     public static class SystemInfo

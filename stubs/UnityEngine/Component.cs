@@ -65,5 +65,4 @@ namespace UnityEngine
 
         public bool isActiveAndEnabled => _Enabled && _GameObject != null && !_GameObject._IsAsset && _GameObject.activeInHierarchy;
     }
-
 }

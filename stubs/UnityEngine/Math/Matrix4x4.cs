@@ -86,9 +86,6 @@ namespace UnityEngine
 
         public Matrix4x4 inverse => Inverse(this);
 
-        public Quaternion rotation => Quaternion.FromMatrix(this);
-        public Vector3 lossyScale => new Vector3(GetColumn(0).magnitude, GetColumn(1).magnitude, GetColumn(2).magnitude);
-
         public static Matrix4x4 Inverse(Matrix4x4 m)
         {
             float[] a = new float[16];

@@ -215,14 +215,6 @@ namespace UnityEngine
             return Normalize(q);
         }
 
-        internal static Quaternion FromMatrix(Matrix4x4 m)
-        {
-            Vector3 r = new Vector3(m.m00, m.m10, m.m20).normalized;
-            Vector3 u = new Vector3(m.m01, m.m11, m.m21).normalized;
-            Vector3 f = new Vector3(m.m02, m.m12, m.m22).normalized;
-            return FromBasis(r, u, f);
-        }
-
         static Vector3 ToEuler(Quaternion q)
         {
             q = Normalize(q);
