@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using MessagePack;
-using DraviBex.SharedLogic.Sources;
 using UnityEngine;
 
 namespace CommonProtocol {

@@ -1,5 +1,4 @@
 using MessagePack;
-using DraviBex.SharedLogic.Sources;
 using UnityEngine;
 
 namespace CommonProtocol {

@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Lordara;
-using Lordara.Serialization;
-using DraviBex.ServerCommandCenter;
 using DraviBex.SharedLogicBase;
-using DraviBex.SharedLogicCore;
 using S;
 using UnityDI;
 

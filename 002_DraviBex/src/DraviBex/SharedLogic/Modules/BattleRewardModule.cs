@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using CommonProtocol;
 using DraviBex.SharedLogicBase;
-using DraviBex.SharedLogicCore;
 using S;
 using UnityDI;
 

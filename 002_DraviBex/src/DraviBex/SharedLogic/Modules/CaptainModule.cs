@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DraviBex.SharedLogicBase;
-using DraviBex.SharedLogicCore;
 using S;
 using UnityDI;
 

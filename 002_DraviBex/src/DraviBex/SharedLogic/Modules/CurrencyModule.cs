@@ -1,7 +1,5 @@
 using DraviBex.SharedLogicBase;
-using DraviBex.SharedLogicCore;
 using S;
-using Lordara;
 
 namespace DraviBex.SharedLogic.Modules
 {

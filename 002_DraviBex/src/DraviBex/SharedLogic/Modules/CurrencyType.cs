@@ -1,0 +1,8 @@
+namespace DraviBex.SharedLogic.Modules
+{
+    public enum CurrencyType
+    {
+        Soft,
+        Hard,
+    }
+}

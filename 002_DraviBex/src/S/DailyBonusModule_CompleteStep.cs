@@ -1,0 +1,7 @@
+namespace S
+{
+    [MessagePack.MessagePackObject(false)]
+    public class DailyBonusModule_CompleteStep
+    {
+    }
+}
