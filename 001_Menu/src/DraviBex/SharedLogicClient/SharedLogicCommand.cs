@@ -1,5 +1,4 @@
 using MessagePack;
-using DraviBex.ServerShared;
 using DraviBex.SharedLogic;
 using DraviBex.SharedLogic.Modules;
 using S;
