@@ -10,7 +10,7 @@ using DraviBex.SharedLogicBase;
 using DraviBex.SharedLogicClient;
 using UnityDI;
 using UnityEngine;
-using S = CommonProtocol;
+using S;
 
 /// <summary>
 /// Static entry point to the backend. The module-backed properties read fields that are set only

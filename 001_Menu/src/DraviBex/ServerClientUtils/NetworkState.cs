@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace DraviBex.ServerClientUtils
+{
+    /// <summary>
+    /// Registered with the backend services; nothing reads it yet.
+    /// </summary>
+    public class NetworkState : MonoBehaviour
+    {
+    }
+}
