@@ -56,21 +56,20 @@ namespace DraviBex.SharedLogic
                 var module = (SharedLogicModule)Activator.CreateInstance(moduleType);
                 module.Core = this;
                 _Modules[moduleType] = module;
+                RegisterCommands(module);
             }
 
             // The modules depend on each other in cycles, so the fields are filled once all exist.
             foreach (var module in _Modules.Values)
                 Inject(module, defs);
 
-            foreach (var module in _Modules.Values)
+            foreach (var moduleType in ModuleTypes)
             {
                 byte[] state;
-                if (profile.ModuleStates.TryGetValue(module.GetType().Name, out state))
-                    module.DeserializeState(state);
+                if (profile.ModuleStates.TryGetValue(moduleType.Name, out state))
+                    _Modules[moduleType].DeserializeState(state);
                 else
-                    module.MakeDefaultState();
-
-                RegisterCommands(module);
+                    _Modules[moduleType].MakeDefaultState();
             }
 
             SaveStates();
