@@ -20,12 +20,10 @@ namespace Tests.SharedLogic
 
     /// <summary>
     /// Builds a SharedLogicCore over a profile and small definitions, registered as the client's
-    /// ISharedLogic, with the CommandProcessor registered as Backend registers it.
+    /// ISharedLogic in a new container, beside the CommandProcessor registered as Backend does.
     /// </summary>
     public static class SharedLogicFixture
     {
-        private static bool _ProcessorRegistered;
-
         public static S.UserProfile NewProfile()
         {
             return DefaultState.CreateDefaultState(Defs(), Guid.NewGuid());
@@ -33,15 +31,10 @@ namespace Tests.SharedLogic
 
         public static SharedLogicCore Register(S.UserProfile profile)
         {
-            var container = ContainerHolder.Container;
-            if (!_ProcessorRegistered)
-            {
-                container.RegisterUnitySingleton<CommandProcessor>();
-                _ProcessorRegistered = true;
-            }
-
             var core = new SharedLogicCore(profile, Defs());
-            container.RegisterInstance<ISharedLogic>(core);
+            ContainerHolder.Container = new Container();
+            ContainerHolder.Container.RegisterUnitySingleton<CommandProcessor>();
+            ContainerHolder.Container.RegisterInstance<ISharedLogic>(core);
             return core;
         }
 

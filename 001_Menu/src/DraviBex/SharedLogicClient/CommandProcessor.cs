@@ -10,7 +10,8 @@ namespace DraviBex.SharedLogicClient
 {
     /// <summary>
     /// Runs the client's shared-logic commands at once on the registered ISharedLogic, then hands
-    /// each one to the backend queue so the server replays it.
+    /// each one to the backend queue so the server replays it. The container that makes it fills
+    /// the queue, when one is registered.
     /// </summary>
     public class CommandProcessor : MonoBehaviour
     {
@@ -19,11 +20,6 @@ namespace DraviBex.SharedLogicClient
 
         private bool _Executing;
         private readonly Queue<byte[]> _PendingCommands = new Queue<byte[]>();
-
-        private void Awake()
-        {
-            ContainerHolder.Container.BuildUp(this);
-        }
 
         /// <summary>
         /// Returns the command's result, or the default of T when it has none.
