@@ -1,6 +1,5 @@
 using System.Collections;
 using BackendTools;
-using GameStats;
 using Integrations.AppsflyerIntegration;
 using Integrations.GameAnalyticsIntegrations;
 using Tools.GameSettings;

@@ -3,7 +3,6 @@ using System;
 
 using System.Collections.Generic;
 using System.Linq;
-using Framework.Extensions;
 
 /// <summary>
 /// Orbits FollowShip, starting with the local ship. Each Update it sets yaw from touch and focus,

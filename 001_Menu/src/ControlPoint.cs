@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Networking;
-using DraviBex.UI.Markers;
 using UI.Markers;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using ServerClientCommon;
 using UnityEngine;
 
 public class EnergyShieldAbility : Ability, IDamagable

@@ -15,7 +15,7 @@ public static class ShipStatsConstructor
     /// Sums base, deck, chassis and structure stats. Each weapon slot may come back null when
     /// nothing is equipped or it has no base stats.
     /// </summary>
-    public static ShipConfiguration Construct(CommonProtocol.ShipData shipData, bool applyBuffs)
+    public static ShipConfiguration Construct(CommonProtocol.ShipData shipData, bool applyBuffs = false)
     {
         ShipBaseStats baseStats = UpgradeDataCache.GetBaseStats(shipData.ShipModelID);
         ShipUpgradeStats deckStats = UpgradeDataCache.GetUpgradeStats(shipData.ShipModelID, UpgradeMenuType.Deck, shipData.ShipDeckID);

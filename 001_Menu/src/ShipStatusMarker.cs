@@ -25,7 +25,7 @@ public class ShipStatusMarker : MonoBehaviour
 
     float _Time;
 
-    public void SetData(ShipStatusData statusData, bool setColor)
+    public void SetData(ShipStatusData statusData, bool setColor = true)
     {
         IdShip = statusData.IdShip;
         ShipType = statusData.ShipType;

@@ -7,7 +7,7 @@ public class WaterPlane : SingletonBehaviour<WaterPlane>, IDamagable
     /// </summary>
     public void ApplyDamage(Damage damage)
     {
-        if (damage.EffectType != DamageEffectType.None)
+        if (damage.EffectType != EffectType.None)
         {
             var effect = VisualEffect.GetEffect<ParticleEffect>("WaterHit");
             // The splash is projected onto the plane through the origin, so it always sits at y =

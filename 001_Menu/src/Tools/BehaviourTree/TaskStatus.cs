@@ -1,0 +1,7 @@
+namespace Tools.BehaviourTree {
+	public enum TaskStatus {
+		Success,
+		Failure,
+		Running,
+	}
+}

@@ -1,0 +1,39 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// A trail that follows the transform it is attached to. After Detach it stays where it was left
+/// until the trail has faded, then frees itself.
+/// </summary>
+public class TrailEffect : VisualEffect
+{
+    private Transform _Target;
+
+    public void Attach(Transform target)
+    {
+        _Target = target;
+        transform.position = target.position;
+    }
+
+    public void Detach()
+    {
+        _Target = null;
+    }
+
+    protected override IEnumerator PlayTask()
+    {
+        TrailRenderer trail = GetComponent<TrailRenderer>();
+        // A reused trail would otherwise draw a streak from where it was last freed.
+        trail.Clear();
+
+        while (_Target != null)
+        {
+            transform.position = _Target.position;
+            yield return null;
+        }
+
+        yield return new WaitForSeconds(trail.time);
+
+        gameObject.SetActive(false);
+    }
+}
