@@ -1,0 +1,177 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using DraviBex.ClientConfig;
+using DraviBex.ServerClientUtils;
+using DraviBex.SharedLogic;
+using DraviBex.SharedLogic.Modules;
+using DraviBex.SharedLogicClient;
+using DraviBex.Utils;
+using MessagePack;
+using Tests.SharedLogic;
+using UnityDI;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Backend
+{
+    /// <summary>
+    /// The tests share the engine and the static ContainerHolder, so they run alone.
+    /// </summary>
+    [CollectionDefinition(Name, DisableParallelization = true)]
+    public class BackendCollection
+    {
+        public const string Name = "Backend";
+    }
+
+    /// <summary>
+    /// The real RequestQueue, registered as Backend registers it, against the stand-in backend server
+    /// on a free port; what the queue reports is recorded in place of BackendEventProcessor's windows.
+    /// </summary>
+    [Collection(BackendCollection.Name)]
+    public class RequestQueueTests : IDisposable
+    {
+        private class RecordingEventProcessor : RequestQueueEventProcessor
+        {
+            public readonly List<string> Calls = new List<string>();
+
+            protected override string MarketUri => "";
+            protected override void ShowConnectionProblem() => Calls.Add("ConnectionProblem");
+            protected override void CloseConnectionProblemMessage() => Calls.Add("Close");
+            protected override void ShowNoResponse(Exception exception) => Calls.Add("NoResponse");
+            protected override void HashCheckMismatch(string debugInfo) => Calls.Add("HashMismatch");
+            protected override void ShowOldVersionAndroid() => Calls.Add("OldVersionAndroid");
+            protected override void ShowOldVersionIos() => Calls.Add("OldVersionIos");
+            protected override void ShowMaintenanceMessagebox() => Calls.Add("Maintenance");
+            protected override void ShowDefenitionsUpdatedMessage() => Calls.Add("DefinitionsUpdated");
+            protected override void ShowDefaultCriticalServerError(string message) => Calls.Add("Error");
+            protected override void TryShowStatusMessage() => Calls.Add("TryShowStatus");
+            protected override void UpdateStatusMessageText(string message) => Calls.Add("UpdateStatus");
+            protected override void HideStatusMessage() => Calls.Add("HideStatus");
+        }
+
+        private readonly int _Port;
+        private readonly RequestQueue _Queue;
+        private readonly RecordingEventProcessor _Events;
+        private readonly List<string> _ServerLog = new List<string>();
+        private Process _Server;
+
+        public RequestQueueTests()
+        {
+            var portFinder = new TcpListener(IPAddress.Loopback, 0);
+            portFinder.Start();
+            _Port = ((IPEndPoint)portFinder.LocalEndpoint).Port;
+            portFinder.Stop();
+
+            EngineHost.Reset();
+            PlayerPrefs.DeleteAll();
+            var container = ContainerHolder.Container;
+            container.RegisterSingleton<RequestQueue>();
+            container.RegisterUnityScriptableObject<Config>();
+            container.RegisterUnitySingleton<UpdateProvider>();
+            container.RegisterUnitySingleton<SharedTime>();
+            container.Resolve<Config>().ServerUrl = "http://127.0.0.1:" + _Port + "/";
+            _Queue = container.Resolve<RequestQueue>();
+            _Events = new GameObject("BackendEventProcessor").AddComponent<RecordingEventProcessor>();
+        }
+
+        public void Dispose()
+        {
+            if (_Server != null)
+            {
+                _Server.Kill();
+                _Server.WaitForExit();
+            }
+        }
+
+        private void StartServer(params string[] options)
+        {
+            var server = Path.Combine(AppContext.BaseDirectory, "BackendServer.dll");
+            _Server = new Process { StartInfo = new ProcessStartInfo("dotnet", server + " " + _Port + " " + string.Join(" ", options)) { RedirectStandardOutput = true } };
+            _Server.OutputDataReceived += (s, e) => { lock (_ServerLog) _ServerLog.Add(e.Data); };
+            _Server.Start();
+            _Server.BeginOutputReadLine();
+            for (var i = 0; i < 200 && !ServerLogged("listening"); i++)
+                Thread.Sleep(50);
+        }
+
+        private bool ServerLogged(string text)
+        {
+            lock (_ServerLog)
+                return _ServerLog.Exists(line => line != null && line.Contains(text));
+        }
+
+        private static void RunFramesUntil(Func<bool> done, float seconds = 20f)
+        {
+            for (var wait = Stopwatch.StartNew(); !done() && wait.Elapsed.TotalSeconds < seconds;)
+            {
+                EngineHost.RunFrame(0.05f);
+                Thread.Sleep(5);
+            }
+        }
+
+        private static S.Request InitRequest()
+        {
+            return new S.Request { InitRequest = new S.InitRequest() };
+        }
+
+        [Fact]
+        public void InitRequest_LoadsTheDefaultProfile_AndCommandsFollowIt()
+        {
+            StartServer();
+            S.UserProfile profile = null;
+            SharedLogicCore core = null;
+            _Queue.SendRequest("InitRequest", InitRequest(), (response, data) =>
+            {
+                profile = MessagePackSerializer.Deserialize<S.UserProfile>(data.Data);
+                core = SharedLogicFixture.Register(profile);
+            });
+            RunFramesUntil(() => core != null);
+
+            Assert.Equal(_Queue.PlayerId, new Guid(profile.UserId));
+            Assert.Equal(5000, core.GetModule<CurrencyModule>().Soft);
+            Assert.InRange(UnityEngine.Object.FindObjectOfType<SharedTime>().Now, DateTime.UtcNow.AddMinutes(-1), DateTime.UtcNow.AddMinutes(1));
+
+            SharedLogicCommand.AccountInfoModule.SetUsername("captain", false);
+            RunFramesUntil(() => ServerLogged("command -28088123"));
+            Assert.True(ServerLogged(_Queue.PlayerId + ": command -28088123"));
+            Assert.Empty(_Events.Calls);
+        }
+
+        [Fact]
+        public void UnreachableServer_ShowsConnectionProblemAfterRetries_ClosedOnNextSuccess()
+        {
+            var answered = false;
+            _Queue.SendRequest("InitRequest", InitRequest(), (response, data) => answered = true);
+            RunFramesUntil(() => _Events.Calls.Count > 0);
+            // Reported on the third try, the tries being a second apart.
+            Assert.Equal(new[] { "ConnectionProblem" }, _Events.Calls);
+            Assert.InRange(Time.unscaledTime, 2f, 3f);
+
+            StartServer();
+            _Queue.TryToConnectImmediately();
+            RunFramesUntil(() => answered);
+
+            Assert.True(answered);
+            Assert.Equal(new[] { "ConnectionProblem", "Close" }, _Events.Calls);
+        }
+
+        [Fact]
+        public void ErrorCode_ShowsItsMessage_AndFreezesTheQueue()
+        {
+            StartServer("--maintenance");
+            var answered = false;
+            _Queue.SendRequest("InitRequest", InitRequest(), (response, data) => answered = true);
+            _Queue.SendRequest("InitRequest", InitRequest(), (response, data) => answered = true);
+            RunFramesUntil(() => _Events.Calls.Count > 0);
+            RunFramesUntil(() => false, 1f);
+
+            Assert.Equal(new[] { "Maintenance" }, _Events.Calls);
+            Assert.False(answered);
+        }
+    }
+}
