@@ -9,4 +9,6 @@ public enum UpgradeMenuType
     Deck,
     Structure,
     Camouflage,
+    Ship,
+    Base,
 }
