@@ -44,7 +44,7 @@ public abstract class BaseWindow : UIBehaviour
     }
 
 
-    protected virtual void InitButton(Button button, Action action, bool canHideButton, bool callHide)
+    protected virtual void InitButton(Button button, Action action, bool canHideButton = false, bool callHide = true)
     {
         // With canHideButton the button is shown only when it has an action; otherwise it stays
         // visible and may just hide the window.

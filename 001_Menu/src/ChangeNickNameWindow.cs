@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityDI;
 using DraviBex.SharedLogicBase;
-using DraviBex.SharedLogic.ServerCommon.PlayerData;
 using DraviBex.SharedLogic.Modules;
 
 /// <summary>

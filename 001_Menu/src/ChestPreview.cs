@@ -1,5 +1,4 @@
 using DraviBex.SharedLogic.Modules;
-using UnityCore;
 using UnityDI;
 using UnityEngine;
 using UnityEngine.Advertisements;

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityDI;
 using DraviBex;
 using DraviBex.SharedLogicBase;
-using DraviBex.SharedLogic.ServerCommon.PlayerData;
 
 /// <summary>
 /// Daily bonus dialog: every way out, including Escape and claiming, goes through GetRewardAction,

@@ -2,7 +2,6 @@ using DraviBex.SharedLogic.Modules;
 using UnityDI;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityExtension;
 
 public class GameLoadingShipPreview : MonoBehaviour
 {

@@ -102,7 +102,7 @@ public class GameManager : SingletonBehaviour<GameManager>
 
     private IEnumerator PrepareGameTask(int serverTimestamp)
     {
-        yield return new WaitUntil(() => UI.UIManager.Initialized);
+        yield return new WaitUntil(() => UIManager.Initialized);
 
         var duration = PrepareCountdown;
         // PhotonNetwork.ServerTimestamp is in milliseconds and reads 0 or less before the client

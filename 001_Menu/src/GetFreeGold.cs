@@ -4,7 +4,6 @@ using Menu.Config;
 using DraviBex.SharedLogic.Modules;
 using DraviBex.SharedLogicBase;
 using DraviBex.SharedLogicClient;
-using UI.Windows;
 using UnityDI;
 using UnityEngine;
 using UnityEngine.Advertisements;

@@ -1,11 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using Definitions.Models;
-using Defs;
 using Menu.Config;
-using Menu.Data;
 using DraviBex.SharedLogicBase;
-using DraviBex.ServerShared;
 using DraviBex.SharedLogic.Modules;
 using UnityDI;
 using UnityEngine;

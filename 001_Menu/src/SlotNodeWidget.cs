@@ -1,5 +1,3 @@
-using PurchasingData;
-using CodeStage.AntiCheat.ObscuredTypes;
 using Menu.UI.Panels;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,7 +7,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Tools;
 using Tools.UI;
-using Tools.PopupQueue;
 using DraviBex.SharedLogicBase;
 using DraviBex.SharedLogic.Modules;
 

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityDI;
-using GameTypes;
 using UnityEngine.UI;
 using DraviBex.SharedLogicBase;
 using DraviBex.SharedLogic.Modules;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using CommonProtocol;
 using Menu.Config;
-using Menu.DAL;
 using DraviBex.SharedLogic.Modules;
 using Tools;
 using UnityEngine;
@@ -540,7 +539,7 @@ public class WindowsIntializers : MonoBehaviour
     /// Soft packs are bought with hard currency. When a pack's hard price exceeds the balance, the
     /// hard shop opens for the gap, and afterwards the soft shop reopens.
     /// </summary>
-    public static void ShowSoftCurrencyShopWindow(int requiredValue, bool canShowOffers, Action actionPurchaseComplete, Action actionAfterCancel)
+    public static void ShowSoftCurrencyShopWindow(int requiredValue, bool canShowOffers = true, Action actionPurchaseComplete = null, Action actionAfterCancel = null)
     {
         var window = SingletonBehaviour<WindowsManager>.Instance.GetWindow<SoftCurrencyShopWindow>();
         var headTextValue = LocalizedString.GetValue("Windows/RealCurrencyShopWindow/CurrencyShopWindowHead");
@@ -732,7 +731,7 @@ public class WindowsIntializers : MonoBehaviour
     /// Hard packs are bought through the store, so the completion callback is left to the window
     /// rather than called here.
     /// </summary>
-    public static void ShowHardCurrencyShopWindow(int requiredValue, bool canShowOffers, Action actionPurchaseComplete, Action actionAfterCancel)
+    public static void ShowHardCurrencyShopWindow(int requiredValue, bool canShowOffers = true, Action actionPurchaseComplete = null, Action actionAfterCancel = null)
     {
         var window = SingletonBehaviour<WindowsManager>.Instance.GetWindow<HardCurrencyShopWindow>();
         var headTextValue = LocalizedString.GetValue("Windows/RealCurrencyShopWindow/CurrencyShopWindowHead");

@@ -80,10 +80,10 @@ namespace Tools.UI
 
             int softCost = ShipModule.GetWeaponUpgradeSoft(_ShipWeaponDef, upgradeIndex);
             int hardCost = ShipModule.GetWeaponUpgradeHard(_ShipWeaponDef, upgradeIndex);
-            int playerSoft = currencyModule.Soft;
-            int playerHard = currencyModule.Hard;
+            int soft = currencyModule.Soft;
+            int hard = currencyModule.Hard;
 
-            return playerSoft >= softCost && playerHard >= hardCost ? 1 : 0;
+            return soft >= softCost && hard >= hardCost ? 1 : 0;
         }
 
         private bool CheckPartPurchased(ShipData selectedShip, string partId)

@@ -14,7 +14,7 @@ namespace UI.Markers
     /// </summary>
     private void Start()
     {
-      if (MenuManager.Instance == null)
+      if (UpgradeRailsManager.Instance == null)
       {
         Destroy(this);
       }

@@ -1,11 +1,7 @@
 using System;
 using System.Linq;
-using Definitions.Models;
-using Defs;
-using Menu.Data;
 using DraviBex.SharedLogic;
 using DraviBex.SharedLogic.Modules;
-using DraviBex.ServerShared;
 using DraviBex.SharedLogicBase;
 using UnityDI;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Menu.Config;
-using DraviBex.ServerShared;
 using DraviBex.SharedLogic.Modules;
 using UnityDI;
 using UnityEngine;

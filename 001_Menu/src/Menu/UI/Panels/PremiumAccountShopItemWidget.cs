@@ -1,9 +1,5 @@
 using System;
-using Definitions.Models;
-using Defs;
 using Menu.Config;
-using Menu.Data;
-using DraviBex.ServerShared;
 using DraviBex.SharedLogic.Modules;
 using UnityDI;
 using UnityEngine;

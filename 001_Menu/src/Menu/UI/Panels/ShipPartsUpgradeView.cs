@@ -1,16 +1,11 @@
 using System;
-using Common;
 using CommonProtocol;
 using Menu.UI.Graphs;
-using DraviBex.InternalMath;
 using DraviBex.SharedLogicClient;
 using Tools;
 using UnityEngine;
 using UnityEngine.Assertions;
 using UnityEngine.UI;
-using DraviBex.ServerShared;
-using DraviBex.ServerShared.Communications;
-using DraviBex.ServerShared.Currency;
 using DraviBex.SharedLogic;
 using DraviBex.SharedLogic.Modules;
 using DraviBex.SharedLogicBase;

@@ -1,4 +1,3 @@
-using Common;
 using CommonProtocol;
 using Menu.UI.Graphs;
 using UnityEngine;

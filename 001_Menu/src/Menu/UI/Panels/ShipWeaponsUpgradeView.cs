@@ -1,12 +1,7 @@
 using System;
-using Common;
 using CommonProtocol;
 using Menu.UI.Graphs;
 using Menu.UI.Panels;
-using DraviBex.InternalMath;
-using DraviBex.ServerShared;
-using DraviBex.ServerShared.Communications;
-using DraviBex.ServerShared.Currency;
 using DraviBex.SharedLogic;
 using DraviBex.SharedLogic.Modules;
 using DraviBex.SharedLogicBase;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Menu.Config;
-using Menu.Data;
 using UnityDI;
 using UnityEngine;
 using UnityEngine.UI;

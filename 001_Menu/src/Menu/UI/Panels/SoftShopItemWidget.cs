@@ -1,5 +1,4 @@
 using System;
-using DraviBex.ServerShared;
 using UnityEngine;
 using UnityEngine.UI;
 

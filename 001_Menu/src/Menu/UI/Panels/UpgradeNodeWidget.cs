@@ -1,5 +1,4 @@
 using Menu.UI.Graphs;
-using CodeStage.AntiCheat.ObscuredTypes;
 using System;
 using System.Linq;
 using UnityDI;

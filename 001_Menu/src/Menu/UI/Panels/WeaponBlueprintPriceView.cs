@@ -1,11 +1,5 @@
-using Common;
 using CommonProtocol;
-using Menu.UI.Components;
 using Menu.UI.Graphs;
-using DraviBex.InternalMath;
-using DraviBex.ServerShared;
-using DraviBex.ServerShared.Communications;
-using DraviBex.ServerShared.Currency;
 using DraviBex.SharedLogic;
 using DraviBex.SharedLogic.Modules;
 using DraviBex.SharedLogicBase;

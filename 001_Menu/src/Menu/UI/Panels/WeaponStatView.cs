@@ -1,4 +1,3 @@
-using Common;
 using DraviBex.SharedLogic.Modules;
 using Tools;
 using UnityEngine;

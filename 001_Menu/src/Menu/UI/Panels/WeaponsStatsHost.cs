@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using Common;
 using CommonProtocol;
 using Menu.UI.Graphs;
-using DraviBex.InternalMath;
 using DraviBex.SharedLogic.Modules;
 using Tools;
 using UnityEngine;
