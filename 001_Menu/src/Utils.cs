@@ -270,11 +270,12 @@ public static class Utils
     }
 
     /// <summary>
-    /// The skill buffs that act on this ship: those for its type and those for every type.
+    /// The skill buffs that act on this ship: those for its type (BuffShipType follows the order
+    /// of ShipType) and those tied to no type.
     /// </summary>
     public static ICollection<BuffDef> CreateShipBuffs(ICollection<BuffDef> buffs, ShipData shipData, int shipTypeIndex)
     {
-        return buffs.Where(a => a.ShipType == BuffShipType.All || (int) a.ShipType == shipTypeIndex).ToList();
+        return buffs.Where(a => a.ShipType == BuffShipType.None || (int) a.ShipType == shipTypeIndex).ToList();
     }
 
     /// <summary>
