@@ -1,4 +1,3 @@
-using UI.Widgets;
 using UnityEngine;
 
 // ReSharper disable once CheckNamespace
