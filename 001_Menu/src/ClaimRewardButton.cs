@@ -5,7 +5,6 @@ using DraviBex.SharedLogicBase;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityDI;
-using DraviBex.SharedLogicUtils;
 using Menu.UI.Panels;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Lordara.Unity.Core.BackendService;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -13,7 +13,7 @@ public class UIManager : UIManagerBase<UIManager>
     /// <summary>
     /// Shown at start, and the panel to return to when none is current.
     /// </summary>
-    public string DefaultPanel = Panels.PortPanel;
+    public string DefaultPanel = "PortPanel";
 
     #endregion
 

@@ -197,6 +197,22 @@ public static class Utils
     }
 
     /// <summary>
+    /// The first descendant with this name, searched depth first, or null.
+    /// </summary>
+    public static GameObject FindInChildren(this GameObject gameObject, string name)
+    {
+        foreach (Transform child in gameObject.transform)
+        {
+            GameObject found = child.name == name ? child.gameObject : child.gameObject.FindInChildren(name);
+
+            if (found != null)
+                return found;
+        }
+
+        return null;
+    }
+
+    /// <summary>
     /// Maps a 0..1 value into the range: 0.5 in (0.2, 0.6) gives 0.4.
     /// </summary>
     public static float GetMapValue(Vector2 range, float value)

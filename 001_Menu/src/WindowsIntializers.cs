@@ -876,7 +876,7 @@ public class WindowsIntializers : MonoBehaviour
         return x.ProductContent[0].Count.CompareTo(y.ProductContent[0].Count);
     }
 
-    public static void ShowPremiumAccountShopWindow(Action actionPurchaseComplete, Action actionAfterCancel)
+    public static void ShowPremiumAccountShopWindow(Action actionPurchaseComplete, Action actionAfterCancel = null)
     {
         var window = SingletonBehaviour<WindowsManager>.Instance.GetWindow<PremiumAccountShopWindow>();
         var ordersPack = CreatePremiumAccountOrdersPack();
