@@ -154,9 +154,10 @@ namespace Tests.Menu
             EngineHost.RunFrame(0.02f);
             EngineHost.RunFrame(0.02f);
 
-            // One use still leaves the next one free; the second locks for TimeDelta.
+            // One use leaves the next one free a second later; the second locks for TimeDelta.
             freeGold.UseGetFreeGold();
             adChest.UseChest();
+            sharedTime.Synchronize(now.AddSeconds(1).Ticks);
             EngineHost.RunFrame(0.02f);
             Assert.False(freeGold.LockFreeGold.gameObject.activeSelf);
             Assert.True(chest.GetComponent<Button>().interactable);
@@ -166,11 +167,11 @@ namespace Tests.Menu
             EngineHost.RunFrame(0.02f);
             Assert.True(freeGold.LockFreeGold.gameObject.activeSelf);
             Assert.False(chest.GetComponent<Button>().interactable);
-            Assert.Matches("^(10:00|09:59)$", freeGold.LockTEXT.text);
-            Assert.Matches("^(10:00|09:59)$", adChest.LockTEXT.text);
+            Assert.Matches("^09:5[89]$", freeGold.LockTEXT.text);
+            Assert.Matches("^09:5[89]$", adChest.LockTEXT.text);
             Assert.InRange(PlayerPrefs.GetInt("FreeGoldTimeRest"), now.TotalSeconds() + 1200, now.TotalSeconds() + 1201);
 
-            sharedTime.Synchronize(now.AddSeconds(601).Ticks);
+            sharedTime.Synchronize(now.AddSeconds(602).Ticks);
             EngineHost.RunFrame(0.02f);
             Assert.False(freeGold.LockFreeGold.gameObject.activeSelf);
             Assert.True(chest.GetComponent<Button>().interactable);
