@@ -9,8 +9,10 @@ using Menu.Config;
 using Tools;
 using Tools.GameSettings;
 using Tools.Localization;
+using Tests.SharedLogic;
 using UnityDI;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
@@ -181,17 +183,7 @@ namespace Tests.Menu
         public void RealMoneyPurchaseEndsUnpaid()
         {
             _Defs.ShipDefs.Add(new ShipDef { Id = "premium_ship", IsPremium = true });
-            var hardShop = ScriptableObject.CreateInstance<HardShopConfig>();
-            hardShop.BasicPacks = new List<HardShopItem> { new HardShopItem { PackId = "hard_pack" } };
-            hardShop.ReplacementPacks = new List<HardShopItem>();
-            var premiumShop = ScriptableObject.CreateInstance<PremiumAccountShopConfig>();
-            premiumShop.BasicPacks = new List<PremiumAccountShopItem>();
-            premiumShop.ReplacementPacks = new List<PremiumAccountShopItem>();
-            var offerShop = ScriptableObject.CreateInstance<OfferShopConfig>();
-            offerShop.BasicPacks = new List<OfferShopItem>();
-            SetConfig(hardShop);
-            SetConfig(premiumShop);
-            SetConfig(offerShop);
+            SetShopConfigs();
             var iap = new IAPManager();
             var results = new List<bool>();
             iap.OnPurchaseComplete += results.Add;
@@ -205,6 +197,30 @@ namespace Tests.Menu
             iap.InitiatePurchase("premium_ship", PurchaseType.Ship, "ShipShop");
 
             Assert.Equal(new[] { false, false }, results);
+        }
+
+        [Fact]
+        public void PaidShipPurchaseDeliversTheShip()
+        {
+            var sharedLogic = SharedLogicFixture.Register(SharedLogicFixture.NewProfile());
+            _Defs.ShipDefs.Add(new ShipDef { Id = "ship_b", IsPremium = true });
+            SetShopConfigs();
+            var iap = new IAPManager();
+            var results = new List<bool>();
+            iap.OnPurchaseComplete += results.Add;
+            FakeStore.PurchasesPaid = true;
+
+            try
+            {
+                iap.InitiatePurchase("ship_b", PurchaseType.Ship, "ShipShop");
+            }
+            finally
+            {
+                FakeStore.PurchasesPaid = false;
+            }
+
+            Assert.Equal(new[] { true }, results);
+            Assert.Contains(sharedLogic.GetModule<ShipModule>().OwnedShips, a => a.ShipModelID == "ship_b");
         }
 
         private static LocalizationTable Table(string locale, string key, string value)
@@ -225,6 +241,24 @@ namespace Tests.Menu
         private static void ForgetSettings()
         {
             typeof(GameSettings).GetField("_Settings", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+
+        /// <summary>
+        /// The shop configs offer one hard currency pack.
+        /// </summary>
+        private static void SetShopConfigs()
+        {
+            var hardShop = ScriptableObject.CreateInstance<HardShopConfig>();
+            hardShop.BasicPacks = new List<HardShopItem> { new HardShopItem { PackId = "hard_pack" } };
+            hardShop.ReplacementPacks = new List<HardShopItem>();
+            var premiumShop = ScriptableObject.CreateInstance<PremiumAccountShopConfig>();
+            premiumShop.BasicPacks = new List<PremiumAccountShopItem>();
+            premiumShop.ReplacementPacks = new List<PremiumAccountShopItem>();
+            var offerShop = ScriptableObject.CreateInstance<OfferShopConfig>();
+            offerShop.BasicPacks = new List<OfferShopItem>();
+            SetConfig(hardShop);
+            SetConfig(premiumShop);
+            SetConfig(offerShop);
         }
 
         /// <summary>
