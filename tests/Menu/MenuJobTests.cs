@@ -47,6 +47,9 @@ namespace Tests.Menu
 
         public void Dispose()
         {
+            foreach (string key in new[] { "CurrentLocale", "GameSettings", "FreeGoldTimeRest", "AdChestTimeRest" })
+                PlayerPrefs.DeleteKey(key);
+            ForgetSettings();
             typeof(Backend).GetProperty("Initialized").SetValue(null, false);
             SetConfig<HardShopConfig>(null);
             SetConfig<PremiumAccountShopConfig>(null);
