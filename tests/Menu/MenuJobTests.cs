@@ -9,8 +9,10 @@ using Menu.Config;
 using Tools;
 using Tools.GameSettings;
 using Tools.Localization;
+using Tests.SharedLogic;
 using UnityDI;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
@@ -45,6 +47,9 @@ namespace Tests.Menu
 
         public void Dispose()
         {
+            foreach (string key in new[] { "CurrentLocale", "GameSettings", "FreeGoldTimeRest", "AdChestTimeRest" })
+                PlayerPrefs.DeleteKey(key);
+            ForgetSettings();
             typeof(Backend).GetProperty("Initialized").SetValue(null, false);
             SetConfig<HardShopConfig>(null);
             SetConfig<PremiumAccountShopConfig>(null);
@@ -154,9 +159,10 @@ namespace Tests.Menu
             EngineHost.RunFrame(0.02f);
             EngineHost.RunFrame(0.02f);
 
-            // One use still leaves the next one free; the second locks for TimeDelta.
+            // One use leaves the next one free a second later; the second locks for TimeDelta.
             freeGold.UseGetFreeGold();
             adChest.UseChest();
+            sharedTime.Synchronize(now.AddSeconds(1).Ticks);
             EngineHost.RunFrame(0.02f);
             Assert.False(freeGold.LockFreeGold.gameObject.activeSelf);
             Assert.True(chest.GetComponent<Button>().interactable);
@@ -166,11 +172,11 @@ namespace Tests.Menu
             EngineHost.RunFrame(0.02f);
             Assert.True(freeGold.LockFreeGold.gameObject.activeSelf);
             Assert.False(chest.GetComponent<Button>().interactable);
-            Assert.Matches("^(10:00|09:59)$", freeGold.LockTEXT.text);
-            Assert.Matches("^(10:00|09:59)$", adChest.LockTEXT.text);
+            Assert.Matches("^09:5[89]$", freeGold.LockTEXT.text);
+            Assert.Matches("^09:5[89]$", adChest.LockTEXT.text);
             Assert.InRange(PlayerPrefs.GetInt("FreeGoldTimeRest"), now.TotalSeconds() + 1200, now.TotalSeconds() + 1201);
 
-            sharedTime.Synchronize(now.AddSeconds(601).Ticks);
+            sharedTime.Synchronize(now.AddSeconds(602).Ticks);
             EngineHost.RunFrame(0.02f);
             Assert.False(freeGold.LockFreeGold.gameObject.activeSelf);
             Assert.True(chest.GetComponent<Button>().interactable);
@@ -180,17 +186,7 @@ namespace Tests.Menu
         public void RealMoneyPurchaseEndsUnpaid()
         {
             _Defs.ShipDefs.Add(new ShipDef { Id = "premium_ship", IsPremium = true });
-            var hardShop = ScriptableObject.CreateInstance<HardShopConfig>();
-            hardShop.BasicPacks = new List<HardShopItem> { new HardShopItem { PackId = "hard_pack" } };
-            hardShop.ReplacementPacks = new List<HardShopItem>();
-            var premiumShop = ScriptableObject.CreateInstance<PremiumAccountShopConfig>();
-            premiumShop.BasicPacks = new List<PremiumAccountShopItem>();
-            premiumShop.ReplacementPacks = new List<PremiumAccountShopItem>();
-            var offerShop = ScriptableObject.CreateInstance<OfferShopConfig>();
-            offerShop.BasicPacks = new List<OfferShopItem>();
-            SetConfig(hardShop);
-            SetConfig(premiumShop);
-            SetConfig(offerShop);
+            SetShopConfigs();
             var iap = new IAPManager();
             var results = new List<bool>();
             iap.OnPurchaseComplete += results.Add;
@@ -204,6 +200,30 @@ namespace Tests.Menu
             iap.InitiatePurchase("premium_ship", PurchaseType.Ship, "ShipShop");
 
             Assert.Equal(new[] { false, false }, results);
+        }
+
+        [Fact]
+        public void PaidShipPurchaseDeliversTheShip()
+        {
+            var sharedLogic = SharedLogicFixture.Register(SharedLogicFixture.NewProfile());
+            _Defs.ShipDefs.Add(new ShipDef { Id = "ship_b", IsPremium = true });
+            SetShopConfigs();
+            var iap = new IAPManager();
+            var results = new List<bool>();
+            iap.OnPurchaseComplete += results.Add;
+            FakeStore.PurchasesPaid = true;
+
+            try
+            {
+                iap.InitiatePurchase("ship_b", PurchaseType.Ship, "ShipShop");
+            }
+            finally
+            {
+                FakeStore.PurchasesPaid = false;
+            }
+
+            Assert.Equal(new[] { true }, results);
+            Assert.Contains(sharedLogic.GetModule<ShipModule>().OwnedShips, a => a.ShipModelID == "ship_b");
         }
 
         private static LocalizationTable Table(string locale, string key, string value)
@@ -224,6 +244,24 @@ namespace Tests.Menu
         private static void ForgetSettings()
         {
             typeof(GameSettings).GetField("_Settings", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+
+        /// <summary>
+        /// The shop configs offer one hard currency pack.
+        /// </summary>
+        private static void SetShopConfigs()
+        {
+            var hardShop = ScriptableObject.CreateInstance<HardShopConfig>();
+            hardShop.BasicPacks = new List<HardShopItem> { new HardShopItem { PackId = "hard_pack" } };
+            hardShop.ReplacementPacks = new List<HardShopItem>();
+            var premiumShop = ScriptableObject.CreateInstance<PremiumAccountShopConfig>();
+            premiumShop.BasicPacks = new List<PremiumAccountShopItem>();
+            premiumShop.ReplacementPacks = new List<PremiumAccountShopItem>();
+            var offerShop = ScriptableObject.CreateInstance<OfferShopConfig>();
+            offerShop.BasicPacks = new List<OfferShopItem>();
+            SetConfig(hardShop);
+            SetConfig(premiumShop);
+            SetConfig(offerShop);
         }
 
         /// <summary>
