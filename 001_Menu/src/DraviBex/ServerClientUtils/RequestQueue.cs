@@ -126,12 +126,13 @@ namespace DraviBex.ServerClientUtils
 
             if (_Requests.Count > 0 && Time.unscaledTime >= _NextTryTime)
             {
-                Send(_Requests.Peek().Name, _Requests.Peek().Request);
+                Send(_Requests.Peek());
             }
         }
 
-        private void Send(string name, S.Request request)
+        private void Send(QueuedRequest queued)
         {
+            var request = queued.Request;
             // The commands join a request on its first try and stay with it through the retries.
             if (request.Commands == null)
             {
@@ -141,7 +142,7 @@ namespace DraviBex.ServerClientUtils
 
             request.PlayerId = PlayerId.ToByteArray();
             var content = new ByteArrayContent(MessagePackSerializer.Serialize(request));
-            _Sending = _HttpClient.PostAsync(_Config.ServerUrl + name, content);
+            _Sending = _HttpClient.PostAsync(_Config.ServerUrl + queued.Name, content);
         }
 
         private void Receive()
