@@ -68,7 +68,8 @@ namespace UnityDI
             _Registrations[typeof(T)] = new Registration { Instance = instance };
         }
 
-        public T Resolve<T>() => (T)Resolve(typeof(T));
+        /// <summary>The game asks only for unnamed registrations; a null name is that one.</summary>
+        public T Resolve<T>(string name = null) => (T)Resolve(typeof(T));
 
         public object Resolve(Type type)
         {

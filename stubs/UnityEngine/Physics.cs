@@ -80,6 +80,8 @@ namespace UnityEngine
 
         public void AddRelativeTorque(Vector3 torque, ForceMode mode) => AddTorque((transform.rotation * torque), mode);
 
+        public void AddRelativeTorque(float x, float y, float z, ForceMode mode) => AddRelativeTorque(new Vector3(x, y, z), mode);
+
         public void AddForceAtPosition(Vector3 force, Vector3 position) => AddForceAtPosition(force, position, ForceMode.Force);
 
         public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode)

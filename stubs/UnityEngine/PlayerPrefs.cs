@@ -54,6 +54,15 @@ namespace UnityEngine
             Save();
         }
 
+        public static void SetString(string key, string value)
+        {
+            Remove(key);
+            Data.Strings[key] = value;
+            Save();
+        }
+
+        public static bool HasKey(string key) => Data.Ints.ContainsKey(key) || Data.Floats.ContainsKey(key) || Data.Strings.ContainsKey(key);
+
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => Data.Ints.TryGetValue(key, out int v) ? v : defaultValue;
         public static float GetFloat(string key) => GetFloat(key, 0f);

@@ -74,6 +74,9 @@ namespace UnityEngine
         public void SetVectorArray(string name, Vector4[] values) => _Properties[Shader.PropertyToID(name)] = (Vector4[])values.Clone();
         public void SetTexture(string name, Texture value) => _Properties[Shader.PropertyToID(name)] = value;
         public Texture GetTexture(string name) => Get<Texture>(Shader.PropertyToID(name), null);
+
+        public Vector2 mainTextureScale { get; set; } = Vector2.one;
+        public Vector2 mainTextureOffset { get; set; }
     }
 
     public enum FilterMode
@@ -143,6 +146,18 @@ namespace UnityEngine
         }
 
         public void Apply()
+        {
+        }
+    }
+
+    /// <summary>Nothing is drawn here, so a blit leaves the destination as it is.</summary>
+    public static class Graphics
+    {
+        public static void Blit(Texture source, RenderTexture dest, Material mat)
+        {
+        }
+
+        public static void Blit(Texture source, RenderTexture dest, Material mat, int pass)
         {
         }
     }
@@ -350,6 +365,8 @@ namespace UnityEngine
 
     public sealed class TrailRenderer : Renderer
     {
+        public float time { get; set; } = 5f;
+
         public void Clear()
         {
         }
@@ -386,7 +403,14 @@ namespace UnityEngine
         int PixelWidth => m_TargetTexture != null ? m_TargetTexture.width : Screen.width;
         int PixelHeight => m_TargetTexture != null ? m_TargetTexture.height : Screen.height;
 
-        public Matrix4x4 worldToCameraMatrix => Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * transform.worldToLocalMatrix;
+        private Matrix4x4? _WorldToCameraMatrix;
+
+        /// <summary>Follows the transform until a matrix is set.</summary>
+        public Matrix4x4 worldToCameraMatrix
+        {
+            get => _WorldToCameraMatrix ?? Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * transform.worldToLocalMatrix;
+            set => _WorldToCameraMatrix = value;
+        }
 
         Matrix4x4 ProjectionMatrix => Matrix4x4.Perspective(m_FieldOfView, Aspect, m_NearClipPlane, m_FarClipPlane);
 

@@ -129,6 +129,12 @@ namespace UnityEngine
             localRotation = _LocalRotation * Quaternion.AngleAxis(angle, axis);
         }
 
+        /// <summary>Euler angles in degrees, about the local axes.</summary>
+        public void Rotate(Vector3 eulers)
+        {
+            localRotation = _LocalRotation * Quaternion.Euler(eulers);
+        }
+
         #endregion
 
         #region Hierarchy

@@ -82,6 +82,14 @@ namespace UnityEngine.UI
     }
 }
 
+namespace UnityEngine.UI
+{
+    /// <summary>Nothing is clicked here, so it finds no graphic.</summary>
+    public sealed class GraphicRaycaster : Behaviour
+    {
+    }
+}
+
 namespace UnityEngine
 {
     public sealed class Canvas : Behaviour
