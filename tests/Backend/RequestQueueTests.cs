@@ -17,7 +17,7 @@ using UnityDI;
 using UnityEngine;
 using Xunit;
 
-namespace Tests.Backend
+namespace Tests.BackendClient
 {
     /// <summary>
     /// The tests share the engine and the static ContainerHolder, so they run alone.
