@@ -7,6 +7,11 @@ using UnityEngine;
 /// </summary>
 public class TrailEffect : VisualEffect
 {
+    /// <summary>
+    /// Seconds the trail takes to fade, as long as its TrailRenderer's time.
+    /// </summary>
+    public float FadeTime = 1f;
+
     private Transform _Target;
 
     public void Attach(Transform target)
@@ -22,9 +27,8 @@ public class TrailEffect : VisualEffect
 
     protected override IEnumerator PlayTask()
     {
-        TrailRenderer trail = GetComponent<TrailRenderer>();
         // A reused trail would otherwise draw a streak from where it was last freed.
-        trail.Clear();
+        GetComponent<TrailRenderer>().Clear();
 
         while (_Target != null)
         {
@@ -32,7 +36,7 @@ public class TrailEffect : VisualEffect
             yield return null;
         }
 
-        yield return new WaitForSeconds(trail.time);
+        yield return new WaitForSeconds(FadeTime);
 
         gameObject.SetActive(false);
     }
