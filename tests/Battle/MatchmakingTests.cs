@@ -51,7 +51,7 @@ namespace Tests.Battle
 
         private static void SetBackendField(string name, object value)
         {
-            typeof(Backend).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, value);
+            typeof(global::Backend).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, value);
         }
 
         private static void RunFramesUntil(Func<bool> done, float seconds = 20f)
@@ -90,11 +90,11 @@ namespace Tests.Battle
             SetBackendField("_ShipModule", core.GetModule<ShipModule>());
             SetBackendField("_AccountInfoModule", core.GetModule<AccountInfoModule>());
             typeof(NetworkManager).GetMethod("Initialize", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-            PhotonNetwork.AuthValues = new AuthenticationValues(Backend.PlayerID.ToString());
+            PhotonNetwork.AuthValues = new AuthenticationValues(global::Backend.PlayerID.ToString());
             PhotonNetwork.ConnectUsingSettings("0.0.1");
             RunFramesUntil(() => PhotonNetwork.connectedAndReady);
 
-            Backend.FindMatch();
+            global::Backend.FindMatch();
             // The clients' ship view ids come back in the match data the room's server republishes.
             RunFramesUntil(() => PhotonNetwork.inRoom && NetworkManager.Instance.MatchData.TeamData.All(a => a.ShipViewId > 0));
 
@@ -103,7 +103,7 @@ namespace Tests.Battle
             Assert.Equal(ApplicationManager.SceneIndexes.Level + match.MapIndex, ApplicationManager.TargetLevelIndex);
             PlayerData player = match.TeamData.Single(a => !a.IsBot);
             Assert.Equal(PhotonNetwork.player.UserId, player.UserId);
-            Assert.Equal(Backend.Nickname, player.Nickname);
+            Assert.Equal(global::Backend.Nickname, player.Nickname);
             Assert.Equal("ship_a", player.ShipData.ShipModelID);
             Assert.Equal(1, player.TeamIndex);
             // Six ships a team, one per spawn point, each with its own user id.
