@@ -20,20 +20,10 @@ using Xunit;
 namespace Tests.BackendClient
 {
     /// <summary>
-    /// The tests share the engine and the static ContainerHolder, so they run alone.
-    /// </summary>
-    [CollectionDefinition(Name, DisableParallelization = true)]
-    public class BackendCollection
-    {
-        public const string Name = "Backend";
-    }
-
-    /// <summary>
     /// The real RequestQueue, registered as Backend registers it, against the stand-in backend server
     /// on a free port; what the queue reports is recorded in place of BackendEventProcessor's windows.
     /// </summary>
-    [Collection(BackendCollection.Name)]
-    public class RequestQueueTests : IDisposable
+    public class RequestQueueTests : GameTest
     {
         private class RecordingEventProcessor : RequestQueueEventProcessor
         {
@@ -67,8 +57,6 @@ namespace Tests.BackendClient
             _Port = ((IPEndPoint)portFinder.LocalEndpoint).Port;
             portFinder.Stop();
 
-            EngineHost.Reset();
-            PlayerPrefs.DeleteAll();
             var container = ContainerHolder.Container;
             container.RegisterSingleton<RequestQueue>();
             container.RegisterUnityScriptableObject<Config>();
@@ -79,13 +67,14 @@ namespace Tests.BackendClient
             _Events = new GameObject("BackendEventProcessor").AddComponent<RecordingEventProcessor>();
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             if (_Server != null)
             {
                 _Server.Kill();
                 _Server.WaitForExit();
             }
+            base.Dispose();
         }
 
         private void StartServer(params string[] options)

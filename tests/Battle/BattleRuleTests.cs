@@ -21,8 +21,7 @@ namespace Tests.Battle
     /// The battle rules that run without a level scene: the bots' tree, a shot's flight, ship stats,
     /// the battle reward and control-point capture. They share the engine, so they run one at a time.
     /// </summary>
-    [Collection("Engine")]
-    public class BattleRuleTests : IDisposable
+    public class BattleRuleTests : GameTest
     {
         /// <summary>
         /// Fails or succeeds as told, and records what the tree hands it in Init.
@@ -39,17 +38,11 @@ namespace Tests.Battle
 
         private readonly List<GameObject> _Objects = new List<GameObject>();
 
-        public BattleRuleTests()
-        {
-            EngineHost.Reset();
-            ContainerHolder.Container = new Container();
-        }
-
-        public void Dispose()
+        public override void Dispose()
         {
             // Ships and control points keep static registries that only their OnDestroy clears.
             _Objects.ForEach(Object.DestroyImmediate);
-            EngineHost.Reset();
+            base.Dispose();
         }
 
         private static void RunFor(float seconds, float step = 0.1f)

@@ -22,36 +22,19 @@ namespace Tests.Battle
     /// A match found through MatchmakingClient against the stand-in matchmaking server, with the
     /// Photon stand-in playing the room and its server plugin.
     /// </summary>
-    [Collection("Engine")]
-    public class MatchmakingTests : IDisposable
+    public class MatchmakingTests : GameTest
     {
-        private static readonly string[] BackendFields = { "_RequestQueue", "_ShipModule", "_AccountInfoModule" };
-
         private readonly List<string> _ServerLog = new List<string>();
         private Process _Server;
 
-        public MatchmakingTests()
-        {
-            EngineHost.Reset();
-            ContainerHolder.Container = new Container();
-        }
-
-        public void Dispose()
+        public override void Dispose()
         {
             _Server.Kill();
             _Server.WaitForExit();
             UnityEngine.Object.DestroyImmediate(NetworkManager.Instance.gameObject);
             PhotonNetwork.Disconnect();
             RunFramesUntil(() => PhotonNetwork.connectionStateDetailed == ClientState.PeerCreated, 2f);
-            foreach (string field in BackendFields)
-                SetBackendField(field, null);
-            PlayerPrefs.DeleteKey("PlayerId");
-            EngineHost.Reset();
-        }
-
-        private static void SetBackendField(string name, object value)
-        {
-            typeof(global::Backend).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, value);
+            base.Dispose();
         }
 
         private static void RunFramesUntil(Func<bool> done, float seconds = 20f)
@@ -86,9 +69,9 @@ namespace Tests.Battle
             MMServerConfig.Instance.Port = StartServer();
             // The player the backend has loaded: id, nickname and selected ship.
             var core = new SharedLogicCore(SharedLogicFixture.NewProfile(), SharedLogicFixture.Defs());
-            SetBackendField("_RequestQueue", Activator.CreateInstance(typeof(RequestQueue), true));
-            SetBackendField("_ShipModule", core.GetModule<ShipModule>());
-            SetBackendField("_AccountInfoModule", core.GetModule<AccountInfoModule>());
+            SetBackend("_RequestQueue", Activator.CreateInstance(typeof(RequestQueue), true));
+            SetBackend("_ShipModule", core.GetModule<ShipModule>());
+            SetBackend("_AccountInfoModule", core.GetModule<AccountInfoModule>());
             typeof(NetworkManager).GetMethod("Initialize", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
             PhotonNetwork.AuthValues = new AuthenticationValues(global::Backend.PlayerID.ToString());
             PhotonNetwork.ConnectUsingSettings("0.0.1");

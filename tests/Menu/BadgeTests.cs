@@ -18,15 +18,12 @@ namespace Tests.Menu
     /// The badges MainBadgeController's controllers build: ships to buy, parts and weapons to buy or
     /// upgrade on the selected ship, and captain skill points to spend.
     /// </summary>
-    [Collection("Engine")]
-    public class BadgeTests : IDisposable
+    public class BadgeTests : GameTest
     {
         private readonly Definitions _Defs = Defs();
 
         public BadgeTests()
         {
-            EngineHost.Reset();
-            ContainerHolder.Container = new Container();
             var definitions = new GameObject("Definitions").AddComponent<DefinitionsContainer>();
             typeof(DefinitionsContainer).GetField("_Definitions", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(definitions, _Defs);
             ContainerHolder.Container.RegisterInstance(definitions);
@@ -40,19 +37,16 @@ namespace Tests.Menu
             });
             var core = new SharedLogicCore(profile, _Defs);
             ContainerHolder.Container.RegisterInstance<ISharedLogic>(core);
-            typeof(Backend).GetProperty("SharedLogic").SetValue(null, core);
+            SetBackend("SharedLogic", core);
 
             new GameObject("Badges", typeof(MainBadgeController), typeof(ShipBadgeController),
                 typeof(UpgradeBadgeController), typeof(CaptainSkillsBadgeController));
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
-            typeof(Backend).GetProperty("Initialized").SetValue(null, false);
-            typeof(Backend).GetProperty("SharedLogic").SetValue(null, null);
-            typeof(Backend).GetField("OnInitialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             typeof(BadgeNotifications).GetProperty("BadgeNotificationProviders", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            EngineHost.Reset();
+            base.Dispose();
         }
 
         [Fact]
@@ -61,7 +55,7 @@ namespace Tests.Menu
             EngineHost.RunFrame(0.02f);
             Assert.Equal(0, BadgeNotifications.GetBadgeCount(""));
 
-            typeof(Backend).GetProperty("Initialized").SetValue(null, true);
+            SetBackend("Initialized", true);
             ((Action)typeof(Backend).GetField("OnInitialized", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))();
 
             // Only ship_b: ship_a is owned, and the others are premium, too dear or above the
@@ -80,7 +74,7 @@ namespace Tests.Menu
         [Fact]
         public void BadgesFollowTheCommands()
         {
-            typeof(Backend).GetProperty("Initialized").SetValue(null, true);
+            SetBackend("Initialized", true);
             EngineHost.RunFrame(0.02f);
 
             Command.CaptainModule.TakeSkill("gunnery");

@@ -13,22 +13,15 @@ namespace Tests.Menu
     /// <summary>
     /// The captain skill graph as GraphLinkConstructor builds it from the definitions' links.
     /// </summary>
-    [Collection("Engine")]
-    public class GraphTests : IDisposable
+    public class GraphTests : GameTest
     {
         private readonly Definitions _Defs = new Definitions();
 
         public GraphTests()
         {
-            EngineHost.Reset();
             var definitions = new GameObject("Definitions").AddComponent<DefinitionsContainer>();
             typeof(DefinitionsContainer).GetField("_Definitions", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(definitions, _Defs);
             ContainerHolder.Container.RegisterInstance(definitions);
-        }
-
-        public void Dispose()
-        {
-            EngineHost.Reset();
         }
 
         [Fact]

@@ -23,14 +23,12 @@ namespace Tests.Menu
     /// cool-downs and a real-money purchase. They share the engine's state, so they run one at a
     /// time.
     /// </summary>
-    [Collection("Engine")]
-    public class MenuJobTests : IDisposable
+    public class MenuJobTests : GameTest
     {
         private readonly Definitions _Defs = new Definitions();
 
         public MenuJobTests()
         {
-            EngineHost.Reset();
             var definitionsContainer = new GameObject("Definitions").AddComponent<DefinitionsContainer>();
             SetField(definitionsContainer, "_Definitions", _Defs);
             SetField(definitionsContainer, "_localizationDefContainer", new LocalizationDefContainer
@@ -45,16 +43,13 @@ namespace Tests.Menu
             ContainerHolder.Container.RegisterInstance(new LocalizationData());
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
-            foreach (string key in new[] { "CurrentLocale", "GameSettings", "FreeGoldTimeRest", "AdChestTimeRest" })
-                PlayerPrefs.DeleteKey(key);
             ForgetSettings();
-            typeof(Backend).GetProperty("Initialized").SetValue(null, false);
             SetConfig<HardShopConfig>(null);
             SetConfig<PremiumAccountShopConfig>(null);
             SetConfig<OfferShopConfig>(null);
-            EngineHost.Reset();
+            base.Dispose();
         }
 
         [Fact]
@@ -88,7 +83,6 @@ namespace Tests.Menu
         [Fact]
         public void LanguageSwitchRetranslatesAndIsKept()
         {
-            PlayerPrefs.DeleteKey("CurrentLocale");
             var localization = ContainerHolder.Container.Resolve<LocalizationData>();
             var nickname = new LocalizedString("MainMenu/Port/SetNickName");
             int changes = 0;
@@ -111,8 +105,6 @@ namespace Tests.Menu
         [Fact]
         public void SettingsAreSavedAndReadBack()
         {
-            PlayerPrefs.DeleteKey("GameSettings");
-            ForgetSettings();
             Assert.True(GameSettings.Settings.MusicEnabled.AppliedValue);
             Assert.Equal(2, GameSettings.Settings.GraphicsLevel.AppliedValue);
 
@@ -129,9 +121,7 @@ namespace Tests.Menu
         [Fact]
         public void FreeGoldAndAdChestLockAfterTwoUsesForTenMinutes()
         {
-            PlayerPrefs.DeleteKey("FreeGoldTimeRest");
-            PlayerPrefs.DeleteKey("AdChestTimeRest");
-            typeof(Backend).GetProperty("Initialized").SetValue(null, true);
+            SetBackend("Initialized", true);
             _Defs.ChestDefDict["ad_chest"] = new ChestDef { Id = "ad_chest" };
             var sharedTime = new GameObject("SharedTime").AddComponent<SharedTime>();
             DateTime now = DateTime.UtcNow;

@@ -14,8 +14,7 @@ namespace Tests.SharedLogic
     /// Each menu job that ends in a shared-logic command, sent through SharedLogicCommand and the
     /// CommandProcessor as the client sends it, over a new player's profile.
     /// </summary>
-    [Collection(SharedLogicCollection.Name)]
-    public class SharedLogicCommandTests
+    public class SharedLogicCommandTests : GameTest
     {
         private readonly S.UserProfile _Profile = SharedLogicFixture.NewProfile();
         private readonly SharedLogicCore _Core;

@@ -10,17 +10,8 @@ using Xunit;
 namespace Tests.SharedLogic
 {
     /// <summary>
-    /// The tests share the static ContainerHolder, so they run alone, after the parallel tests.
-    /// </summary>
-    [CollectionDefinition(Name, DisableParallelization = true)]
-    public class SharedLogicCollection
-    {
-        public const string Name = "Shared logic";
-    }
-
-    /// <summary>
     /// Builds a SharedLogicCore over a profile and small definitions, registered as the client's
-    /// ISharedLogic in a new container, beside the CommandProcessor registered as Backend does.
+    /// ISharedLogic in the container, beside the CommandProcessor registered as Backend does.
     /// </summary>
     public static class SharedLogicFixture
     {
@@ -32,7 +23,6 @@ namespace Tests.SharedLogic
         public static SharedLogicCore Register(S.UserProfile profile)
         {
             var core = new SharedLogicCore(profile, Defs());
-            ContainerHolder.Container = new Container();
             ContainerHolder.Container.RegisterUnitySingleton<CommandProcessor>();
             ContainerHolder.Container.RegisterInstance<ISharedLogic>(core);
             return core;
