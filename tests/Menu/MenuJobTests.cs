@@ -6,6 +6,7 @@ using DraviBex.SharedLogic;
 using DraviBex.SharedLogic.Modules;
 using IAP;
 using Menu.Config;
+using Menu.UI.Settings;
 using Tools;
 using Tools.GameSettings;
 using Tools.Localization;
@@ -19,28 +20,19 @@ using Xunit;
 namespace Tests.Menu
 {
     /// <summary>
-    /// The menu jobs that end in no shared-logic command: panels, language, settings, the ad
-    /// cool-downs and a real-money purchase. They share the engine's state, so they run one at a
-    /// time.
+    /// The menu jobs that end in no shared-logic command of their own, or reach it only through the
+    /// ads or the store: panels, language, settings, rewarded ads with their cool-downs, real-money
+    /// purchases and the quit dialogs.
     /// </summary>
     public class MenuJobTests : GameTest
     {
-        private readonly Definitions _Defs = new Definitions();
+        private readonly Definitions _Defs = SharedLogicFixture.Defs();
 
         public MenuJobTests()
         {
-            var definitionsContainer = new GameObject("Definitions").AddComponent<DefinitionsContainer>();
-            SetField(definitionsContainer, "_Definitions", _Defs);
-            SetField(definitionsContainer, "_localizationDefContainer", new LocalizationDefContainer
-            {
-                Tables = new List<LocalizationTable>
-                {
-                    Table("en_US", "MainMenu/Port/SetNickName", "Set nickname"),
-                    Table("ru_RU", "MainMenu/Port/SetNickName", "Введите имя"),
-                }
-            });
-            ContainerHolder.Container.RegisterInstance(definitionsContainer);
-            ContainerHolder.Container.RegisterInstance(new LocalizationData());
+            MenuFixture.Definitions(_Defs,
+                Table("en_US", "MainMenu/Port/SetNickName", "Set nickname"),
+                Table("ru_RU", "MainMenu/Port/SetNickName", "Введите имя"));
         }
 
         public override void Dispose()
@@ -49,6 +41,9 @@ namespace Tests.Menu
             SetConfig<HardShopConfig>(null);
             SetConfig<PremiumAccountShopConfig>(null);
             SetConfig<OfferShopConfig>(null);
+            SetConfig<ColorConfig>(null);
+            // PurchaseManager keeps the store it resolved first.
+            typeof(PurchaseManager).GetField("_IAPManager", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             base.Dispose();
         }
 
@@ -81,36 +76,54 @@ namespace Tests.Menu
         }
 
         [Fact]
-        public void LanguageSwitchRetranslatesAndIsKept()
+        public void LanguageDropdownRetranslatesTheShownWindowsAndIsKept()
         {
             var localization = ContainerHolder.Container.Resolve<LocalizationData>();
-            var nickname = new LocalizedString("MainMenu/Port/SetNickName");
-            int changes = 0;
-            localization.OnChangeLocale += () => changes++;
-
             localization.CurrentLocale = "en_US";
-            Assert.Equal("Set nickname", nickname.Value);
-            localization.CurrentLocale = localization.Languages[1];
+            MenuFixture.Windows();
+            WindowsIntializers.ShowNotification("MainMenu/Port/SetNickName", "Windows/Unknown");
+            var notice = MenuFixture.Shown<NotificationWindow>();
+            Assert.Equal("Set nickname", notice.HeadText.text);
+            var dropdown = new GameObject("Language", typeof(Dropdown), typeof(TEMPLocalizationDropdown)).GetComponent<Dropdown>();
+            EngineHost.RunFrame(0.02f);
+            Assert.Equal(new[] { "en_US", "ru_RU" }, dropdown.options.ConvertAll(a => a.text));
+            Assert.Equal(0, dropdown.value);
 
-            Assert.Equal("Введите имя", nickname.Value);
-            Assert.Equal(2, changes);
+            dropdown.value = 1;
+
+            Assert.Equal("Введите имя", notice.HeadText.text);
             Assert.Equal("ru_RU", PlayerPrefs.GetString("CurrentLocale"));
             Assert.Equal("ru_RU", new LocalizationData().CurrentLocale);
             // Unknown keys, empty ones and texts already translated come back unchanged.
-            Assert.Equal("Windows/Unknown", LocalizedString.GetValue("Windows/Unknown"));
+            Assert.Equal("Windows/Unknown", notice.MainText.text);
             Assert.Equal(string.Empty, LocalizedString.GetValue(string.Empty));
-            Assert.Equal("Введите имя", LocalizedString.GetValue(nickname.Value));
+            Assert.Equal("Введите имя", LocalizedString.GetValue(notice.HeadText.text));
         }
 
         [Fact]
-        public void SettingsAreSavedAndReadBack()
+        public void SettingWidgetsChangeTheSettings_SavedOnLeaving()
         {
-            Assert.True(GameSettings.Settings.MusicEnabled.AppliedValue);
-            Assert.Equal(2, GameSettings.Settings.GraphicsLevel.AppliedValue);
+            SetConfig(ScriptableObject.CreateInstance<ColorConfig>());
+            MenuFixture.Panels("SettingsPanel", "PortPanel");
+            var music = MenuFixture.Build<AudioSettingWidget>(typeof(Button));
+            music.SettingType = AudioSettingType.Music;
+            music.gameObject.SetActive(true);
+            var graphics = MenuFixture.Build<GraphicsSettingWidget>(typeof(Button));
+            for (int i = 0; i < GraphicsSettingWidget.GraphicLevelsCount; i++)
+                new GameObject("Level", typeof(RectTransform)).transform.SetParent(graphics.GraphicLevelsHost);
+            graphics.gameObject.SetActive(true);
+            var exit = new GameObject("Exit", typeof(Button), typeof(ExitSettingsButton));
+            EngineHost.RunFrame(0.02f);
+            Assert.True(music.EnabledToggle.enabled);
+            Assert.Equal("Graphics/Ultra", graphics.GraphicLevelName.text);
 
-            GameSettings.Settings.MusicEnabled.SetValue(false);
-            GameSettings.Settings.GraphicsLevel.SetValue(0);
-            GameSettings.Save();
+            music.GetComponent<Button>().onClick.Invoke();
+            graphics.GetComponent<Button>().onClick.Invoke();
+            Assert.False(music.EnabledToggle.enabled);
+            Assert.Equal("Graphics/Low", graphics.GraphicLevelName.text);
+            Assert.False(graphics.GraphicLevelsHost.GetChild(1).gameObject.activeSelf);
+
+            exit.GetComponent<Button>().onClick.Invoke();
             ForgetSettings();
 
             Assert.False(GameSettings.Settings.MusicEnabled.AppliedValue);
@@ -119,10 +132,16 @@ namespace Tests.Menu
         }
 
         [Fact]
-        public void FreeGoldAndAdChestLockAfterTwoUsesForTenMinutes()
+        public void RewardedAdsGiveGoldAndAChest_TwiceInTenMinutes()
         {
+            _Defs.ShopProductDefs.Add(new ShopProductDef { Id = "freehard_pack" });
+            _Defs.ShopProductItemDefs.Add(new ShopProductItemDef { ProductId = "freehard_pack", ItemId = "currency_hard", Count = 5 });
+            _Defs.ChestDefs.Add(new ChestDef { Id = "ad_chest", LootPoolId = "pool_small", LootItemCount = 1 });
+            var core = SharedLogicFixture.Register(SharedLogicFixture.NewProfile(), _Defs);
+            SetBackend("SharedLogic", core);
             SetBackend("Initialized", true);
-            _Defs.ChestDefDict["ad_chest"] = new ChestDef { Id = "ad_chest" };
+            MenuFixture.Windows();
+            var opening = MenuFixture.ChestOpening();
             var sharedTime = new GameObject("SharedTime").AddComponent<SharedTime>();
             DateTime now = DateTime.UtcNow;
             sharedTime.Synchronize(now.Ticks);
@@ -130,41 +149,39 @@ namespace Tests.Menu
             var root = new GameObject("Shop");
             root.SetActive(false);
             var freeGold = root.AddComponent<FreeGoldTimeManager>();
-            freeGold.LockFreeGold = new GameObject("Lock").transform;
-            freeGold.LockTEXT = new GameObject("LockText").AddComponent<Text>();
-            var freeGoldButton = new GameObject("GetFreeGold", typeof(Button), typeof(GetFreeGold));
+            MenuFixture.Fill(freeGold);
+            var freeGoldButton = MenuFixture.Build<GetFreeGold>(typeof(Button));
             freeGoldButton.transform.SetParent(root.transform);
-            var chest = new GameObject("AdChest", typeof(Button));
+            freeGoldButton.gameObject.SetActive(true);
+            var chest = MenuFixture.ChestTile("ad_chest", ChestPreview.ChestPurchaseType.Ad);
             chest.transform.SetParent(root.transform);
-            var preview = chest.AddComponent<ChestPreview>();
-            preview.ChestId = "ad_chest";
-            preview.PurchaseType = ChestPreview.ChestPurchaseType.Ad;
-            preview.ChestName = new GameObject("Name").AddComponent<Text>();
-            preview.ChestViewsHost = new GameObject("Views").AddComponent<RectTransform>();
-            preview.PurchaseViewsHost = new GameObject("Buttons").AddComponent<RectTransform>();
-            var adChest = chest.AddComponent<AdChestTimeLimiter>();
-            adChest.LockFrame = new GameObject("ChestLock").transform;
-            adChest.LockTEXT = new GameObject("ChestLockText").AddComponent<Text>();
+            var adChest = chest.GetComponent<AdChestTimeLimiter>();
             root.SetActive(true);
-            EngineHost.RunFrame(0.02f);
-            EngineHost.RunFrame(0.02f);
+            for (int i = 0; i < 3; i++)
+                EngineHost.RunFrame(0.02f);
+            Assert.Equal("+5", freeGoldButton.Gold_TEXT.text);
 
             // One use leaves the next one free a second later; the second locks for TimeDelta.
-            freeGold.UseGetFreeGold();
-            adChest.UseChest();
+            freeGoldButton.GetComponent<Button>().onClick.Invoke();
+            chest.GetComponent<Button>().onClick.Invoke();
+            Assert.Equal(155, core.GetModule<CurrencyModule>().Hard);
+            Assert.Equal("Windows/RewardNotificationWindow/AdRewardHeader", MenuFixture.Shown<RewardNotificationWindow>().HeadText.text);
+            Assert.Equal("bp_gun", Assert.Single(opening.RewardsPanel.Rewards).ItemId);
             sharedTime.Synchronize(now.AddSeconds(1).Ticks);
             EngineHost.RunFrame(0.02f);
             Assert.False(freeGold.LockFreeGold.gameObject.activeSelf);
             Assert.True(chest.GetComponent<Button>().interactable);
 
-            freeGold.UseGetFreeGold();
-            adChest.UseChest();
+            freeGoldButton.GetComponent<Button>().onClick.Invoke();
+            chest.GetComponent<Button>().onClick.Invoke();
             EngineHost.RunFrame(0.02f);
             Assert.True(freeGold.LockFreeGold.gameObject.activeSelf);
             Assert.False(chest.GetComponent<Button>().interactable);
             Assert.Matches("^09:5[89]$", freeGold.LockTEXT.text);
             Assert.Matches("^09:5[89]$", adChest.LockTEXT.text);
             Assert.InRange(PlayerPrefs.GetInt("FreeGoldTimeRest"), now.TotalSeconds() + 1200, now.TotalSeconds() + 1201);
+            Assert.Equal(160, core.GetModule<CurrencyModule>().Hard);
+            Assert.Equal(2, core.GetModule<InventoryModule>().GetItemCount("bp_gun"));
 
             sharedTime.Synchronize(now.AddSeconds(602).Ticks);
             EngineHost.RunFrame(0.02f);
@@ -176,8 +193,8 @@ namespace Tests.Menu
         public void RealMoneyPurchaseEndsUnpaid()
         {
             _Defs.ShipDefs.Add(new ShipDef { Id = "premium_ship", IsPremium = true });
-            SetShopConfigs();
-            var iap = new IAPManager();
+            var core = RegisterStore();
+            var iap = ContainerHolder.Container.Resolve<IAPManager>();
             var results = new List<bool>();
             iap.OnPurchaseComplete += results.Add;
 
@@ -186,34 +203,88 @@ namespace Tests.Menu
             Assert.NotNull(iap.GetProductData("premium_ship"));
             Assert.Null(iap.GetProductData("soft_pack"));
 
-            iap.InitiatePurchase("hard_pack", PurchaseType.HardCurrency, "HardShop");
-            iap.InitiatePurchase("premium_ship", PurchaseType.Ship, "ShipShop");
+            PurchaseManager.PurchaseHardPack("hard_pack", "HardShop");
+            PurchaseManager.PurchaseShip(_Defs.ShipDefDict["premium_ship"], "ShipShop");
 
             Assert.Equal(new[] { false, false }, results);
+            Assert.Equal(150, core.GetModule<CurrencyModule>().Hard);
+            Assert.Single(core.GetModule<ShipModule>().OwnedShips);
         }
 
         [Fact]
-        public void PaidShipPurchaseDeliversTheShip()
+        public void PaidPurchasesDeliverTheirProducts()
         {
-            var sharedLogic = SharedLogicFixture.Register(SharedLogicFixture.NewProfile());
-            _Defs.ShipDefs.Add(new ShipDef { Id = "ship_b", IsPremium = true });
-            SetShopConfigs();
-            var iap = new IAPManager();
+            // A premium ship is delivered as the shop product of its id, holding the ship.
+            _Defs.ShipDefs.Add(new ShipDef { Id = "premium_ship", IsPremium = true });
+            _Defs.ShipPartDefs.Add(new ShipPartDef { Id = "p_chassis", ShipId = "premium_ship", PartType = ShipPartType.Chassis, IsDefault = true });
+            _Defs.ShipPartDefs.Add(new ShipPartDef { Id = "p_deck", ShipId = "premium_ship", PartType = ShipPartType.Deck, IsDefault = true });
+            _Defs.ShipPartDefs.Add(new ShipPartDef { Id = "p_structure", ShipId = "premium_ship", PartType = ShipPartType.Structure, IsDefault = true });
+            _Defs.ItemDefs.Add(new ItemDef { Id = "premium_ship", ItemType = ItemType.Ship });
+            _Defs.ShopProductDefs.Add(new ShopProductDef { Id = "premium_ship" });
+            _Defs.ShopProductItemDefs.Add(new ShopProductItemDef { ProductId = "premium_ship", ItemId = "premium_ship", Count = 1 });
+            _Defs.ShopProductDefs.Add(new ShopProductDef { Id = "hard_pack" });
+            _Defs.ShopProductItemDefs.Add(new ShopProductItemDef { ProductId = "hard_pack", ItemId = "currency_hard", Count = 100 });
+            var core = RegisterStore();
             var results = new List<bool>();
-            iap.OnPurchaseComplete += results.Add;
+            ContainerHolder.Container.Resolve<IAPManager>().OnPurchaseComplete += results.Add;
             FakeStore.PurchasesPaid = true;
 
             try
             {
-                iap.InitiatePurchase("ship_b", PurchaseType.Ship, "ShipShop");
+                PurchaseManager.PurchaseHardPack("hard_pack", "HardShop");
+                PurchaseManager.PurchaseShip(_Defs.ShipDefDict["premium_ship"], "ShipShop");
             }
             finally
             {
                 FakeStore.PurchasesPaid = false;
             }
 
-            Assert.Equal(new[] { true }, results);
-            Assert.Contains(sharedLogic.GetModule<ShipModule>().OwnedShips, a => a.ShipModelID == "ship_b");
+            Assert.Equal(new[] { true, true }, results);
+            Assert.Equal(250, core.GetModule<CurrencyModule>().Hard);
+            var ships = core.GetModule<ShipModule>();
+            Assert.Contains(ships.OwnedShips, a => a.ShipModelID == "premium_ship");
+            // The premium ship brings its own slot.
+            Assert.Equal(3, ships.OwnedSlotCount);
+        }
+
+        [Fact]
+        public void QuitDialogsLeaveTheBattleOrCloseTheGame()
+        {
+            MenuFixture.Windows();
+            new GameObject("GameManager").AddComponent<GameManager>();
+            Time.timeScale = 1f;
+
+            WindowsIntializers.ShowExitGameDialog();
+            var dialog = MenuFixture.Shown<PopUpDialogWindow>();
+            Assert.Equal("Windows/ExitGame/IsExitGame", dialog.MainText.text);
+            Assert.Equal("OverTexts/Discard", dialog.ButtonSecond.GetComponentInChildren<Text>().text);
+            dialog.ButtonFirst.onClick.Invoke();
+            Assert.Equal(0f, Time.timeScale);
+            Assert.Equal(ApplicationState.Menu, ApplicationManager.State);
+            ApplicationManager.ForceState(ApplicationState.None);
+
+            // Discarding closes only the dialog.
+            WindowsIntializers.ShowCloseApplicationDialog();
+            MenuFixture.Shown<PopUpDialogWindow>().ButtonSecond.onClick.Invoke();
+            Assert.False(dialog.IsVisible);
+            Assert.False(EngineHost.QuitRequested);
+
+            WindowsIntializers.ShowCloseApplicationDialog();
+            MenuFixture.Shown<PopUpDialogWindow>().ButtonFirst.onClick.Invoke();
+            Assert.True(EngineHost.QuitRequested);
+        }
+
+        /// <summary>
+        /// The shared logic over a new profile, and the store as DIHelper registers it, offering
+        /// one hard currency pack.
+        /// </summary>
+        private SharedLogicCore RegisterStore()
+        {
+            var core = SharedLogicFixture.Register(SharedLogicFixture.NewProfile(), _Defs);
+            SetBackend("SharedLogic", core);
+            SetShopConfigs();
+            ContainerHolder.Container.RegisterSingleton<IAPManager>();
+            return core;
         }
 
         private static LocalizationTable Table(string locale, string key, string value)
@@ -260,11 +331,6 @@ namespace Tests.Menu
         private static void SetConfig<T>(T config) where T : SingletonScriptableObject<T>
         {
             typeof(SingletonScriptableObject<T>).GetField("_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, config);
-        }
-
-        private static void SetField(object target, string name, object value)
-        {
-            target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
         }
     }
 }

@@ -4,24 +4,43 @@ using CommonProtocol;
 using DraviBex.SharedLogic;
 using DraviBex.SharedLogic.Modules;
 using DraviBex.SharedLogicClient;
+using DraviBex.ServerClientUtils;
 using MessagePack;
+using Tests.Menu;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Command = DraviBex.SharedLogicClient.SharedLogicCommand;
 
 namespace Tests.SharedLogic
 {
     /// <summary>
-    /// Each menu job that ends in a shared-logic command, sent through SharedLogicCommand and the
+    /// Each menu job that ends in a shared-logic command, entered where the menu enters it (a
+    /// widget, a window's button, PurchaseManager or SharedLogicCommand) and sent through the
     /// CommandProcessor as the client sends it, over a new player's profile.
     /// </summary>
     public class SharedLogicCommandTests : GameTest
     {
         private readonly S.UserProfile _Profile = SharedLogicFixture.NewProfile();
-        private readonly SharedLogicCore _Core;
+        private readonly Definitions _Defs = SharedLogicFixture.Defs();
+        private SharedLogicCore _Core;
 
         public SharedLogicCommandTests()
         {
-            _Core = SharedLogicFixture.Register(_Profile);
+            Register();
+            MenuFixture.Definitions(_Defs);
+        }
+
+        /// <summary>
+        /// The shared logic over the profile, as Backend sets it up once the profile has loaded.
+        /// </summary>
+        private void Register()
+        {
+            _Core = SharedLogicFixture.Register(_Profile, _Defs);
+            SetBackend("SharedLogic", _Core);
+            SetBackend("_ShipModule", Ships);
+            SetBackend("_AccountInfoModule", _Core.GetModule<AccountInfoModule>());
+            SetBackend("Initialized", true);
         }
 
         private ShipModule Ships => _Core.GetModule<ShipModule>();
@@ -45,22 +64,28 @@ namespace Tests.SharedLogic
         {
             var hangarChanges = 0;
             Ships.OnHangarChanged.Subscribe(() => hangarChanges++);
-            Command.ShipModule.BuyShip("ship_b");
-            Command.ShipModule.BuyShip("ship_c");
+            PurchaseManager.PurchaseShip(_Defs.ShipDefDict["ship_b"], "ShipShop");
+            PurchaseManager.PurchaseShip(_Defs.ShipDefDict["ship_c"], "ShipShop");
             Assert.Equal(new[] { "ship_a", "ship_b" }, Ships.OwnedShips.ConvertAll(a => a.ShipModelID));
             Assert.Equal(4000, Currency.Soft);
 
-            Command.ShipModule.BuyNextSlot();
-            Command.ShipModule.BuyShip("ship_c");
+            // As the buy window does with its slot toggle on: the slot first, then the ship.
+            PurchaseManager.PurchaseSlot();
+            PurchaseManager.PurchaseShip(_Defs.ShipDefDict["ship_c"], "ShipShop");
             Assert.Equal(3, Ships.OwnedShips.Count);
             Assert.Equal(3000, Currency.Soft);
             Assert.Equal(3, hangarChanges);
         }
 
         [Fact]
-        public void BuyNextSlot()
+        public void SlotNodeBuysTheNextSlot()
         {
-            Command.ShipModule.BuyNextSlot();
+            var slotNode = MenuFixture.Build<SlotNodeWidget>();
+            slotNode.gameObject.SetActive(true);
+            EngineHost.RunFrame(0.02f);
+            Assert.Equal("10", slotNode.SlotPrice.text);
+
+            slotNode.BuySlotButton.onClick.Invoke();
 
             Assert.Equal(3, Ships.OwnedSlotCount);
             Assert.Equal(140, Currency.Hard);
@@ -68,12 +93,18 @@ namespace Tests.SharedLogic
         }
 
         [Fact]
-        public void SellShip()
+        public void SellShipAfterTheDialogIsConfirmed()
         {
+            MenuFixture.Windows();
             Command.ShipModule.BuyShip("ship_b");
             Command.ShipModule.SelectShip("ship_b");
-            Command.ShipModule.SellShip("ship_b");
 
+            WindowsIntializers.ShowSellShipWindow(Ships.GetHangarShip("ship_b"));
+            var dialog = MenuFixture.Shown<PopUpDialogWindow>();
+            Assert.Equal("Windows/SellShip/SellShipMessage", dialog.MainText.text);
+            dialog.ButtonFirst.onClick.Invoke();
+
+            Assert.False(dialog.IsVisible);
             Assert.Single(Ships.OwnedShips);
             Assert.Equal("ship_a", Ships.SelectedShipID);
             Assert.Equal(4500, Currency.Soft);
@@ -84,8 +115,9 @@ namespace Tests.SharedLogic
         {
             var modified = new List<string>();
             Ships.OnShipModified.Subscribe(modified.Add);
-            Command.ShipModule.BuyBlueprint("bp_deck", 1);
-            Command.ShipModule.BuyPart("ship_a", "ship_a_deck2");
+            // As ShipPartsUpgradeView's main button does once the blueprint is bought.
+            PurchaseManager.PurchaseBlueprint("bp_deck", 1);
+            PurchaseManager.PurchaseShipPart("ship_a", "ship_a_deck2");
             Command.ShipModule.EquipPart("ship_a", "ship_a_deck2");
 
             Assert.Equal("ship_a_deck2", Ships.SelectedShip.ShipDeckID);
@@ -97,10 +129,11 @@ namespace Tests.SharedLogic
         [Fact]
         public void BuyEquipAndUpgradeWeapon()
         {
-            Command.ShipModule.BuyWeapon("ship_a", "ship_a_gun2");
+            // As ShipWeaponsUpgradeView's main button does, click by click.
+            PurchaseManager.PurchaseShipWeapon("ship_a", "ship_a_gun2");
             Command.ShipModule.EquipWeapon("ship_a", "ship_a_gun2");
-            Command.ShipModule.BuyBlueprint("bp_gun", 1);
-            Command.ShipModule.UpgradeWeapon("ship_a", "ship_a_gun2");
+            PurchaseManager.PurchaseBlueprint("bp_gun", 1);
+            PurchaseManager.UpgradeShipWeapon("ship_a", "ship_a_gun2");
 
             var ship = Ships.SelectedShip;
             var weapon = ship.Weapons[ship.EquippedWeapons[WeaponType.Main]];
@@ -115,7 +148,7 @@ namespace Tests.SharedLogic
         {
             var changes = 0;
             Inventory.OnInventoryChanged.Subscribe(() => changes++);
-            Command.ShipModule.BuyBlueprint("bp_gun", 2);
+            PurchaseManager.PurchaseBlueprint("bp_gun", 2);
 
             Assert.Equal(2, Inventory.GetItemCount("bp_gun"));
             Assert.Equal(144, Currency.Hard);
@@ -130,47 +163,69 @@ namespace Tests.SharedLogic
             {
                 CurrentLevel = 2, SkillPoints = 1, ActiveSkils = new Dictionary<string, int>(),
             });
-            var captain = SharedLogicFixture.Register(_Profile).GetModule<CaptainModule>();
+            Register();
+            var captain = _Core.GetModule<CaptainModule>();
+            MenuFixture.Windows();
+            var resetButton = new GameObject("ResetSkills", typeof(Button), typeof(ResetSkillsButton));
 
+            // As BuySkillButton sends it.
             Command.CaptainModule.TakeSkill("skill_a");
             Assert.Equal(1, captain.ActiveSkils["skill_a"]);
             Assert.Equal(0, captain.UnusedSkillPoints);
 
-            Command.CaptainModule.ResetSkills();
+            resetButton.GetComponent<Button>().onClick.Invoke();
+            MenuFixture.Shown<ResetCaptainSkillsWindow>().ApplyButton.onClick.Invoke();
             Assert.Empty(captain.ActiveSkils);
             Assert.Equal(1, captain.UnusedSkillPoints);
+            Assert.Equal(50, _Core.GetModule<CurrencyModule>().Hard);
         }
 
         [Fact]
-        public void SetUsername_FirstChangeIsFree()
+        public void ChangeNickname_FirstChangeIsFree()
         {
             var account = _Core.GetModule<AccountInfoModule>();
             Assert.Equal("BraveShark", account.Username);
+            MenuFixture.Windows();
+            var renameButton = new GameObject("Rename", typeof(Button), typeof(TEMPChangeNicknameButton));
 
-            Command.AccountInfoModule.SetUsername("Nemo", true);
-            Assert.Equal("Nemo", account.Username);
-            Assert.Equal(150, Currency.Hard);
+            foreach (var name in new[] { "Nemo", "Ahab" })
+            {
+                renameButton.GetComponent<Button>().onClick.Invoke();
+                var window = MenuFixture.Shown<ChangeNickNameWindow>();
+                Assert.Equal(account.Username, window.Input.text);
+                window.Input.text = " " + name;
+                Assert.True(window.ApplyButton.interactable);
+                window.ApplyButton.onClick.Invoke();
+            }
 
-            Command.AccountInfoModule.SetUsername("Ahab", true);
             Assert.Equal("Ahab", account.Username);
+            Assert.Equal("Ahab", PhotonNetwork.playerName);
             Assert.Equal(50, Currency.Hard);
         }
 
         [Fact]
         public void BuySoftPack()
         {
-            Command.ShopModule.PurchaseProduct("soft_pack");
+            PurchaseManager.PurchaseSoftPack("soft_pack");
 
             Assert.Equal(6000, Currency.Soft);
             Assert.Equal(140, Currency.Hard);
         }
 
         [Fact]
-        public void PurchaseAndOpenChest()
+        public void ChestTileBuysAndOpensItsChest()
         {
-            Assert.True(Command.ChestModule.PurchaseChest("chest_small"));
-            var loot = Command.ChestModule.OpenChest("chest_small");
+            var opening = MenuFixture.ChestOpening();
+            var tile = MenuFixture.ChestTile("chest_small", ChestPreview.ChestPurchaseType.Currency);
+            EngineHost.RunFrame(0.02f);
+            Assert.Equal("CHEST/CHEST_SMALL", tile.ChestName.text);
+            Assert.Equal("100", tile.GetComponentInChildren<PriceViewWidget>().SoftCurrencyAmount.text);
 
+            tile.GetComponent<Button>().onClick.Invoke();
+
+            // The opening scene gets the loot to show.
+            var loot = opening.RewardsPanel.Rewards;
+            Assert.True(opening.OpenChestButton.gameObject.activeSelf);
             Assert.Equal(2, loot.Count);
             Assert.All(loot, a => Assert.Equal("bp_gun", a.ItemId));
             Assert.Equal(2, Inventory.GetItemCount("bp_gun"));
@@ -179,18 +234,30 @@ namespace Tests.SharedLogic
         }
 
         [Fact]
-        public void DailyBonusStep()
+        public void DailyBonusManagerStartsAndClaimsTheBonus()
         {
             var dailyBonus = _Core.GetModule<DailyBonusModule>();
             var stepChanges = 0;
             dailyBonus.OnStepChanged.Subscribe(() => stepChanges++);
+            MenuFixture.Windows();
+            // The port panel would pop the daily bonus window, whose calendar is not built here.
+            MenuFixture.Panels("ShopMenu");
+            new GameObject("SharedTime").AddComponent<SharedTime>().Synchronize(DateTime.UtcNow.Ticks);
+            new GameObject("Notifications").AddComponent<SystemNotificationsController>();
+            // Only a player who has played a battle is given the bonus.
+            PlayerPrefs.SetInt("MatchCount", 1);
+            new GameObject("DailyBonus").AddComponent<DailyBonusManager>();
+            for (int i = 0; i < 3; i++)
+                EngineHost.RunFrame(0.02f);
 
-            // The first call starts a bonus whose first step can be claimed at once.
-            Command.DailyBonusModule.CompleteStep();
+            // The start gives a bonus whose first step can be claimed at once.
             Assert.Equal("bonus_a", dailyBonus.CurrentDailyBonus);
             Assert.Equal(1, dailyBonus.CurrentStep);
 
-            Command.DailyBonusModule.CompleteStep();
+            // As the daily bonus window's buttons do.
+            DailyBonusManager.Instance.ClaimDailyBonusReward();
+            var rewards = MenuFixture.Shown<RewardNotificationWindow>();
+            Assert.Equal("Windows/RewardNotificationWindow/DailyBonusHeader", rewards.HeadText.text);
             Assert.Equal(160, Currency.Hard);
             Assert.Equal(2, dailyBonus.CurrentStep);
             Assert.True(dailyBonus.StepTimeOfEnd > DateTime.UtcNow.AddHours(23).Ticks);
@@ -203,18 +270,21 @@ namespace Tests.SharedLogic
         }
 
         [Fact]
-        public void CalculateAndTransferBattleReward()
+        public void ClaimRewardButtonTakesTheBattleReward()
         {
             var result = new BattleResultData { Tier = 0, HasWin = true, EnemyDamageClamp01 = 0.5m, Kills = 1 };
             var quality = Command.BattleRewardModule.CalculateBattleReward(result);
             // 0.1 minimum + 0.2 win + 0.5 * 0.4 damage + 5 / 10 * 0.3 achievements
             Assert.Equal(0.65m, quality);
 
-            Command.BattleRewardModule.TransferBattleReward();
+            var claim = new GameObject("Claim", typeof(Button), typeof(ClaimRewardButton));
+            claim.GetComponent<Button>().onClick.Invoke();
             // 650 soft, 195 experience, and two loot draws of 10 soft.
             Assert.Equal(5670, Currency.Soft);
             Assert.Equal(195, _Core.GetModule<CaptainModule>().Experience);
             Assert.Empty(_Core.GetModule<BattleRewardModule>().LastBattleReward);
+            Assert.Equal(ApplicationState.Menu, ApplicationManager.State);
+            ApplicationManager.ForceState(ApplicationState.None);
         }
 
         [Fact]

@@ -20,9 +20,9 @@ namespace Tests.SharedLogic
             return DefaultState.CreateDefaultState(Defs(), Guid.NewGuid());
         }
 
-        public static SharedLogicCore Register(S.UserProfile profile)
+        public static SharedLogicCore Register(S.UserProfile profile, Definitions defs = null)
         {
-            var core = new SharedLogicCore(profile, Defs());
+            var core = new SharedLogicCore(profile, defs ?? Defs());
             ContainerHolder.Container.RegisterUnitySingleton<CommandProcessor>();
             ContainerHolder.Container.RegisterInstance<ISharedLogic>(core);
             return core;
@@ -63,6 +63,7 @@ namespace Tests.SharedLogic
             defs.BlueprintDefs.Add(new BlueprintDef { Id = "bp_deck", HardCost = 2 });
             defs.BlueprintDefs.Add(new BlueprintDef { Id = "bp_gun", HardCost = 3 });
             defs.ItemDefs.Add(new ItemDef { Id = "currency_soft", ItemType = ItemType.CurrencySoft });
+            defs.ItemDefs.Add(new ItemDef { Id = "currency_hard", ItemType = ItemType.Currency });
             defs.ItemDefs.Add(new ItemDef { Id = "bp_gun", ItemType = ItemType.Blueprint });
 
             defs.CaptainSkillDefs.Add(new CaptainSkillDef { Id = "skill_a", DepthMax = 2, Cost = 1 });

@@ -88,20 +88,17 @@ namespace IAP
         }
 
         /// <summary>
-        /// A paid pack is delivered as the shop product of the same id; a premium ship is bought.
+        /// A paid pack is delivered as the shop product of the same id; so is a premium ship, which
+        /// the ship module sells to no one.
         /// </summary>
         public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
         {
             string productId = e.purchasedProduct.definition.id;
 
+            SharedLogicCommand.ShopModule.PurchaseProduct(productId);
             if (_PurchaseType == PurchaseType.Ship)
             {
-                SharedLogicCommand.ShipModule.BuyShip(productId);
                 GAController.OnShipPurchase(productId);
-            }
-            else
-            {
-                SharedLogicCommand.ShopModule.PurchaseProduct(productId);
             }
 
             OnPurchaseComplete?.Invoke(true);
