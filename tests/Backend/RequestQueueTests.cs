@@ -15,6 +15,7 @@ using MessagePack;
 using Tests.SharedLogic;
 using UnityDI;
 using UnityEngine;
+using UnityEngine.SocialPlatforms;
 using Xunit;
 
 namespace Tests.BackendClient
@@ -42,6 +43,18 @@ namespace Tests.BackendClient
             protected override void TryShowStatusMessage() => Calls.Add("TryShowStatus");
             protected override void UpdateStatusMessageText(string message) => Calls.Add("UpdateStatus");
             protected override void HideStatusMessage() => Calls.Add("HideStatus");
+        }
+
+        /// <summary>
+        /// A device whose player is signed in to Google Play, which the stand-in never is.
+        /// </summary>
+        private class SignedInPlatform : ISocialPlatform, ILocalUser
+        {
+            public ILocalUser localUser => this;
+            public string userName => "Sailor";
+            public string id => "g-42";
+            public void Authenticate(Action<bool> callback) => callback(true);
+            public void Authenticate(Action<bool, string> callback) => callback(true, null);
         }
 
         private readonly int _Port;
@@ -161,6 +174,41 @@ namespace Tests.BackendClient
 
             Assert.Equal(new[] { "Maintenance" }, _Events.Calls);
             Assert.False(answered);
+        }
+
+        [Fact]
+        public void GooglePlaySignIn_LinksTheAccount_AndAnotherPlayerTakesItOver()
+        {
+            StartServer();
+            var core = SharedLogicFixture.Register(SharedLogicFixture.NewProfile());
+            // No one is signed in on the stand-in: the sign-in stops signing in by itself.
+            new GooglePlayLogin(_Queue).Login(true);
+            Assert.Equal(0, PlayerPrefs.GetInt("AutoLoginGooglePlayEnabled"));
+
+            ISocialPlatform platform = Social.Active;
+            Social.Active = new SignedInPlatform();
+            Guid first = _Queue.PlayerId;
+            Guid second = Guid.NewGuid();
+            try
+            {
+                new GooglePlayLogin(_Queue).Login(true);
+                RunFramesUntil(() => ServerLogged(first + ": linked to g-42"));
+                // The account is linked to the first player, so the second one asks for its
+                // profile, then keeps playing as itself and takes the link over.
+                _Queue.PlayerId = second;
+                new GooglePlayLogin(_Queue).Login(true);
+                RunFramesUntil(() => ServerLogged(second + ": linked to g-42"));
+            }
+            finally
+            {
+                Social.Active = platform;
+            }
+
+            Assert.True(ServerLogged(first + ": linked to g-42"));
+            Assert.True(ServerLogged(second + ": linked to g-42"));
+            Assert.Equal(1, PlayerPrefs.GetInt("AutoLoginGooglePlayEnabled"));
+            Assert.Equal("Sailor", core.GetModule<AccountInfoModule>().Username);
+            Assert.Empty(_Events.Calls);
         }
     }
 }
