@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -12,6 +13,7 @@ using DraviBex.SharedLogic.Modules;
 using DraviBex.SharedLogicClient;
 using DraviBex.Utils;
 using MessagePack;
+using Tests.Menu;
 using Tests.SharedLogic;
 using UnityDI;
 using UnityEngine;
@@ -147,25 +149,39 @@ namespace Tests.BackendClient
         [Fact]
         public void UnreachableServer_ShowsConnectionProblemAfterRetries_ClosedOnNextSuccess()
         {
+            MenuFixture.Definitions(new Definitions());
+            MenuFixture.Windows();
+            new GameObject("Notices").AddComponent<BackendEventProcessor>();
             var answered = false;
             _Queue.SendRequest("InitRequest", InitRequest(), (response, data) => answered = true);
             RunFramesUntil(() => _Events.Calls.Count > 0);
             // Reported on the third try, the tries being a second apart.
             Assert.Equal(new[] { "ConnectionProblem" }, _Events.Calls);
             Assert.InRange(Time.unscaledTime, 2f, 3f);
+            // The notice waits out the first five seconds of the game, can't be closed, and its
+            // button tries again at once.
+            RunFramesUntil(() => UnityEngine.Object.FindObjectsOfType<NotificationWindow>().Any(a => a.IsVisible));
+            Assert.InRange(Time.unscaledTime, 5f, 6f);
+            var notice = MenuFixture.Shown<NotificationWindow>();
+            Assert.Equal("SystemConnectionProblemCaption", notice.HeadText.text);
+            Assert.False(notice.CloseButton.gameObject.activeSelf);
 
             StartServer();
-            _Queue.TryToConnectImmediately();
+            notice.ConfirmButton.onClick.Invoke();
+            Assert.False(notice.IsVisible);
             RunFramesUntil(() => answered);
 
             Assert.True(answered);
-            Assert.Equal(new[] { "ConnectionProblem", "Close" }, _Events.Calls);
+            Assert.Equal(new[] { "ConnectionProblem", "Close" }, _Events.Calls.Distinct());
         }
 
         [Fact]
         public void ErrorCode_ShowsItsMessage_AndFreezesTheQueue()
         {
             StartServer("--maintenance");
+            MenuFixture.Definitions(new Definitions());
+            MenuFixture.Windows();
+            new GameObject("Notices").AddComponent<BackendEventProcessor>();
             var answered = false;
             _Queue.SendRequest("InitRequest", InitRequest(), (response, data) => answered = true);
             _Queue.SendRequest("InitRequest", InitRequest(), (response, data) => answered = true);
@@ -173,6 +189,7 @@ namespace Tests.BackendClient
             RunFramesUntil(() => false, 1f);
 
             Assert.Equal(new[] { "Maintenance" }, _Events.Calls);
+            Assert.Equal("SystemServerMaintenanceCaption", MenuFixture.Shown<NotificationWindow>().HeadText.text);
             Assert.False(answered);
         }
 

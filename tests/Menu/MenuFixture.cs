@@ -33,7 +33,7 @@ namespace Tests.Menu
             SetField(container, "_Definitions", defs);
             SetField(container, "_localizationDefContainer", new LocalizationDefContainer { Tables = tables.ToList() });
             ContainerHolder.Container.RegisterInstance(container);
-            ContainerHolder.Container.RegisterInstance(new LocalizationData());
+            DIHelper.InitLocalizationDI();
             return container;
         }
 
