@@ -12,8 +12,8 @@ public static class DIHelper
     private const string DefinitionsContainerPath = "DefinitionsContainer";
 
     /// <summary>
-    /// The definitions come from their prefab in Resources and live for the whole run; the other
-    /// services are made on first resolve.
+    /// The definitions come from their prefab in Resources and live for the whole run; the store
+    /// is made on first resolve.
     /// </summary>
     public static void InitApplicationDI()
     {
@@ -24,6 +24,9 @@ public static class DIHelper
         container.RegisterInstance(definitionsContainer);
 
         container.RegisterSingleton<GraphicsController>();
+        // Nothing else asks for it: made now, it applies the saved graphics level at start and
+        // follows its changes.
+        container.Resolve<GraphicsController>();
         container.RegisterSingleton<IAP.IAPManager>();
     }
 
