@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using DraviBex.SharedLogic;
@@ -84,7 +83,8 @@ namespace Tests.Menu
         }
 
         /// <summary>
-        /// A shop tile with its purchase button and, for a currency chest, its price.
+        /// A shop tile with the purchase button of its type, holding a price, and for an ad chest
+        /// the cool-down lock.
         /// </summary>
         public static ChestPreview ChestTile(string chestId, ChestPreview.ChestPurchaseType purchaseType)
         {
@@ -144,7 +144,7 @@ namespace Tests.Menu
             }
         }
 
-        public static void SetField(object target, string name, object value)
+        private static void SetField(object target, string name, object value)
         {
             target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
         }
