@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -12,9 +13,11 @@ using DraviBex.SharedLogic.Modules;
 using DraviBex.SharedLogicClient;
 using DraviBex.Utils;
 using MessagePack;
+using Tests.Menu;
 using Tests.SharedLogic;
 using UnityDI;
 using UnityEngine;
+using UnityEngine.SocialPlatforms;
 using Xunit;
 
 namespace Tests.BackendClient
@@ -42,6 +45,18 @@ namespace Tests.BackendClient
             protected override void TryShowStatusMessage() => Calls.Add("TryShowStatus");
             protected override void UpdateStatusMessageText(string message) => Calls.Add("UpdateStatus");
             protected override void HideStatusMessage() => Calls.Add("HideStatus");
+        }
+
+        /// <summary>
+        /// A device whose player is signed in to Google Play, which the stand-in never is.
+        /// </summary>
+        private class SignedInPlatform : ISocialPlatform, ILocalUser
+        {
+            public ILocalUser localUser => this;
+            public string userName => "Sailor";
+            public string id => "g-42";
+            public void Authenticate(Action<bool> callback) => callback(true);
+            public void Authenticate(Action<bool, string> callback) => callback(true, null);
         }
 
         private readonly int _Port;
@@ -134,25 +149,39 @@ namespace Tests.BackendClient
         [Fact]
         public void UnreachableServer_ShowsConnectionProblemAfterRetries_ClosedOnNextSuccess()
         {
+            MenuFixture.Definitions(new Definitions());
+            MenuFixture.Windows();
+            new GameObject("Notices").AddComponent<BackendEventProcessor>();
             var answered = false;
             _Queue.SendRequest("InitRequest", InitRequest(), (response, data) => answered = true);
             RunFramesUntil(() => _Events.Calls.Count > 0);
             // Reported on the third try, the tries being a second apart.
             Assert.Equal(new[] { "ConnectionProblem" }, _Events.Calls);
             Assert.InRange(Time.unscaledTime, 2f, 3f);
+            // The notice waits out the first five seconds of the game, can't be closed, and its
+            // button tries again at once.
+            RunFramesUntil(() => UnityEngine.Object.FindObjectsOfType<NotificationWindow>().Any(a => a.IsVisible));
+            Assert.InRange(Time.unscaledTime, 5f, 6f);
+            var notice = MenuFixture.Shown<NotificationWindow>();
+            Assert.Equal("SystemConnectionProblemCaption", notice.HeadText.text);
+            Assert.False(notice.CloseButton.gameObject.activeSelf);
 
             StartServer();
-            _Queue.TryToConnectImmediately();
+            notice.ConfirmButton.onClick.Invoke();
+            Assert.False(notice.IsVisible);
             RunFramesUntil(() => answered);
 
             Assert.True(answered);
-            Assert.Equal(new[] { "ConnectionProblem", "Close" }, _Events.Calls);
+            Assert.Equal(new[] { "ConnectionProblem", "Close" }, _Events.Calls.Distinct());
         }
 
         [Fact]
         public void ErrorCode_ShowsItsMessage_AndFreezesTheQueue()
         {
             StartServer("--maintenance");
+            MenuFixture.Definitions(new Definitions());
+            MenuFixture.Windows();
+            new GameObject("Notices").AddComponent<BackendEventProcessor>();
             var answered = false;
             _Queue.SendRequest("InitRequest", InitRequest(), (response, data) => answered = true);
             _Queue.SendRequest("InitRequest", InitRequest(), (response, data) => answered = true);
@@ -160,7 +189,43 @@ namespace Tests.BackendClient
             RunFramesUntil(() => false, 1f);
 
             Assert.Equal(new[] { "Maintenance" }, _Events.Calls);
+            Assert.Equal("SystemServerMaintenanceCaption", MenuFixture.Shown<NotificationWindow>().HeadText.text);
             Assert.False(answered);
+        }
+
+        [Fact]
+        public void GooglePlaySignIn_LinksTheAccount_AndAnotherPlayerTakesItOver()
+        {
+            StartServer();
+            var core = SharedLogicFixture.Register(SharedLogicFixture.NewProfile());
+            // No one is signed in on the stand-in: the sign-in stops signing in by itself.
+            new GooglePlayLogin(_Queue).Login(true);
+            Assert.Equal(0, PlayerPrefs.GetInt("AutoLoginGooglePlayEnabled"));
+
+            ISocialPlatform platform = Social.Active;
+            Social.Active = new SignedInPlatform();
+            Guid first = _Queue.PlayerId;
+            Guid second = Guid.NewGuid();
+            try
+            {
+                new GooglePlayLogin(_Queue).Login(true);
+                RunFramesUntil(() => ServerLogged(first + ": linked to g-42"));
+                // The account is linked to the first player, so the second one asks for its
+                // profile, then keeps playing as itself and takes the link over.
+                _Queue.PlayerId = second;
+                new GooglePlayLogin(_Queue).Login(true);
+                RunFramesUntil(() => ServerLogged(second + ": linked to g-42"));
+            }
+            finally
+            {
+                Social.Active = platform;
+            }
+
+            Assert.True(ServerLogged(first + ": linked to g-42"));
+            Assert.True(ServerLogged(second + ": linked to g-42"));
+            Assert.Equal(1, PlayerPrefs.GetInt("AutoLoginGooglePlayEnabled"));
+            Assert.Equal("Sailor", core.GetModule<AccountInfoModule>().Username);
+            Assert.Empty(_Events.Calls);
         }
     }
 }
