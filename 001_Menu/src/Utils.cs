@@ -296,16 +296,17 @@ public static class Utils
 
     /// <summary>
     /// The prefab name of the ship's first ability, "&lt;AbilityType&gt;_&lt;level&gt;" (e.g.
-    /// "Shield_3"), or null when the ship has none (level 0).
+    /// "Shield_3"), or null when the ship has none (level 0). The parts' stats are summed in the
+    /// stat cache, not in the fields, so they are read as raw values.
     /// </summary>
     public static string GetFirstAbilityName(ShipStats stats)
     {
-        return GetAbilityName(stats.FirstAbilityId, stats.FirstAbilityLevel);
+        return GetAbilityName(stats.GetRawFieldValue(ShipStatName.FirstAbilityId), stats.GetRawFieldValue(ShipStatName.FirstAbilityLevel));
     }
 
     public static string GetSecondAbilityName(ShipStats stats)
     {
-        return GetAbilityName(stats.SecondAbilityId, stats.SecondAbilityLevel);
+        return GetAbilityName(stats.GetRawFieldValue(ShipStatName.SecondAbilityId), stats.GetRawFieldValue(ShipStatName.SecondAbilityLevel));
     }
 
     private static string GetAbilityName(int abilityId, int level)

@@ -19,7 +19,8 @@ namespace UnityEngine
             Realtime,
             EndOfFrame,
             Routine,
-            Operation
+            Operation,
+            Custom
         }
 
         internal readonly MonoBehaviour _Owner;
@@ -30,6 +31,7 @@ namespace UnityEngine
         internal int _WaitFrame;
         internal float _WaitUntil;
         internal AsyncOperation _WaitOperation;
+        internal CustomYieldInstruction _WaitCustom;
         // A nested IEnumerator runs as a child that stops with its parent.
         internal Coroutine _Child;
         internal readonly List<Coroutine> _Waiters = new List<Coroutine>();
@@ -242,6 +244,12 @@ namespace UnityEngine
                     c._Wait = Coroutine.WaitKind.Operation;
                     c._WaitOperation = operation;
                     return false;
+                // A custom instruction is checked in the coroutine pass of a later frame, as the engine
+                // does, even when it is already satisfied.
+                case CustomYieldInstruction custom:
+                    c._Wait = Coroutine.WaitKind.Custom;
+                    c._WaitCustom = custom;
+                    return false;
                 case IEnumerator nested:
                     Coroutine child = new Coroutine(c._Owner, nested);
                     c._Child = child;
@@ -300,6 +308,8 @@ namespace UnityEngine
                     return phase == Phase.Update && c._WaitOperation.isDone;
                 case Coroutine.WaitKind.EndOfFrame:
                     return phase == Phase.EndOfFrame;
+                case Coroutine.WaitKind.Custom:
+                    return phase == Phase.Update && !c._WaitCustom.keepWaiting;
                 default:
                     return false;
             }

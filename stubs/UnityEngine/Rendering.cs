@@ -40,6 +40,11 @@ namespace UnityEngine
     {
         [NonSerialized] private readonly Dictionary<int, object> _Properties = new Dictionary<int, object>();
 
+        // A material asset read from Resources.
+        private Material()
+        {
+        }
+
         public Material(Shader shader)
         {
             this.shader = shader;

@@ -122,7 +122,7 @@ namespace Tests.Battle
 
             EngineHost.RunFrame(0.1f);
             Assert.False(bullet.gameObject.activeSelf);
-            ParticleEffect splash = PoolHost.Instance.GetComponentsInChildren<ParticleEffect>(true).Single();
+            ParticleEffect splash = PoolHost.Instance.GetComponentsInChildren<ParticleEffect>(true).Single(a => a.name.StartsWith("WaterHit"));
             Assert.Equal(new Vector3(0f, 0f, 70f), splash.transform.position);
 
             // A shot received 1 s late starts 35 units out and still retires 1.5 s after it was fired.
