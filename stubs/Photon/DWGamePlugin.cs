@@ -25,6 +25,7 @@ internal sealed class DWGamePlugin
     private readonly Dictionary<int, int> _TeamScores = Teams.ToDictionary(team => team, team => 0);
     private readonly HashSet<int> _DeadShips = new HashSet<int>();
 
+    private bool _Joined;
     private bool _Prepared;
     private int? _StartGameTime;
     private int? _StartedTime;
@@ -41,12 +42,18 @@ internal sealed class DWGamePlugin
 
     /// <summary>
     /// Every player of the room has joined once the only client is in, so the match data goes out with
-    /// PlayersJoined.
+    /// PlayersJoined. A client back in the room is the only one to host the ships again, so it is given
+    /// every ship of the match.
     /// </summary>
     public void OnJoin()
     {
         PublishMatchData();
         Send(new ServerMessage { PlayersJoined = new PlayersJoined() });
+
+        if (_Joined)
+            Send(new ServerMessage { SetOwnersOfShips = new SetOwnersOfShips { OwnersOfShips = _MatchData.TeamData.ToDictionary(playerData => playerData.ShipViewId, playerData => PhotonNetwork.player.ID) } });
+
+        _Joined = true;
     }
 
     /// <summary>

@@ -40,7 +40,7 @@ namespace Tests.Battle
 
             var definitions = new GameObject("Definitions").AddComponent<DefinitionsContainer>();
             typeof(DefinitionsContainer).GetField("_Definitions", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(definitions, defs);
-            typeof(DefinitionsContainer).GetField("_localizationDefContainer", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(definitions, new LocalizationDefContainer());
+            typeof(DefinitionsContainer).GetField("_localizationDefContainer", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(definitions, new LocalizationDefContainer { Tables = new List<LocalizationTable>() });
             ContainerHolder.Container.RegisterInstance(definitions);
             ContainerHolder.Container.RegisterInstance(new LocalizationData());
             SetColorConfig(ScriptableObject.CreateInstance<ColorConfig>());
@@ -261,6 +261,211 @@ namespace Tests.Battle
             Assert.True(Find<WeaponSwitchButton>().transform.Find("Preview/Cannon").gameObject.activeSelf);
             Click<WeaponSwitchButton>();
             Assert.Equal(WeaponType.Cannon, Local.WeaponType);
+        }
+
+        [Fact]
+        public void Abilities_TheWidgetsButtonAndEveryKindApply_ThenRecharge()
+        {
+            StartDebugMatch();
+            RunFor(0.2f);
+            Ability Spawn(string name)
+            {
+                Local.AbilityController.SpawnAbility(PhotonNetwork.AllocateViewID(), name);
+                RunFor(0.1f);
+                return Local.AbilityController.Abilities.Last();
+            }
+
+            // The widget made a button for the ship's own ability, the accelerator.
+            AbilityButton button = Find<AbilityWidget>().GetComponentInChildren<AbilityButton>();
+            float power = Local.MovementController.EnginePower;
+            button.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            RunFor(1f);
+            Assert.Equal(AbilityState.Applied, button.Ability.State);
+            Assert.Equal(power * 1.5f, Local.MovementController.EnginePower, 3);
+            RunFor(3f);
+            Assert.Equal(AbilityState.Recharging, button.Ability.State);
+            Assert.Equal(power, Local.MovementController.EnginePower);
+
+            // Heal: 300 over its active time, with its drones about.
+            Local.ApplyDamage(new Damage(500f, Ship(6)));
+            Ability heal = Spawn("Heal_1");
+            Assert.True(heal.Apply());
+            RunFor(1f);
+            Assert.Equal(2, Pooled<HealDroneEffect>().Count(a => a.gameObject.activeSelf));
+            RunFor(2.5f);
+            Assert.Equal(1000f, Local.Health);
+
+            // Energy shield: up while applied, dropped by firing.
+            var shield = (EnergyShieldAbility)Spawn("EnergyShield_1");
+            RunUntil(() => Local.TurretController.LockedAtTarget);
+            Assert.True(shield.Apply());
+            RunFor(0.2f);
+            Assert.True(shield.Shield.gameObject.activeSelf);
+            Assert.True(Local.Fire());
+            RunFor(0.2f);
+            Assert.Equal(AbilityState.Recharging, shield.State);
+            Assert.False(shield.Shield.gameObject.activeSelf);
+
+            // Invisibility: hidden while applied.
+            Ability stealth = Spawn("Invisibility_1");
+            Assert.True(stealth.Apply());
+            RunFor(0.2f);
+            Assert.False(Local.IsVisible);
+            RunFor(3f);
+            Assert.True(Local.IsVisible);
+
+            // The anti-torpedo wave and the drones each sink a salvo fired at the player from 30 away.
+            float health = Local.Health;
+            foreach (string name in new[] { "AntiTorpedo_1", "AntiTorpedoDrones_1" })
+            {
+                Ability defence = Spawn(name);
+                ShipController bot = Ship(1);
+                bot.SetWeaponType(WeaponType.Torpedo);
+                bot.SetAimDirection(Vector3.left);
+                bot.SetAimDistance(30f);
+                RunUntil(() => bot.TorpedoController.SelectedTorpedoWeapon != null && bot.TorpedoController.SelectedTorpedoWeapon.LockedAtTarget
+                               && bot.TorpedoController.Reloaded);
+                bot.Fire();
+                Assert.True(defence.Apply());
+                RunUntil(() => TorpedoController.ActiveTorpedoes.Count == 0, 3f);
+                Assert.Equal(health, Local.Health);
+            }
+        }
+
+        [Fact]
+        public void Death_ThePlayersShipSinks_AndThePanelTurnsToSpectating()
+        {
+            StartDebugMatch();
+
+            Local.ApplyDamage(new Damage(5000f, Ship(6)) { EffectType = EffectType.Big, Position = Local.transform.position });
+            Assert.True(Local.Dead);
+            Assert.Equal(11, ShipController.ActiveShips.Count);
+            RunFor(0.5f);
+            // The hull floods, the controls fade and the view greys.
+            Assert.True(Local.GetComponentsInChildren<BuoyancySensor>().Min(a => a.Integrity) < 1f);
+            Assert.True(GamePanel.Instance.ControlSubpanel.alpha < 1f);
+            Assert.True(CameraArm.Instance.PostProcessController.ColorCorrection.Desaturation > 0f);
+
+            RunFor(4.5f);
+            Assert.True(GamePanel.Instance.SelectShipsWidget.activeSelf);
+            Assert.Equal(1f, GamePanel.Instance.ControlSubpanel.alpha);
+            Find<NextShipButton>().OnPointerUp(null);
+            RunFor(0.1f);
+            Assert.Same(Ship(1), CameraArm.Instance.FollowShip);
+            Assert.Equal(Ship(1).NickName, AlliedInfoWidget.Instance.NickNameText.text);
+        }
+
+        [Fact]
+        public void Bots_TheSchedulerRunsEachBotsTree_WhichUsesItsAbilityAndPicksWhereToSail()
+        {
+            StartDebugMatch();
+            RunFor(4f);
+
+            // The tree's ability branch applies the accelerator (its SpeedUp) at its next check.
+            Assert.All(ShipController.AllShips.Skip(1), a => Assert.NotEqual(AbilityState.Ready, a.AbilityController.Abilities.Single().State));
+            Assert.Equal(AbilityState.Ready, Local.AbilityController.Abilities.Single().State);
+
+            // With nothing to attack or capture, a bot picks a point on the water of the map to sail to.
+            AIController bot = Ship(1).GetComponent<AIController>();
+            bot.BehaviourTree.Tasks.OfType<SetRandomDestinationTask>().Single().UpdateTask();
+            Vector3 destination = bot.ShipBlackboard.MoveDestination.Value;
+            Assert.Equal(0f, destination.y);
+            Assert.NotEqual(0f, destination.z);
+            Assert.True(destination.magnitude <= 300f);
+        }
+
+        [Fact]
+        public void ControlPoint_ThePlayerCapturesIt_AndTheServerScoresItsTeam()
+        {
+            StartDebugMatch();
+            ControlPoint point = ControlPoint.ControlPoints[0];
+            Local.transform.position = point.transform.position;
+
+            RunFor(21f, 0.5f);
+            Assert.Equal(1, point.OwnerTeam);
+            Assert.Equal(1, PlayerController.LocalPlayer.BattleStats.PlayerBattleResultData.CapturePoints);
+
+            // The server adds the owners a point a second, and the HUD shows the allied score.
+            RunFor(3f, 0.5f);
+            Assert.InRange(GameManager.Instance.TeamScores[1], 2, 4);
+            Assert.Equal(0, GameManager.Instance.TeamScores[2]);
+            EngineHost.RunFrame(0.01f);
+            Assert.Equal(GameManager.Instance.TeamScores[1].ToString(), Find<TeamBattleStatus>().ScoreView.text);
+        }
+
+        [Fact]
+        public void EndOfBattle_SinkingTheWholeEnemyTeamWins_AndTheResultPanelShowsTheReward()
+        {
+            StartDebugMatch();
+
+            foreach (ShipController enemy in ShipController.AllShips.Where(a => a.TeamIndex == 2).ToList())
+                enemy.ApplyDamage(new Damage(5000f, Local));
+            RunUntil(() => !GameManager.Instance.GameInProgress);
+            RunFor(0.5f);
+
+            VictoryDefeatPanel panel = VictoryDefeatPanel.Instance;
+            Assert.Same(panel.GetComponent<CanvasGroup>(), UIManager.Instance.CurrentPanel);
+            Assert.True(panel.VictoryWidget.gameObject.activeSelf);
+            Assert.False(panel.DefeatWidget.gameObject.activeSelf);
+            Assert.Equal("Game/BattleResulPanel/EnemyTeamDefeated", panel.ResultReasonText.text);
+            Assert.Equal("6", panel.KillsText.text);
+            Assert.Equal("7 200", panel.DamageText.text);
+            BattleRewardModule reward = _Core.GetModule<BattleRewardModule>();
+            Assert.Equal(reward.LastBattleReward.Count, panel.BaseRewardGroup.transform.childCount);
+            Assert.Equal(reward.LastBattleLoot.Count, panel.BattleLootWidget.LootHost.childCount);
+        }
+
+        [Fact]
+        public void HostChange_ABotHandedToAnotherPlayerTurnsRemote_AndComesBackWhenThePlayerRejoins()
+        {
+            StartDebugMatch();
+            ShipController bot = Ship(7);
+
+            // The server hands the bot to player 2, as it does when another player becomes its host.
+            var message = new GameServerProtocol.ServerMessage { SetOwnersOfShips = new GameServerProtocol.SetOwnersOfShips { OwnersOfShips = new Dictionary<int, int> { { bot.PhotonView.viewID, 2 } } } };
+            NetworkEventsProcessor.OnEventCall(10, ServerProtocol.Serializer.Serialize(message), 0);
+            RunFor(0.1f);
+            Assert.False(bot.PhotonView.isMine);
+            Assert.Null(bot.GetComponent<AIController>());
+
+            // The connection drops; back in the room, the player hosts every ship again.
+            PhotonNetwork.Disconnect();
+            RunUntil(() => bot.PhotonView.isMine);
+            RunFor(0.1f);
+            Assert.True(PhotonNetwork.inRoom);
+            Assert.NotNull(bot.GetComponent<AIController>());
+            Assert.NotNull(Local.GetComponent<PlayerController>());
+        }
+
+        [Fact]
+        public void Hud_TheTurretMarker_TheMiniMapPoint_AndTheEnemyShipsStatus()
+        {
+            StartDebugMatch();
+            RunFor(0.5f);
+
+            var turret = Find<UI.Markers.TurretStatusMarkerWidget>();
+            Assert.Equal(Color.green, turret.StatusImage.color);
+            // The map is as wide as the play area, so the point 60 ahead of the centre is 60 up.
+            Assert.Equal(new Vector3(0f, 60f, 0f), Find<UI.MiniMap.ControlPointMiniMapWidget>().transform.localPosition);
+            Assert.Equal(6, Find<TeamShipsStatus>().LayoutGroup.transform.childCount);
+        }
+
+        [Fact]
+        public void Analytics_TheBattlesEventsReachTheAnalyticsLog()
+        {
+            var log = new System.IO.StringWriter();
+            Console.SetOut(log);
+            StartDebugMatch();
+
+            Ship(6).ApplyDamage(new Damage(5000f, Local));
+            // The V key ends the battle as a draw; then the reward is claimed.
+            GameManager.Instance.FinishGame(-1, EndGameReason.Draw);
+            PurchaseManager.TransferBattleReward();
+
+            Assert.Contains("GameAnalytics progression event: Start:Undefined", log.ToString());
+            Assert.Contains("GameAnalytics design event: Battle:FirstBlood", log.ToString());
+            Assert.Contains("GameAnalytics progression event: Fail:Undefined:Draw score 1200", log.ToString());
+            Assert.Contains("GameAnalytics resource event: Source:Soft:BattleReward:battle_reward", log.ToString());
         }
 
         [Fact]
