@@ -23,80 +23,13 @@ namespace Tests.Battle
     /// opened directly as a level opened in the editor is: GameManager starts a debug room whose
     /// server plugin is the Photon stand-in's, and twelve ship_a are spawned from the match data.
     /// </summary>
-    public class BattleJobTests : GameTest
+    public class BattleJobTests : BattleTest
     {
-        private readonly SharedLogicCore _Core;
-
-        public BattleJobTests()
-        {
-            var log = new System.IO.StreamWriter("/tmp/bj_log.txt", true) { AutoFlush = true }; Console.SetError(log); Console.SetOut(log); Console.Error.WriteLine("=== TEST " + GetType());
-            Definitions defs = SharedLogicFixture.Defs();
-            defs.ShipDefs.Find(a => a.Id == "ship_a").ShipType = ShipType.Cruiser;
-            defs.ShipWeaponDefs.Find(a => a.Id == "ship_a_gun").WeaponViewID = "gun_a";
-            defs.ShipWeaponDefs.Add(new ShipWeaponDef { Id = "ship_a_torpedo", ShipId = "ship_a", WeaponType = WeaponType.Torpedo, WeaponViewID = "torpedo_a", IsDefault = true });
-            defs.ShipWeaponDefs.Add(new ShipWeaponDef { Id = "ship_a_rocket", ShipId = "ship_a", WeaponType = WeaponType.Rocket, WeaponViewID = "rocket_a", IsDefault = true });
-            defs.ShipWeaponDefs.Add(new ShipWeaponDef { Id = "ship_a_plane", ShipId = "ship_a", WeaponType = WeaponType.Aviation, WeaponViewID = "plane_a", IsDefault = true });
-            defs.OnAfterDeserialize();
-
-            var definitions = new GameObject("Definitions").AddComponent<DefinitionsContainer>();
-            typeof(DefinitionsContainer).GetField("_Definitions", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(definitions, defs);
-            typeof(DefinitionsContainer).GetField("_localizationDefContainer", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(definitions, new LocalizationDefContainer { Tables = new List<LocalizationTable>() });
-            ContainerHolder.Container.RegisterInstance(definitions);
-            ContainerHolder.Container.RegisterInstance(new LocalizationData());
-            SetColorConfig(ScriptableObject.CreateInstance<ColorConfig>());
-            ContainerHolder.Container.RegisterUnitySingleton<CommandProcessor>();
-            _Core = new SharedLogicCore(DefaultState.CreateDefaultState(defs, Guid.NewGuid()), defs);
-            ContainerHolder.Container.RegisterInstance<ISharedLogic>(_Core);
-            SetBackend("_RequestQueue", Activator.CreateInstance(typeof(RequestQueue), true));
-            SetBackend("SharedLogic", _Core);
-            SetBackend("_ShipModule", _Core.GetModule<ShipModule>());
-            SetBackend("_AccountInfoModule", _Core.GetModule<AccountInfoModule>());
-
-            // The network manager starts with the program, and connects once the backend is up.
-            typeof(NetworkManager).GetMethod("Initialize", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-            ((Action)typeof(global::Backend).GetField("OnInitialized", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))();
-        }
-
-        public override void Dispose()
-        {
-            // Leaving the battle disconnects, and stops the reconnecting.
-            ApplicationManager.ForceState(ApplicationState.Menu);
-            RunUntil(() => PhotonNetwork.connectionStateDetailed == ClientState.PeerCreated);
-            // Ships, control points and spawn points keep static registries that their OnDestroy clears.
-            foreach (Transform root in Object.FindObjectsOfType<Transform>().Where(a => a.parent == null).ToList())
-                Object.DestroyImmediate(root.gameObject);
-            typeof(ApplicationManager).GetField("_State", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, ApplicationState.None);
-            SetColorConfig(null);
-            base.Dispose();
-        }
-
-        private static void SetColorConfig(ColorConfig config)
-        {
-            typeof(SingletonScriptableObject<ColorConfig>).GetField("_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, config);
-        }
-
-        private static void RunFor(float seconds, float step = 0.05f)
-        {
-            for (float time = 0f; time < seconds - 0.001f; time += step)
-                EngineHost.RunFrame(step);
-        }
-
-        private static void RunUntil(Func<bool> done, float seconds = 20f)
-        {
-            for (float time = 0f; !done() && time < seconds; time += 0.05f)
-                EngineHost.RunFrame(0.05f);
-            Assert.True(done());
-        }
-
-        private static ShipController Local => ShipController.LocalPlayerShip;
-
         /// <summary>
         /// Ships in the order of the match data: the player, team 1's bots, then team 2 (ship 6 is
         /// straight ahead of the player, 120 away).
         /// </summary>
         private static ShipController Ship(int index) => ShipController.AllShips[index];
-
-        private static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
 
         private static void Click<T>() where T : Component => Find<T>().GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
 
@@ -410,7 +343,7 @@ namespace Tests.Battle
             Assert.Equal("Game/BattleResulPanel/EnemyTeamDefeated", panel.ResultReasonText.text);
             Assert.Equal("6", panel.KillsText.text);
             Assert.Equal("7 200", panel.DamageText.text);
-            BattleRewardModule reward = _Core.GetModule<BattleRewardModule>();
+            BattleRewardModule reward = Core.GetModule<BattleRewardModule>();
             Assert.Equal(reward.LastBattleReward.Count, panel.BaseRewardGroup.transform.childCount);
             Assert.Equal(reward.LastBattleLoot.Count, panel.BattleLootWidget.LootHost.childCount);
         }

@@ -7,34 +7,68 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
-using DraviBex.ServerClientUtils;
-using DraviBex.SharedLogic;
-using DraviBex.SharedLogic.Modules;
 using GameServerProtocol;
-using Tests.SharedLogic;
-using UnityDI;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Tests.Battle
 {
     /// <summary>
-    /// A match found through MatchmakingClient against the stand-in matchmaking server, with the
-    /// Photon stand-in playing the room and its server plugin.
+    /// A battle from the menu: a match found through MatchmakingClient against the stand-in
+    /// matchmaking server, the Photon stand-in playing the room and its server plugin, and the
+    /// loading and level scenes filled with the test's loading panels and level as they load.
     /// </summary>
-    public class MatchmakingTests : GameTest
+    public class MatchmakingTests : BattleTest
     {
         private readonly List<string> _ServerLog = new List<string>();
+        private readonly StringWriter _Log = new StringWriter();
         private Process _Server;
+
+        public MatchmakingTests()
+        {
+            Console.SetOut(_Log);
+            EngineHost.SceneCount = 6;
+            SceneManager.sceneLoaded += FillScene;
+        }
 
         public override void Dispose()
         {
             _Server.Kill();
             _Server.WaitForExit();
-            UnityEngine.Object.DestroyImmediate(NetworkManager.Instance.gameObject);
-            PhotonNetwork.Disconnect();
-            RunFramesUntil(() => PhotonNetwork.connectionStateDetailed == ClientState.PeerCreated, 2f);
+            SceneManager.sceneLoaded -= FillScene;
             base.Dispose();
+            EngineHost.SceneCount = 1;
+        }
+
+        /// <summary>
+        /// The loading scene gets its panels, a level scene the test level.
+        /// </summary>
+        private static void FillScene(Scene scene, LoadSceneMode mode)
+        {
+            if (scene.buildIndex == ApplicationManager.SceneIndexes.LevelLoading)
+            {
+                Panels("LoadingUI", "FadePanel", "FindingMatchPanel", "LoadingGamePanel").AddComponent<GameLoadingUIManager>();
+            }
+            else if (ApplicationManager.IsLevelIndex(scene.buildIndex))
+            {
+                // The level is loaded beside the loading scene, which stays active meanwhile.
+                Scene active = SceneManager.GetActiveScene();
+                SceneManager.SetActiveScene(scene);
+                Object.Instantiate(Resources.Load<GameObject>("Prefabs/Battle/Level"));
+                SceneManager.SetActiveScene(active);
+            }
+        }
+
+        private static GameObject Panels(string name, params string[] panels)
+        {
+            var root = new GameObject(name, typeof(RectTransform));
+            root.SetActive(false);
+            foreach (string panel in panels)
+                new GameObject(panel, typeof(RectTransform), typeof(CanvasGroup)).transform.SetParent(root.transform);
+            root.SetActive(true);
+            return root;
         }
 
         private static void RunFramesUntil(Func<bool> done, float seconds = 20f)
@@ -44,6 +78,7 @@ namespace Tests.Battle
                 EngineHost.RunFrame(0.05f);
                 Thread.Sleep(5);
             }
+            Assert.True(done());
         }
 
         private int StartServer()
@@ -64,25 +99,19 @@ namespace Tests.Battle
         }
 
         [Fact]
-        public void MatchFound_SetsTheLevel_AndTheRoomCarriesTheMatchBothWays()
+        public void FindMatch_FromTheMenu_LoadsTheLevel_AndStartsTheBattleAfterTheCountdown()
         {
             MMServerConfig.Instance.Port = StartServer();
-            // The player the backend has loaded: id, nickname and selected ship.
-            var core = new SharedLogicCore(SharedLogicFixture.NewProfile(), SharedLogicFixture.Defs());
-            SetBackend("_RequestQueue", Activator.CreateInstance(typeof(RequestQueue), true));
-            SetBackend("_ShipModule", core.GetModule<ShipModule>());
-            SetBackend("_AccountInfoModule", core.GetModule<AccountInfoModule>());
-            typeof(NetworkManager).GetMethod("Initialize", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-            PhotonNetwork.AuthValues = new AuthenticationValues(global::Backend.PlayerID.ToString());
-            PhotonNetwork.ConnectUsingSettings("0.0.1");
-            RunFramesUntil(() => PhotonNetwork.connectedAndReady);
+            typeof(ApplicationManager).GetField("_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, ApplicationBehaviourConstructor.InstantiateBehaviour<ApplicationManager>());
+            Panels("MenuUI", "PortPanel", "FadePanel").AddComponent<UIManager>();
+            EngineHost.RunFrame(0.05f);
 
-            global::Backend.FindMatch();
-            // The clients' ship view ids come back in the match data the room's server republishes.
+            ApplicationManager.NavigateToGame();
             RunFramesUntil(() => PhotonNetwork.inRoom && NetworkManager.Instance.MatchData.TeamData.All(a => a.ShipViewId > 0));
 
+            // The room carries the match both ways: the clients' ship view ids come back in the match
+            // data the room's server republishes.
             var match = ServerProtocol.Serializer.Deserialize<MatchData>((byte[])PhotonNetwork.room.CustomProperties[NetworkManager.MatchDataPropertyKey]);
-            Assert.All(match.TeamData, a => Assert.True(a.ShipViewId > 0));
             Assert.Equal(ApplicationManager.SceneIndexes.Level + match.MapIndex, ApplicationManager.TargetLevelIndex);
             PlayerData player = match.TeamData.Single(a => !a.IsBot);
             Assert.Equal(PhotonNetwork.player.UserId, player.UserId);
@@ -93,6 +122,23 @@ namespace Tests.Battle
             Assert.Equal(12, match.TeamData.Select(a => a.UserId).Distinct().Count());
             foreach (int team in new[] { 1, 2 })
                 Assert.Equal(Enumerable.Range(0, 6), match.TeamData.Where(a => a.TeamIndex == team).Select(a => a.SpawnPointIndex).OrderBy(a => a));
+
+            // Once loaded and spawned, the level replaces the loading scene and counts down to the start.
+            RunUntil(() => !ApplicationManager.StateLoading);
+            Assert.Equal(ApplicationManager.TargetLevelIndex, SceneManager.GetActiveScene().buildIndex);
+            Assert.False(SceneManager.GetSceneByBuildIndex(ApplicationManager.SceneIndexes.LevelLoading).IsValid());
+            Assert.Equal(12, ShipController.AllShips.Count);
+            Assert.Equal(1, Local.TeamIndex);
+            Assert.False(GameManager.Instance.GameInProgress);
+            RunFor(1f);
+            Assert.True(BattlePreparationPanel.Instance.gameObject.activeSelf);
+            Assert.StartsWith("00:0", BattlePreparationPanel.Instance.TimerText.text);
+            Assert.Contains("GameAnalytics design event: Loading:" + ApplicationManager.TargetLevelName, _Log.ToString());
+
+            RunUntil(() => GameManager.Instance.GameInProgress, 10f);
+            RunFor(0.5f);
+            Assert.False(BattlePreparationPanel.Instance.gameObject.activeSelf);
+            Assert.Equal("09:59", TimeView.Instance.TimerText.text);
         }
     }
 }

@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using CommonProtocol;
+using DraviBex.ServerClientUtils;
+using DraviBex.SharedLogic;
+using DraviBex.SharedLogic.Modules;
+using DraviBex.SharedLogicBase;
+using DraviBex.SharedLogicClient;
+using Tests.SharedLogic;
+using Tools;
+using Tools.Localization;
+using UnityDI;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Tests.Battle
+{
+    /// <summary>
+    /// A player of the test definitions (ship_a with a gun, torpedo tubes, a rocket launcher and an
+    /// aircraft) whose backend is up, with the network manager the program starts. Every battle
+    /// leaves the game as leaving it does: disconnected, its scenes and static state cleared.
+    /// </summary>
+    public abstract class BattleTest : GameTest
+    {
+        protected readonly SharedLogicCore Core;
+
+        protected BattleTest()
+        {
+            Definitions defs = SharedLogicFixture.Defs();
+            defs.ShipDefs.Find(a => a.Id == "ship_a").ShipType = ShipType.Cruiser;
+            defs.ShipWeaponDefs.Find(a => a.Id == "ship_a_gun").WeaponViewID = "gun_a";
+            defs.ShipWeaponDefs.Add(new ShipWeaponDef { Id = "ship_a_torpedo", ShipId = "ship_a", WeaponType = WeaponType.Torpedo, WeaponViewID = "torpedo_a", IsDefault = true });
+            defs.ShipWeaponDefs.Add(new ShipWeaponDef { Id = "ship_a_rocket", ShipId = "ship_a", WeaponType = WeaponType.Rocket, WeaponViewID = "rocket_a", IsDefault = true });
+            defs.ShipWeaponDefs.Add(new ShipWeaponDef { Id = "ship_a_plane", ShipId = "ship_a", WeaponType = WeaponType.Aviation, WeaponViewID = "plane_a", IsDefault = true });
+            defs.OnAfterDeserialize();
+
+            var definitions = new GameObject("Definitions").AddComponent<DefinitionsContainer>();
+            typeof(DefinitionsContainer).GetField("_Definitions", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(definitions, defs);
+            typeof(DefinitionsContainer).GetField("_localizationDefContainer", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(definitions, new LocalizationDefContainer { Tables = new List<LocalizationTable>() });
+            ContainerHolder.Container.RegisterInstance(definitions);
+            ContainerHolder.Container.RegisterInstance(new LocalizationData());
+            SetColorConfig(ScriptableObject.CreateInstance<ColorConfig>());
+            ContainerHolder.Container.RegisterUnitySingleton<CommandProcessor>();
+            Core = new SharedLogicCore(DefaultState.CreateDefaultState(defs, Guid.NewGuid()), defs);
+            ContainerHolder.Container.RegisterInstance<ISharedLogic>(Core);
+            SetBackend("_RequestQueue", Activator.CreateInstance(typeof(RequestQueue), true));
+            SetBackend("SharedLogic", Core);
+            SetBackend("_ShipModule", Core.GetModule<ShipModule>());
+            SetBackend("_AccountInfoModule", Core.GetModule<AccountInfoModule>());
+
+            // The network manager starts with the program, and connects once the backend is up.
+            typeof(NetworkManager).GetMethod("Initialize", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            ((Action)typeof(global::Backend).GetField("OnInitialized", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))();
+        }
+
+        public override void Dispose()
+        {
+            // Leaving the battle disconnects, and stops the reconnecting.
+            ApplicationManager.ForceState(ApplicationState.Menu);
+            RunUntil(() => PhotonNetwork.connectionStateDetailed == ClientState.PeerCreated);
+            // Ships, control points and spawn points keep static registries that their OnDestroy clears.
+            foreach (Transform root in Object.FindObjectsOfType<Transform>().Where(a => a.parent == null).ToList())
+                Object.DestroyImmediate(root.gameObject);
+            foreach (FieldInfo field in typeof(ApplicationManager).GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).Where(a => !a.IsLiteral))
+                field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+            SetColorConfig(null);
+            base.Dispose();
+        }
+
+        private static void SetColorConfig(ColorConfig config)
+        {
+            typeof(SingletonScriptableObject<ColorConfig>).GetField("_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, config);
+        }
+
+        protected static void RunFor(float seconds, float step = 0.05f)
+        {
+            for (float time = 0f; time < seconds - 0.001f; time += step)
+                EngineHost.RunFrame(step);
+        }
+
+        protected static void RunUntil(Func<bool> done, float seconds = 20f)
+        {
+            for (float time = 0f; !done() && time < seconds; time += 0.05f)
+                EngineHost.RunFrame(0.05f);
+            Assert.True(done());
+        }
+
+        protected static ShipController Local => ShipController.LocalPlayerShip;
+
+        protected static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
+    }
+}
