@@ -371,7 +371,7 @@ namespace Tests.Battle
         }
 
         [Fact]
-        public void Hud_TheTurretMarker_TheMiniMapPoint_AndTheEnemyShipsStatus()
+        public void Hud_TheTurretMarker_TheMiniMapPoint_TheEnemyShipsStatus_AndTheCrosshair()
         {
             StartDebugMatch();
             RunFor(0.5f);
@@ -381,6 +381,15 @@ namespace Tests.Battle
             // The map is as wide as the play area, so the point 60 ahead of the centre is 60 up.
             Assert.Equal(new Vector3(0f, 60f, 0f), Find<UI.MiniMap.ControlPointMiniMapWidget>().transform.localPosition);
             Assert.Equal(6, Find<TeamShipsStatus>().LayoutGroup.transform.childCount);
+
+            // The crosshair is white while the gun is on target and ready, red while it reloads.
+            var crosshair = Find<CrosshairWidget>();
+            RunUntil(() => Local.TurretController.LockedAtTarget);
+            RunFor(0.5f);
+            Assert.Equal(1f, crosshair.Crosshair.color.g, 2);
+            Assert.True(Local.Fire());
+            RunFor(0.5f);
+            Assert.Equal(0f, crosshair.Crosshair.color.g, 2);
         }
 
         [Fact]

@@ -35,8 +35,8 @@ namespace Tests.Battle
 
         public override void Dispose()
         {
-            _Server.Kill();
-            _Server.WaitForExit();
+            _Server?.Kill();
+            _Server?.WaitForExit();
             SceneManager.sceneLoaded -= FillScene;
             base.Dispose();
             EngineHost.SceneCount = 1;
@@ -81,12 +81,18 @@ namespace Tests.Battle
             Assert.True(done());
         }
 
-        private int StartServer()
+        private static int FreePort()
         {
             var portFinder = new TcpListener(IPAddress.Loopback, 0);
             portFinder.Start();
             int port = ((IPEndPoint)portFinder.LocalEndpoint).Port;
             portFinder.Stop();
+            return port;
+        }
+
+        private int StartServer()
+        {
+            int port = FreePort();
 
             var server = Path.Combine(AppContext.BaseDirectory, "MatchmakingServer.dll");
             _Server = new Process { StartInfo = new ProcessStartInfo("dotnet", server + " " + port) { RedirectStandardOutput = true } };
@@ -98,13 +104,21 @@ namespace Tests.Battle
             return port;
         }
 
+        /// <summary>
+        /// The program's application manager, and the menu with its fade panel.
+        /// </summary>
+        private static void OpenMenu()
+        {
+            typeof(ApplicationManager).GetField("_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, ApplicationBehaviourConstructor.InstantiateBehaviour<ApplicationManager>());
+            Panels("MenuUI", "PortPanel", "FadePanel").AddComponent<UIManager>();
+            EngineHost.RunFrame(0.05f);
+        }
+
         [Fact]
         public void FindMatch_FromTheMenu_LoadsTheLevel_AndStartsTheBattleAfterTheCountdown()
         {
             MMServerConfig.Instance.Port = StartServer();
-            typeof(ApplicationManager).GetField("_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, ApplicationBehaviourConstructor.InstantiateBehaviour<ApplicationManager>());
-            Panels("MenuUI", "PortPanel", "FadePanel").AddComponent<UIManager>();
-            EngineHost.RunFrame(0.05f);
+            OpenMenu();
 
             ApplicationManager.NavigateToGame();
             RunFramesUntil(() => PhotonNetwork.inRoom && NetworkManager.Instance.MatchData.TeamData.All(a => a.ShipViewId > 0));
@@ -139,6 +153,27 @@ namespace Tests.Battle
             RunFor(0.5f);
             Assert.False(BattlePreparationPanel.Instance.gameObject.activeSelf);
             Assert.Equal("09:59", TimeView.Instance.TimerText.text);
+        }
+
+        [Fact]
+        public void FindMatch_WithTheMatchmakerDown_AbortsTheLoadingBackToTheMenu()
+        {
+            MMServerConfig.Instance.Port = FreePort();
+            OpenMenu();
+
+            ApplicationManager.NavigateToGame();
+            RunFramesUntil(() => SceneManager.GetActiveScene().buildIndex == ApplicationManager.SceneIndexes.Menu);
+            RunFor(0.5f);
+
+            Assert.Equal(ApplicationState.Menu, ApplicationManager.State);
+            Assert.False(ApplicationManager.StateLoading);
+            Assert.Null(global::Backend.MMStatus);
+            Assert.False(PhotonNetwork.connected);
+            Assert.Equal(1, SceneManager.sceneCount);
+            // The failure is shown once the menu's windows manager is made.
+            FieldInfo onCreated = typeof(WindowsManager).GetField("OnCreated", BindingFlags.NonPublic | BindingFlags.Static);
+            Assert.NotNull(onCreated.GetValue(null));
+            onCreated.SetValue(null, null);
         }
     }
 }
