@@ -244,8 +244,8 @@ namespace UnityEngine
                     c._Wait = Coroutine.WaitKind.Operation;
                     c._WaitOperation = operation;
                     return false;
-                // A custom instruction is checked in the coroutine pass of a later frame, as the engine
-                // does, even when it is already satisfied.
+                // A custom instruction is first checked at the next coroutine pass, as the engine does,
+                // even when it is already satisfied.
                 case CustomYieldInstruction custom:
                     c._Wait = Coroutine.WaitKind.Custom;
                     c._WaitCustom = custom;

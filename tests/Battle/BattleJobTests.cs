@@ -1,17 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using CommonProtocol;
-using DraviBex.ServerClientUtils;
-using DraviBex.SharedLogic;
 using DraviBex.SharedLogic.Modules;
-using DraviBex.SharedLogicBase;
-using DraviBex.SharedLogicClient;
-using Tests.SharedLogic;
-using Tools;
-using Tools.Localization;
-using UnityDI;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using CommonProtocol;
 using DraviBex.ServerClientUtils;
 using DraviBex.SharedLogic;
 using DraviBex.SharedLogic.Modules;
