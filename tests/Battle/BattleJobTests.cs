@@ -49,7 +49,7 @@ namespace Tests.Battle
         }
 
         [Fact]
-        public void Steer_ThrottleAndRudderButtonsDriveTheEngine()
+        public void Steer_ThrottleAndRudderButtonsDriveTheEngine_WithinTheMapsBorder()
         {
             StartDebugMatch();
             Transform throttle = Find<ThrottleAxis>().transform, rudder = Find<RudderAxis>().transform;
@@ -66,6 +66,11 @@ namespace Tests.Battle
             Assert.True(Local.Rigidbody.angularVelocity.y > 0f);
             rudder.GetChild(0).GetComponent<NavigationButton>().OnPointerUp(null);
             Assert.Equal(0f, Local.Rudder);
+
+            // A ship past the map's border is put back on it.
+            Local.transform.position = new Vector3(400f, 0f, 10f);
+            RunFor(0.1f);
+            Assert.Equal(new Vector3(300f, 0f, 10f), Local.transform.position);
         }
 
         [Fact]
