@@ -25,6 +25,7 @@ namespace Tests.Battle
     public abstract class BattleTest : GameTest
     {
         protected readonly SharedLogicCore Core;
+        private readonly System.IO.TextWriter _Out = Console.Out;
 
         protected BattleTest()
         {
@@ -66,6 +67,7 @@ namespace Tests.Battle
             foreach (FieldInfo field in typeof(ApplicationManager).GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).Where(a => !a.IsLiteral))
                 field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
             SetColorConfig(null);
+            Console.SetOut(_Out);
             base.Dispose();
         }
 
