@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's API: Debug (log lines to the console; drawing calls do nothing) and the
-// UnityEngine.Assertions checks (a failed one is logged as an error, as in a player build).
+// UnityEngine.Assertions namespace, which the game imports.
 using System;
 using System.Globalization;
 
@@ -24,7 +24,6 @@ namespace UnityEngine
         public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
         public static void LogError(object message) => Write(LogType.Error, message);
         public static void LogError(object message, Object context) => Write(LogType.Error, message);
-        public static void LogAssertion(object message) => Write(LogType.Assert, message);
         public static void LogException(Exception exception) => Write(LogType.Exception, exception);
         public static void LogException(Exception exception, Object context) => Write(LogType.Exception, exception);
 
@@ -70,10 +69,5 @@ namespace UnityEngine.Assertions
 {
     public static class Assert
     {
-        public static void IsTrue(bool condition, string message = null)
-        {
-            if (!condition)
-                Debug.LogAssertion("Assertion failed. Value was False" + (message == null ? "" : "\n" + message));
-        }
     }
 }

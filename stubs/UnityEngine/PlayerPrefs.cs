@@ -70,12 +70,6 @@ namespace UnityEngine
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Data.Strings.TryGetValue(key, out string v) ? v : defaultValue;
 
-        public static void DeleteKey(string key)
-        {
-            Remove(key);
-            Save();
-        }
-
         public static void DeleteAll()
         {
             _Store = new Store();

@@ -79,9 +79,6 @@ namespace UnityEngine
         public void SetVectorArray(string name, Vector4[] values) => _Properties[Shader.PropertyToID(name)] = (Vector4[])values.Clone();
         public void SetTexture(string name, Texture value) => _Properties[Shader.PropertyToID(name)] = value;
         public Texture GetTexture(string name) => Get<Texture>(Shader.PropertyToID(name), null);
-
-        public Vector2 mainTextureScale { get; set; } = Vector2.one;
-        public Vector2 mainTextureOffset { get; set; }
     }
 
     public enum FilterMode

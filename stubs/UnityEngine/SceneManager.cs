@@ -24,11 +24,8 @@ namespace UnityEngine.SceneManagement
         public int handle => _Handle;
         public int buildIndex => SceneManager.Data(_Handle)?.BuildIndex ?? -1;
         public string name => SceneManager.Data(_Handle)?.Name;
-        public bool isLoaded => SceneManager.Data(_Handle)?.Loaded ?? false;
 
         public bool IsValid() => SceneManager.Data(_Handle) != null;
-
-        public GameObject[] GetRootGameObjects() => Runtime.RootsOfScene(_Handle).ToArray();
 
         public static bool operator ==(Scene lhs, Scene rhs) => lhs._Handle == rhs._Handle;
         public static bool operator !=(Scene lhs, Scene rhs) => lhs._Handle != rhs._Handle;
