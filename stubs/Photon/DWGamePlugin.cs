@@ -17,12 +17,12 @@ internal sealed class DWGamePlugin
     /// <summary>
     /// Teams are 1 and 2, as the client counts them.
     /// </summary>
-    private static readonly int[] Teams = { 1, 2 };
+    private static readonly int[] _Teams = { 1, 2 };
 
     private readonly Room _Room;
     private readonly MatchData _MatchData;
     private readonly Dictionary<int, int> _ControlPointOwners = new Dictionary<int, int>();
-    private readonly Dictionary<int, int> _TeamScores = Teams.ToDictionary(team => team, team => 0);
+    private readonly Dictionary<int, int> _TeamScores = _Teams.ToDictionary(team => team, team => 0);
     private readonly HashSet<int> _DeadShips = new HashSet<int>();
 
     private bool _Joined;
@@ -170,7 +170,7 @@ internal sealed class DWGamePlugin
         if (scored)
             SendScores();
 
-        int leader = Teams.OrderByDescending(team => _TeamScores[team]).First();
+        int leader = _Teams.OrderByDescending(team => _TeamScores[team]).First();
 
         if (_TeamScores[leader] >= GameManager.TargetScore)
         {
@@ -178,7 +178,7 @@ internal sealed class DWGamePlugin
         }
         else if (now - _StartedTime.Value >= (int)(GameManager.GameDuration * 1000f))
         {
-            bool draw = Teams.All(team => _TeamScores[team] == _TeamScores[leader]);
+            bool draw = _Teams.All(team => _TeamScores[team] == _TeamScores[leader]);
             FinishGame(draw ? -1 : leader, EndGameReason.TimeOut);
         }
     }
@@ -190,12 +190,12 @@ internal sealed class DWGamePlugin
     {
         _DeadShips.Add(viewId);
 
-        foreach (int team in Teams)
+        foreach (int team in _Teams)
         {
             var teamShips = _MatchData.TeamData.Where(playerData => playerData.TeamIndex == team).ToList();
 
             if (!_Finished && teamShips.Count > 0 && teamShips.All(playerData => _DeadShips.Contains(playerData.ShipViewId)))
-                FinishGame(Teams.First(other => other != team), EndGameReason.TeamFullyDefeated);
+                FinishGame(_Teams.First(other => other != team), EndGameReason.TeamFullyDefeated);
         }
     }
 

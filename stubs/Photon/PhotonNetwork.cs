@@ -184,7 +184,7 @@ public static class PhotonNetwork
             PhotonHandler.SendMonoMessage("OnConnectedToPhoton");
 
             if (rejoinRoom != null)
-                EnterRoom(rejoinRoom, false);
+                EnterRoom(rejoinRoom);
             else
                 EnterMaster();
         });
@@ -226,8 +226,6 @@ public static class PhotonNetwork
                 ExitRoom(_LastRoom != null);
                 PhotonHandler.SendMonoMessage("OnLeftRoom");
             }
-
-            PhotonHandler.SendMonoMessage("OnDisconnectedFromPhoton");
         });
     }
 
@@ -252,13 +250,13 @@ public static class PhotonNetwork
                 return;
 
             _LastViewId = 0;
-            EnterRoom(newRoom, true);
+            EnterRoom(newRoom);
         });
 
         return true;
     }
 
-    private static void EnterRoom(Room newRoom, bool created)
+    private static void EnterRoom(Room newRoom)
     {
         _Room = newRoom;
         _LastRoom = null;
@@ -266,10 +264,6 @@ public static class PhotonNetwork
         _Player.ID = 1;
         _Player.IsInactive = false;
         _State = ClientState.Joined;
-
-        if (created)
-            PhotonHandler.SendMonoMessage("OnCreatedRoom");
-
         PhotonHandler.SendMonoMessage("OnJoinedRoom");
 
         if (newRoom.Plugin != null)
@@ -363,9 +357,6 @@ public static class PhotonNetwork
         PhotonHandler.Post(() =>
         {
             if (fromRoom.Plugin != null && fromRoom.Plugin.OnRaiseEvent(eventCode, eventContent))
-                return;
-
-            if (options == null)
                 return;
 
             bool toSender = options.TargetActors != null

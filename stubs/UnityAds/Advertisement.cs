@@ -25,8 +25,7 @@ namespace UnityEngine.Advertisements
         {
             Debug.Log("Unity Ads: ad of placement " + placementId + " shown (nothing to show here).");
 
-            if (showOptions != null && showOptions.resultCallback != null)
-                showOptions.resultCallback(ShowResult.Finished);
+            showOptions.resultCallback(ShowResult.Finished);
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for UnityDI, the dependency container library: registrations of services, each made once on its first
-// Resolve, with the [Dependency] fields (and properties) of what it makes filled.
+// Resolve, with the [Dependency] fields of what it makes filled.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -86,7 +86,7 @@ namespace UnityDI
         }
 
         /// <summary>
-        /// Fills the [Dependency] fields and properties of an object, private ones and those of base classes included.
+        /// Fills the [Dependency] fields of an object, private ones and those of base classes included.
         /// A dependency with no registration is left as it is (null), so that its users can do without it.
         /// </summary>
         public void BuildUp(object obj)
@@ -96,9 +96,6 @@ namespace UnityDI
                 foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (field.IsDefined(typeof(DependencyAttribute), true) && _Registrations.ContainsKey(field.FieldType))
                         field.SetValue(obj, Resolve(field.FieldType));
-                foreach (PropertyInfo property in t.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (property.IsDefined(typeof(DependencyAttribute), true) && property.CanWrite && _Registrations.ContainsKey(property.PropertyType))
-                        property.SetValue(obj, Resolve(property.PropertyType));
             }
         }
 

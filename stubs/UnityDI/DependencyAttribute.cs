@@ -3,7 +3,7 @@ using System;
 
 namespace UnityDI
 {
-    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
+    [AttributeUsage(AttributeTargets.Field)]
     public class DependencyAttribute : Attribute
     {
     }

@@ -9,33 +9,24 @@ namespace UnityEngine.Purchasing
     public enum ProductType
     {
         Consumable,
-        NonConsumable,
-        Subscription,
     }
 
+    /// <summary>
+    /// The fake store never fails to initialize, so no reason is named.
+    /// </summary>
     public enum InitializationFailureReason
     {
-        PurchasingUnavailable,
-        NoProductsAvailable,
-        AppNotKnown,
     }
 
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable,
-        ExistingPurchasePending,
         ProductUnavailable,
-        SignatureInvalid,
-        UserCancelled,
         PaymentDeclined,
-        DuplicateTransaction,
-        Unknown,
     }
 
     public enum PurchaseProcessingResult
     {
         Complete,
-        Pending,
     }
 
     public interface IPurchasingModule
@@ -72,7 +63,7 @@ namespace UnityEngine.Purchasing
     {
         internal readonly List<string> ProductIds = new List<string>();
 
-        public static ConfigurationBuilder Instance(IPurchasingModule module, params IPurchasingModule[] modules)
+        public static ConfigurationBuilder Instance(IPurchasingModule module)
         {
             return new ConfigurationBuilder();
         }

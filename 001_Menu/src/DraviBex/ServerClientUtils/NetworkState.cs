@@ -3,7 +3,7 @@ using UnityEngine;
 namespace DraviBex.ServerClientUtils
 {
     /// <summary>
-    /// Registered with the backend services; nothing reads it yet.
+    /// Registered with the backend services; nothing reads it.
     /// </summary>
     public class NetworkState : MonoBehaviour
     {

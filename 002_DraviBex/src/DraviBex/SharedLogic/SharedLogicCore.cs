@@ -21,7 +21,7 @@ namespace DraviBex.SharedLogic
         /// Default states are made in this order: AccountInfoModule draws its nickname through
         /// DWRandomModule, whose state must exist first.
         /// </summary>
-        private static readonly Type[] ModuleTypes =
+        private static readonly Type[] _ModuleTypes =
         {
             typeof(DWRandomModule),
             typeof(AccountInfoModule),
@@ -51,7 +51,7 @@ namespace DraviBex.SharedLogic
             // Until the first command, module getters that depend on time see the present.
             CommandTimestamp = DateTime.UtcNow;
 
-            foreach (var moduleType in ModuleTypes)
+            foreach (var moduleType in _ModuleTypes)
             {
                 var module = (SharedLogicModule)Activator.CreateInstance(moduleType);
                 module.Core = this;
@@ -63,7 +63,7 @@ namespace DraviBex.SharedLogic
             foreach (var module in _Modules.Values)
                 Inject(module, defs);
 
-            foreach (var moduleType in ModuleTypes)
+            foreach (var moduleType in _ModuleTypes)
             {
                 byte[] state;
                 if (profile.ModuleStates.TryGetValue(moduleType.Name, out state))

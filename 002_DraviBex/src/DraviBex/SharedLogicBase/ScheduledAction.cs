@@ -76,37 +76,13 @@ namespace DraviBex.SharedLogicBase
     }
 
     /// <summary>
-    /// A module event with two arguments.
+    /// A module event with two arguments. Nothing schedules one or subscribes to it, so it holds
+    /// nothing.
     /// </summary>
     public class ScheduledAction<T1, T2>
     {
-        private readonly SharedLogicModule _Caller;
-        private Action<T1, T2> _Handlers;
-
         public ScheduledAction(SharedLogicModule caller)
         {
-            _Caller = caller;
-        }
-
-        public void Subscribe(Action<T1, T2> handler)
-        {
-            _Handlers += handler;
-        }
-
-        public void Unsubscribe(Action<T1, T2> handler)
-        {
-            _Handlers -= handler;
-        }
-
-        internal void Schedule(T1 arg1, T2 arg2)
-        {
-            _Caller.Schedule(() => Call(arg1, arg2));
-        }
-
-        private void Call(T1 arg1, T2 arg2)
-        {
-            if (_Handlers != null)
-                _Handlers(arg1, arg2);
         }
     }
 }

@@ -52,7 +52,7 @@ namespace DraviBex.SharedLogic.Modules
         [Dependency]
         private DWRandomModule _RandomModule;
 
-        private static readonly TimeSpan StepDuration = TimeSpan.FromDays(1);
+        private static readonly TimeSpan _StepDuration = TimeSpan.FromDays(1);
 
         public ScheduledAction OnStepChanged;
 
@@ -100,7 +100,7 @@ namespace DraviBex.SharedLogic.Modules
             if (reward != null)
                 _InventoryModule.TransferReward(new InventoryItemData { ItemId = reward.ItemId, Count = reward.ItemCount });
 
-            var nextStepTimeOfEnd = (CommandTimestamp + StepDuration).Ticks;
+            var nextStepTimeOfEnd = (CommandTimestamp + _StepDuration).Ticks;
             if (FindReward(State.CurrentDailyBonus, State.CurrentStep + 1) != null)
             {
                 State.CurrentStep++;
