@@ -16,7 +16,6 @@ namespace UnityEngine
             None,
             NextFrame,
             Seconds,
-            Realtime,
             EndOfFrame,
             Routine,
             Operation,
@@ -107,47 +106,19 @@ namespace UnityEngine
         public override bool keepWaiting => !_Predicate();
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> _Predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            _Predicate = predicate;
-        }
-
-        public override bool keepWaiting => _Predicate();
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         internal bool _IsDone;
         internal float _Progress;
-        internal Action<AsyncOperation> _Completed;
 
         public bool isDone => _IsDone;
         public float progress => _Progress;
         public bool allowSceneActivation { get; set; } = true;
 
-        public event Action<AsyncOperation> completed
-        {
-            add
-            {
-                if (_IsDone)
-                    value(this);
-                else
-                    _Completed += value;
-            }
-            remove => _Completed -= value;
-        }
-
         internal void Finish()
         {
             _Progress = 1f;
             _IsDone = true;
-            Action<AsyncOperation> completed = _Completed;
-            _Completed = null;
-            completed?.Invoke(this);
         }
     }
 
@@ -322,20 +293,6 @@ namespace UnityEngine
             c._Done = true;
             if (c._Child != null)
                 Stop(c._Child);
-        }
-
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine c in _Running.ToArray())
-                if (c._Owner == owner && c._Routine == routine)
-                    Stop(c);
-        }
-
-        internal static void Stop(MonoBehaviour owner, string methodName)
-        {
-            foreach (Coroutine c in _Running.ToArray())
-                if (c._Owner == owner && !c._Done && c._Routine.GetType().Name.StartsWith("<" + methodName + ">", StringComparison.Ordinal))
-                    Stop(c);
         }
 
         internal static void StopAll(MonoBehaviour owner)

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine's API: GameObject, a named, activatable holder of components in a scene.
 using System;
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -16,10 +15,6 @@ namespace UnityEngine
         [NonSerialized] internal int _SceneHandle;
         [NonSerialized] private string _Tag = "Untagged";
         [NonSerialized] private int _Layer;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name) : this(name, false, null)
         {
@@ -83,15 +78,6 @@ namespace UnityEngine
             }
         }
 
-        [Obsolete("gameObject.active is obsolete. Use GameObject.SetActive(), GameObject.activeSelf or GameObject.activeInHierarchy.")]
-        public bool active
-        {
-            get => activeInHierarchy;
-            set => SetActive(value);
-        }
-
-        public Scene scene => SceneManager.SceneOf(this);
-
         public void SetActive(bool value)
         {
             if (_ActiveSelf == value)
@@ -119,14 +105,6 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in _Components)
-                if (!c._Destroyed && c.GetType().Name == type)
-                    return c;
-            return null;
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> results = new List<T>();
@@ -142,20 +120,9 @@ namespace UnityEngine
                     results.Add(t);
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> results = new List<Component>();
-            foreach (Component c in _Components)
-                if (!c._Destroyed && type.IsInstanceOfType(c))
-                    results.Add(c);
-            return results.ToArray();
-        }
-
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
 
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
@@ -197,15 +164,6 @@ namespace UnityEngine
             CollectInChildren(this, includeInactive, results);
         }
 
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            List<Component> results = new List<Component>();
-            foreach (Component c in GetComponentsInChildren<Component>(includeInactive))
-                if (type.IsInstanceOfType(c))
-                    results.Add(c);
-            return results.ToArray();
-        }
-
         static void CollectInChildren<T>(GameObject go, bool includeInactive, List<T> results)
         {
             if (!includeInactive && !go._ActiveSelf)
@@ -229,37 +187,6 @@ namespace UnityEngine
                 if (found != null)
                     return found;
             }
-            return null;
-        }
-
-        #endregion
-
-        #region Find
-
-        public static GameObject Find(string name)
-        {
-            if (string.IsNullOrEmpty(name))
-                return null;
-            if (name.Contains("/"))
-            {
-                string path = name.TrimStart('/');
-                int slash = path.IndexOf('/');
-                string rootName = slash < 0 ? path : path.Substring(0, slash);
-                foreach (GameObject go in Runtime.LiveGameObjects())
-                {
-                    if (go._Transform._Parent != null || go.name != rootName || !go.activeInHierarchy)
-                        continue;
-                    if (slash < 0)
-                        return go;
-                    Transform found = go._Transform.Find(path.Substring(slash + 1));
-                    if (found != null && found.gameObject.activeInHierarchy)
-                        return found.gameObject;
-                }
-                return null;
-            }
-            foreach (GameObject go in Runtime.LiveGameObjects())
-                if (go.name == name && go.activeInHierarchy)
-                    return go;
             return null;
         }
 

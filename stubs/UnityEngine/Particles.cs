@@ -13,9 +13,6 @@ namespace UnityEngine
 
     public enum ParticleSystemTriggerEventType
     {
-        Inside,
-        Outside,
-        Enter,
         Exit
     }
 
@@ -73,8 +70,6 @@ namespace UnityEngine
             {
                 this.constant = constant;
             }
-
-            public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
         }
 
         [SerializeField] private float m_Duration = 5f;

@@ -16,22 +16,14 @@ namespace UnityEngine
     public enum RigidbodyConstraints
     {
         None = 0,
-        FreezePositionX = 2,
         FreezePositionY = 4,
-        FreezePositionZ = 8,
-        FreezePosition = 14,
         FreezeRotationX = 16,
-        FreezeRotationY = 32,
-        FreezeRotationZ = 64,
-        FreezeRotation = 112,
-        FreezeAll = 126
+        FreezeRotationZ = 64
     }
 
     public class Rigidbody : Component
     {
         [SerializeField] private float m_Mass = 1f;
-        [SerializeField] private float m_Drag;
-        [SerializeField] private float m_AngularDrag = 0.05f;
         [SerializeField] private bool m_UseGravity = true;
         [SerializeField] private bool m_IsKinematic;
         [SerializeField] private RigidbodyConstraints m_Constraints;
@@ -39,8 +31,6 @@ namespace UnityEngine
         [NonSerialized] private Vector3 _AngularVelocity;
 
         public float mass { get => m_Mass; set => m_Mass = value; }
-        public float drag { get => m_Drag; set => m_Drag = value; }
-        public float angularDrag { get => m_AngularDrag; set => m_AngularDrag = value; }
         public bool useGravity { get => m_UseGravity; set => m_UseGravity = value; }
         public bool isKinematic { get => m_IsKinematic; set => m_IsKinematic = value; }
         public RigidbodyConstraints constraints { get => m_Constraints; set => m_Constraints = value; }
@@ -69,8 +59,6 @@ namespace UnityEngine
         public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
 
         public void AddForce(Vector3 force, ForceMode mode) => _Velocity += VelocityChange(force, mode);
-
-        public void AddForce(float x, float y, float z) => AddForce(new Vector3(x, y, z), ForceMode.Force);
 
         public void AddTorque(Vector3 torque) => AddTorque(torque, ForceMode.Force);
 
@@ -106,17 +94,7 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        [SerializeField] private bool m_Enabled = true;
-
-        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
-        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
-
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-        {
-            hitInfo = new RaycastHit();
-            return false;
-        }
     }
 
     public class MeshCollider : Collider

@@ -25,30 +25,26 @@ namespace UnityEngine
         public static bool QuitRequested => Application._QuitRequested;
 
         /// <summary>
-        /// Starts the game as the engine does: the [RuntimeInitializeOnLoadMethod] methods of the given assemblies
-        /// (BeforeSceneLoad ones, then sceneLoaded for scene 0, then the others).
+        /// Starts the game as the engine does: sceneLoaded for scene 0, then the [RuntimeInitializeOnLoadMethod] methods of
+        /// the given assemblies.
         /// </summary>
         public static void Start(params Assembly[] assemblies)
         {
-            List<MethodInfo> before = new List<MethodInfo>();
-            List<MethodInfo> after = new List<MethodInfo>();
+            List<MethodInfo> methods = new List<MethodInfo>();
             foreach (Assembly assembly in assemblies)
             {
                 foreach (Type type in assembly.GetTypes())
                 {
                     foreach (MethodInfo method in type.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        RuntimeInitializeOnLoadMethodAttribute attribute = method.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>();
-                        if (attribute == null || method.GetParameters().Length != 0 || method.ContainsGenericParameters)
+                        if (!method.IsDefined(typeof(RuntimeInitializeOnLoadMethodAttribute)) || method.GetParameters().Length != 0 || method.ContainsGenericParameters)
                             continue;
-                        (attribute.loadType == RuntimeInitializeLoadType.BeforeSceneLoad ? before : after).Add(method);
+                        methods.Add(method);
                     }
                 }
             }
-            foreach (MethodInfo method in before)
-                Runtime.InvokeStatic(method);
             SceneManager.RaiseSceneLoaded(SceneManager.GetActiveScene(), LoadSceneMode.Single);
-            foreach (MethodInfo method in after)
+            foreach (MethodInfo method in methods)
                 Runtime.InvokeStatic(method);
         }
 
@@ -153,9 +149,8 @@ namespace UnityEngine
                 return null;
             }
             foreach (RequireComponent require in type.GetCustomAttributes<RequireComponent>(true))
-                foreach (Type required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
-                    if (required != null && go.GetComponent(required) == null)
-                        AddComponent(go, required);
+                if (go.GetComponent(require.m_Type0) == null)
+                    AddComponent(go, require.m_Type0);
 
             Component c = (Component)Activator.CreateInstance(type, true);
             c._GameObject = go;

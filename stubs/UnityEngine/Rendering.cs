@@ -62,12 +62,6 @@ namespace UnityEngine
         public Shader shader { get; set; }
         public int renderQueue { get; set; } = -1;
 
-        public Color color
-        {
-            get => GetColor("_Color");
-            set => SetColor("_Color", value);
-        }
-
         T Get<T>(int id, T fallback) => _Properties.TryGetValue(id, out object v) && v is T t ? t : fallback;
 
         public void SetColor(string name, Color value) => _Properties[Shader.PropertyToID(name)] = value;
@@ -83,29 +77,13 @@ namespace UnityEngine
 
     public enum FilterMode
     {
-        Point,
-        Bilinear,
-        Trilinear
+        Bilinear
     }
 
     public enum RenderTextureFormat
     {
         ARGB32 = 0,
-        Depth = 1,
-        ARGBHalf = 2,
-        Shadowmap = 3,
-        RGB565 = 4,
-        ARGB4444 = 5,
-        ARGB1555 = 6,
-        Default = 7,
-        ARGB2101010 = 8,
-        DefaultHDR = 9,
-        ARGBFloat = 11,
-        RGFloat = 12,
-        RGHalf = 13,
-        RFloat = 14,
-        RHalf = 15,
-        R8 = 16
+        Default = 7
     }
 
     public class Texture : Object
@@ -186,20 +164,11 @@ namespace UnityEngine
 
     public sealed class Sprite : Object
     {
-        [SerializeField] private Texture2D m_Texture;
-        [SerializeField] private Rect m_Rect;
-
-        public Texture2D texture => m_Texture;
-        public Rect rect => m_Rect;
     }
 
     public enum MeshTopology
     {
-        Triangles = 0,
-        Quads = 2,
-        Lines = 3,
-        LineStrip = 4,
-        Points = 5
+        Triangles = 0
     }
 
     public sealed class Mesh : Object
@@ -224,18 +193,7 @@ namespace UnityEngine
         public int[] triangles { get => (int[])m_Triangles.Clone(); set => m_Triangles = (int[])value.Clone(); }
         public Vector3[] normals { get => (Vector3[])m_Normals.Clone(); set => m_Normals = (Vector3[])value.Clone(); }
         public Vector2[] uv { get => (Vector2[])m_Uv.Clone(); set => m_Uv = (Vector2[])value.Clone(); }
-        public Color[] colors { get => (Color[])m_Colors.Clone(); set => m_Colors = (Color[])value.Clone(); }
         public Bounds bounds { get => m_Bounds; set => m_Bounds = value; }
-
-        public void Clear()
-        {
-            m_Vertices = new Vector3[0];
-            m_Triangles = new int[0];
-            m_Normals = new Vector3[0];
-            m_Uv = new Vector2[0];
-            m_Colors = new Color[0];
-            m_Bounds = new Bounds();
-        }
 
         public void SetVertices(List<Vector3> inVertices) => vertices = inVertices.ToArray();
         public void SetIndices(int[] indices, MeshTopology topology, int submesh) => m_Triangles = (int[])indices.Clone();
@@ -367,8 +325,6 @@ namespace UnityEngine
 
     public sealed class TrailRenderer : Renderer
     {
-        public float time { get; set; } = 5f;
-
         public void Clear()
         {
         }
@@ -467,10 +423,6 @@ namespace UnityEngine
         [SerializeField] private LOD[] m_LODs = new LOD[0];
 
         public void SetLODs(LOD[] lods) => m_LODs = (LOD[])lods.Clone();
-
-        public void RecalculateBounds()
-        {
-        }
     }
 
     public static class StaticBatchingUtility

@@ -14,15 +14,6 @@ namespace UnityEngine
     {
         [NonSerialized] private readonly byte[] _Bytes;
 
-        public TextAsset() : this("")
-        {
-        }
-
-        public TextAsset(string text)
-        {
-            _Bytes = Encoding.UTF8.GetBytes(text ?? "");
-        }
-
         internal TextAsset(byte[] bytes)
         {
             _Bytes = bytes;
@@ -61,8 +52,6 @@ namespace UnityEngine
             }
             return null;
         }
-
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
 
         public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
 

@@ -27,9 +27,6 @@ namespace UnityEngine.SceneManagement
 
         public bool IsValid() => SceneManager.Data(_Handle) != null;
 
-        public static bool operator ==(Scene lhs, Scene rhs) => lhs._Handle == rhs._Handle;
-        public static bool operator !=(Scene lhs, Scene rhs) => lhs._Handle != rhs._Handle;
-
         public bool Equals(Scene other) => _Handle == other._Handle;
         public override bool Equals(object other) => other is Scene s && Equals(s);
         public override int GetHashCode() => _Handle;
@@ -84,13 +81,6 @@ namespace UnityEngine.SceneManagement
             return _Scenes.Find(s => s.Handle == handle);
         }
 
-        internal static Scene SceneOf(GameObject go)
-        {
-            if (go._IsAsset)
-                return new Scene(0);
-            return new Scene(go.transform.root.gameObject._SceneHandle);
-        }
-
         public static Scene GetActiveScene() => new Scene(_ActiveHandle);
 
         public static Scene GetSceneByBuildIndex(int buildIndex)
@@ -122,9 +112,6 @@ namespace UnityEngine.SceneManagement
 
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) => Queue(sceneBuildIndex, mode);
 
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => Queue(IndexOfName(sceneName), mode);
 
         public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex));
 

@@ -14,15 +14,5 @@ namespace UnityEngine
             Runtime.Call(so, "OnEnable");
             return so;
         }
-
-        public static ScriptableObject CreateInstance(string className)
-        {
-            Type type = TypeResolver.Find(className, typeof(ScriptableObject));
-            return type != null ? CreateInstance(type) : null;
-        }
-
-        public void SetDirty()
-        {
-        }
     }
 }

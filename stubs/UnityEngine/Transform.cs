@@ -55,12 +55,6 @@ namespace UnityEngine
             set => localRotation = _Parent == null ? value : Quaternion.Inverse(_Parent.rotation) * value;
         }
 
-        public Vector3 eulerAngles
-        {
-            get => rotation.eulerAngles;
-            set => rotation = Quaternion.Euler(value);
-        }
-
         public Vector3 lossyScale => _Parent == null ? _LocalScale : Vector3.Scale(_Parent.lossyScale, _LocalScale);
 
         public Vector3 right
@@ -102,15 +96,11 @@ namespace UnityEngine
             return _Parent == null ? p : _Parent.TransformPoint(p);
         }
 
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
-
         public Vector3 InverseTransformPoint(Vector3 position)
         {
             Vector3 p = _Parent == null ? position : _Parent.InverseTransformPoint(position);
             return Vector3.Scale(InverseScale(_LocalScale), Quaternion.Inverse(_LocalRotation) * (p - _LocalPosition));
         }
-
-        public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
 
         public Vector3 InverseTransformVector(Vector3 vector)
         {

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's API: finds a script type by name across the loaded assemblies (for prefab JSON and
-// ScriptableObject.CreateInstance(string)).
+// the "$type" of other JSON assets).
 using System;
 using System.Collections.Generic;
 using System.Reflection;

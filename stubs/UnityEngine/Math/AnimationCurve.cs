@@ -12,14 +12,6 @@ namespace UnityEngine
         public float inTangent;
         public float outTangent;
 
-        public Keyframe(float time, float value)
-        {
-            this.time = time;
-            this.value = value;
-            inTangent = 0f;
-            outTangent = 0f;
-        }
-
         public Keyframe(float time, float value, float inTangent, float outTangent)
         {
             this.time = time;
@@ -42,32 +34,6 @@ namespace UnityEngine
 
         public AnimationCurve()
         {
-        }
-
-        public Keyframe[] keys
-        {
-            get => _Keys.ToArray();
-            set
-            {
-                _Keys = new List<Keyframe>(value);
-                Sort();
-            }
-        }
-
-        public int length => _Keys.Count;
-
-        public Keyframe this[int index] => _Keys[index];
-
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-
-        public int AddKey(Keyframe key)
-        {
-            for (int i = 0; i < _Keys.Count; i++)
-                if (_Keys[i].time == key.time)
-                    return -1;
-            _Keys.Add(key);
-            Sort();
-            return _Keys.IndexOf(key);
         }
 
         public float Evaluate(float time)
@@ -97,12 +63,6 @@ namespace UnityEngine
             float h01 = -2f * s3 + 3f * s2;
             float h11 = s3 - s2;
             return h00 * k0.value + h10 * dt * k0.outTangent + h01 * k1.value + h11 * dt * k1.inTangent;
-        }
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            float slope = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0f;
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
         }
 
         public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)

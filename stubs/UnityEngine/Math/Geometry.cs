@@ -21,14 +21,6 @@ namespace UnityEngine
             _Height = height;
         }
 
-        public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y)
-        {
-        }
-
-        public static Rect zero => new Rect(0f, 0f, 0f, 0f);
-
-        public float x { get => _X; set => _X = value; }
-        public float y { get => _Y; set => _Y = value; }
         public float width { get => _Width; set => _Width = value; }
         public float height { get => _Height; set => _Height = value; }
 
@@ -52,38 +44,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector2 center
-        {
-            get => new Vector2(_X + _Width / 2f, _Y + _Height / 2f);
-            set
-            {
-                _X = value.x - _Width / 2f;
-                _Y = value.y - _Height / 2f;
-            }
-        }
-
-        public float xMin
-        {
-            get => Mathf.Min(_X, _X + _Width);
-            set
-            {
-                float oldMax = xMax;
-                _X = value;
-                _Width = oldMax - _X;
-            }
-        }
-
-        public float yMin
-        {
-            get => Mathf.Min(_Y, _Y + _Height);
-            set
-            {
-                float oldMax = yMax;
-                _Y = value;
-                _Height = oldMax - _Y;
-            }
-        }
-
         public float xMax
         {
             get => Mathf.Max(_X, _X + _Width);
@@ -95,15 +55,6 @@ namespace UnityEngine
             get => Mathf.Max(_Y, _Y + _Height);
             set => _Height = value - _Y;
         }
-
-        public Vector2 min => new Vector2(xMin, yMin);
-        public Vector2 max => new Vector2(xMax, yMax);
-
-        public bool Contains(Vector2 point) => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        public bool Contains(Vector3 point) => Contains((Vector2)point);
-
-        public static bool operator ==(Rect a, Rect b) => a.Equals(b);
-        public static bool operator !=(Rect a, Rect b) => !a.Equals(b);
 
         public bool Equals(Rect other) => _X.Equals(other._X) && _Y.Equals(other._Y) && _Width.Equals(other._Width) && _Height.Equals(other._Height);
         public override bool Equals(object other) => other is Rect r && Equals(r);
@@ -130,7 +81,6 @@ namespace UnityEngine
 
         public Vector3 center { get => _Center; set => _Center = value; }
         public Vector3 size { get => _Extents * 2f; set => _Extents = value * 0.5f; }
-        public Vector3 extents { get => _Extents; set => _Extents = value; }
 
         public Vector3 min
         {
@@ -151,19 +101,6 @@ namespace UnityEngine
         }
 
         public void Encapsulate(Vector3 point) => SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
-
-        public void Encapsulate(Bounds bounds)
-        {
-            Encapsulate(bounds.center - bounds.extents);
-            Encapsulate(bounds.center + bounds.extents);
-        }
-
-        public bool Contains(Vector3 point)
-        {
-            Vector3 mn = min;
-            Vector3 mx = max;
-            return point.x >= mn.x && point.x <= mx.x && point.y >= mn.y && point.y <= mx.y && point.z >= mn.z && point.z <= mx.z;
-        }
 
         public static bool operator ==(Bounds a, Bounds b) => a._Center == b._Center && a._Extents == b._Extents;
         public static bool operator !=(Bounds a, Bounds b) => !(a == b);
@@ -199,26 +136,11 @@ namespace UnityEngine
         private Vector3 _Normal;
         private float _Distance;
 
-        public Plane(Vector3 inNormal, Vector3 inPoint)
-        {
-            _Normal = inNormal.normalized;
-            _Distance = -Vector3.Dot(_Normal, inPoint);
-        }
-
         public Plane(Vector3 inNormal, float d)
         {
             _Normal = inNormal.normalized;
             _Distance = d;
         }
-
-        public Plane(Vector3 a, Vector3 b, Vector3 c)
-        {
-            _Normal = Vector3.Normalize(Vector3.Cross(b - a, c - a));
-            _Distance = -Vector3.Dot(_Normal, a);
-        }
-
-        public Vector3 normal { get => _Normal; set => _Normal = value; }
-        public float distance { get => _Distance; set => _Distance = value; }
 
         public bool Raycast(Ray ray, out float enter)
         {
@@ -244,8 +166,6 @@ namespace UnityEngine
         };
 
         [SerializeField] private int _Mask;
-
-        public int value { get => _Mask; set => _Mask = value; }
 
         public static implicit operator int(LayerMask mask) => mask._Mask;
         public static implicit operator LayerMask(int intVal) => new LayerMask { _Mask = intVal };

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's API: the UI controls (Selectable, Button, Toggle, Slider, InputField, Dropdown,
-// ScrollRect). They keep their state and raise their events when it changes or when they are clicked.
+// ScrollRect). They keep their state; Toggle, InputField and Dropdown raise their events when it changes.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
+    public class Selectable : UIBehaviour
     {
         [SerializeField] private bool m_Interactable = true;
 
@@ -16,36 +16,9 @@ namespace UnityEngine.UI
             get => m_Interactable;
             set => m_Interactable = value;
         }
-
-        // A CanvasGroup above with interactable off disables the control, as in the engine.
-        public virtual bool IsInteractable()
-        {
-            if (!m_Interactable)
-                return false;
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                CanvasGroup group = t.GetComponent<CanvasGroup>();
-                if (group != null && group.enabled)
-                {
-                    if (!group.interactable)
-                        return false;
-                    if (group.ignoreParentGroups)
-                        break;
-                }
-            }
-            return true;
-        }
-
-        public virtual void OnPointerDown(PointerEventData eventData)
-        {
-        }
-
-        public virtual void OnPointerUp(PointerEventData eventData)
-        {
-        }
     }
 
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent
@@ -59,17 +32,9 @@ namespace UnityEngine.UI
             get => m_OnClick;
             set => m_OnClick = value;
         }
-
-        // A click reaches the listeners only while the button is active and interactable.
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable())
-                return;
-            m_OnClick.Invoke();
-        }
     }
 
-    public class Toggle : Selectable, IPointerClickHandler
+    public class Toggle : Selectable
     {
         [Serializable]
         public class ToggleEvent : UnityEvent<bool>
@@ -90,38 +55,15 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(m_IsOn);
             }
         }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData.button == PointerEventData.InputButton.Left && IsActive() && IsInteractable())
-                isOn = !isOn;
-        }
     }
 
     public class Slider : Selectable
     {
-        [Serializable]
-        public class SliderEvent : UnityEvent<float>
-        {
-        }
-
         [SerializeField] private float m_MinValue;
         [SerializeField] private float m_MaxValue = 1f;
         [SerializeField] protected float m_Value;
         [SerializeField] private RectTransform m_HandleRect;
-        [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public float maxValue
-        {
-            get => m_MaxValue;
-            set
-            {
-                m_MaxValue = value;
-                Set(m_Value);
-            }
-        }
-
-        public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
         public RectTransform handleRect { get => m_HandleRect; set => m_HandleRect = value; }
 
         public virtual float value
@@ -136,24 +78,15 @@ namespace UnityEngine.UI
             set => this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value);
         }
 
-        // The value stays within min..max; listeners hear of a change.
+        // The value stays within min..max.
         protected virtual void Set(float input)
         {
-            float newValue = Mathf.Clamp(input, m_MinValue, m_MaxValue);
-            if (m_Value == newValue)
-                return;
-            m_Value = newValue;
-            m_OnValueChanged.Invoke(newValue);
+            m_Value = Mathf.Clamp(input, m_MinValue, m_MaxValue);
         }
     }
 
     public class InputField : Selectable
     {
-        [Serializable]
-        public class SubmitEvent : UnityEvent<string>
-        {
-        }
-
         [Serializable]
         public class OnChangeEvent : UnityEvent<string>
         {
@@ -161,10 +94,8 @@ namespace UnityEngine.UI
 
         [SerializeField] protected Text m_TextComponent;
         [SerializeField] protected string m_Text = "";
-        [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
         [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
-        public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
         public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
         public string text
@@ -189,10 +120,6 @@ namespace UnityEngine.UI
         public class OptionData
         {
             [SerializeField] private string m_Text;
-
-            public OptionData()
-            {
-            }
 
             public OptionData(string text)
             {
@@ -261,28 +188,6 @@ namespace UnityEngine.UI
 
     public class ScrollRect : UIBehaviour
     {
-        [Serializable]
-        public class ScrollRectEvent : UnityEvent<Vector2>
-        {
-        }
-
-        [SerializeField] private RectTransform m_Content;
-        [SerializeField] private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
-        [NonSerialized] private Vector2 _NormalizedPosition;
-
-        public RectTransform content { get => m_Content; set => m_Content = value; }
-        public ScrollRectEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-
-        public float horizontalNormalizedPosition
-        {
-            get => _NormalizedPosition.x;
-            set
-            {
-                if (_NormalizedPosition.x == value)
-                    return;
-                _NormalizedPosition.x = value;
-                m_OnValueChanged.Invoke(_NormalizedPosition);
-            }
-        }
+        public float horizontalNormalizedPosition { get; set; }
     }
 }
