@@ -296,7 +296,7 @@ public static class Utils
 
     /// <summary>
     /// The prefab name of the ship's first ability, "&lt;AbilityType&gt;_&lt;level&gt;" (e.g.
-    /// "Shield_3"), or null when the ship has none (level 0). The parts' stats are summed in the
+    /// "Heal_3"), or null when the ship has none (level 0). The parts' stats are summed in the
     /// stat cache, not in the fields, so they are read as raw values.
     /// </summary>
     public static string GetFirstAbilityName(ShipStats stats)

@@ -153,12 +153,10 @@ namespace UnityEngine
             }
             if (e.TryGetProperty("children", out JsonElement children))
             {
-                int index = 0;
                 foreach (JsonElement child in children.EnumerateArray())
                 {
                     string childName = child.TryGetProperty("name", out JsonElement n) ? n.GetString() : "GameObject";
                     CreateGameObject(child, childName, go._Transform, context, fills);
-                    index++;
                 }
             }
             return go;

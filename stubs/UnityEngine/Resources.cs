@@ -150,7 +150,7 @@ namespace UnityEngine
                 // A JSON asset wins over a text file of the same name.
                 if (found == null || file.EndsWith(".json", StringComparison.OrdinalIgnoreCase))
                     found = file;
-                if (Path.GetFileNameWithoutExtension(file) == fileName && found == file)
+                if (Path.GetFileNameWithoutExtension(file) == fileName && found == file && file.EndsWith(".json", StringComparison.OrdinalIgnoreCase))
                     break;
             }
             return found;

@@ -44,18 +44,6 @@ namespace UnityEngine
             }
         }
 
-        public float xMax
-        {
-            get => Mathf.Max(_X, _X + _Width);
-            set => _Width = value - _X;
-        }
-
-        public float yMax
-        {
-            get => Mathf.Max(_Y, _Y + _Height);
-            set => _Height = value - _Y;
-        }
-
         public bool Equals(Rect other) => _X.Equals(other._X) && _Y.Equals(other._Y) && _Width.Equals(other._Width) && _Height.Equals(other._Height);
         public override bool Equals(object other) => other is Rect r && Equals(r);
         public override int GetHashCode() => _X.GetHashCode() ^ (_Width.GetHashCode() << 2) ^ (_Y.GetHashCode() >> 2) ^ (_Height.GetHashCode() >> 1);
