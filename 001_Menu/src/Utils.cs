@@ -23,10 +23,10 @@ public static class Utils
     /// <summary>
     /// Numbers are grouped in threes with spaces: 12345 shows as "12 345".
     /// </summary>
-    private static readonly NumberFormatInfo SpacedFormat = new NumberFormatInfo { NumberGroupSeparator = " ", NumberDecimalSeparator = "." };
+    private static readonly NumberFormatInfo _SpacedFormat = new NumberFormatInfo { NumberGroupSeparator = " ", NumberDecimalSeparator = "." };
 
-    private static readonly int[] RomanValues = { 1000, 900, 500, 400, 100, 90, 50, 40, 10, 9, 5, 4, 1 };
-    private static readonly string[] RomanNumerals = { "M", "CM", "D", "CD", "C", "XC", "L", "XL", "X", "IX", "V", "IV", "I" };
+    private static readonly int[] _RomanValues = { 1000, 900, 500, 400, 100, 90, 50, 40, 10, 9, 5, 4, 1 };
+    private static readonly string[] _RomanNumerals = { "M", "CM", "D", "CD", "C", "XC", "L", "XL", "X", "IX", "V", "IV", "I" };
 
     #region Strings
 
@@ -37,7 +37,7 @@ public static class Utils
 
     public static string ToSpacedString(this int value)
     {
-        return value.ToString("#,0", SpacedFormat);
+        return value.ToString("#,0", _SpacedFormat);
     }
 
     /// <summary>
@@ -45,19 +45,19 @@ public static class Utils
     /// </summary>
     public static string ToSpacedString(this float value)
     {
-        return value.ToString("#,0.##", SpacedFormat);
+        return value.ToString("#,0.##", _SpacedFormat);
     }
 
     public static string ToRomanString(this int value)
     {
         var result = new StringBuilder();
 
-        for (int i = 0; i < RomanValues.Length; i++)
+        for (int i = 0; i < _RomanValues.Length; i++)
         {
-            while (value >= RomanValues[i])
+            while (value >= _RomanValues[i])
             {
-                value -= RomanValues[i];
-                result.Append(RomanNumerals[i]);
+                value -= _RomanValues[i];
+                result.Append(_RomanNumerals[i]);
             }
         }
 

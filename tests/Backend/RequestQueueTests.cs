@@ -1,11 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using DraviBex.ClientConfig;
 using DraviBex.ServerClientUtils;
 using DraviBex.SharedLogic;
@@ -62,15 +57,10 @@ namespace Tests.BackendClient
         private readonly int _Port;
         private readonly RequestQueue _Queue;
         private readonly RecordingEventProcessor _Events;
-        private readonly List<string> _ServerLog = new List<string>();
-        private Process _Server;
 
         public RequestQueueTests()
         {
-            var portFinder = new TcpListener(IPAddress.Loopback, 0);
-            portFinder.Start();
-            _Port = ((IPEndPoint)portFinder.LocalEndpoint).Port;
-            portFinder.Stop();
+            _Port = FreePort();
 
             var container = ContainerHolder.Container;
             container.RegisterSingleton<RequestQueue>();
@@ -82,40 +72,9 @@ namespace Tests.BackendClient
             _Events = new GameObject("BackendEventProcessor").AddComponent<RecordingEventProcessor>();
         }
 
-        public override void Dispose()
-        {
-            if (_Server != null)
-            {
-                _Server.Kill();
-                _Server.WaitForExit();
-            }
-            base.Dispose();
-        }
-
         private void StartServer(params string[] options)
         {
-            var server = Path.Combine(AppContext.BaseDirectory, "BackendServer.dll");
-            _Server = new Process { StartInfo = new ProcessStartInfo("dotnet", server + " " + _Port + " " + string.Join(" ", options)) { RedirectStandardOutput = true } };
-            _Server.OutputDataReceived += (s, e) => { lock (_ServerLog) _ServerLog.Add(e.Data); };
-            _Server.Start();
-            _Server.BeginOutputReadLine();
-            for (var i = 0; i < 200 && !ServerLogged("listening"); i++)
-                Thread.Sleep(50);
-        }
-
-        private bool ServerLogged(string text)
-        {
-            lock (_ServerLog)
-                return _ServerLog.Exists(line => line != null && line.Contains(text));
-        }
-
-        private static void RunFramesUntil(Func<bool> done, float seconds = 20f)
-        {
-            for (var wait = Stopwatch.StartNew(); !done() && wait.Elapsed.TotalSeconds < seconds;)
-            {
-                EngineHost.RunFrame(0.05f);
-                Thread.Sleep(5);
-            }
+            StartServer("BackendServer.dll", _Port, options);
         }
 
         private static S.Request InitRequest()

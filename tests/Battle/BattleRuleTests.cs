@@ -8,6 +8,7 @@ using DraviBex.SharedLogic.Modules;
 using DraviBex.SharedLogicBase;
 using DraviBex.SharedLogicClient;
 using MessagePack;
+using Tests.Menu;
 using Tests.SharedLogic;
 using Tools.BehaviourTree;
 using UnityDI;
@@ -63,17 +64,6 @@ namespace Tests.Battle
             go.SetActive(true);
             _Objects.Add(go);
             return ship;
-        }
-
-        private static SharedLogicCore RegisterSharedLogic(S.UserProfile profile, Definitions defs)
-        {
-            var definitions = new GameObject("Definitions").AddComponent<DefinitionsContainer>();
-            typeof(DefinitionsContainer).GetField("_Definitions", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(definitions, defs);
-            ContainerHolder.Container.RegisterInstance(definitions);
-            ContainerHolder.Container.RegisterUnitySingleton<CommandProcessor>();
-            var core = new SharedLogicCore(profile, defs);
-            ContainerHolder.Container.RegisterInstance<ISharedLogic>(core);
-            return core;
         }
 
         [Fact]
@@ -150,8 +140,8 @@ namespace Tests.Battle
             // Another ship type, and a skill level not taken.
             defs.BuffDefs.Add(new BuffDef { Id = "speed", OwnerId = "skill_a_1", ParameterType = "Speed", Value = 0.5f, ShipType = BuffShipType.Battleship });
             defs.BuffDefs.Add(new BuffDef { Id = "speed2", OwnerId = "skill_a_2", ParameterType = "Speed", Value = 0.5f });
-            defs.OnAfterDeserialize();
-            ShipData ship = RegisterSharedLogic(profile, defs).GetModule<ShipModule>().SelectedShip;
+            MenuFixture.Definitions(defs);
+            ShipData ship = SharedLogicFixture.Register(profile, defs).GetModule<ShipModule>().SelectedShip;
 
             ShipConfiguration buffed = ShipStatsConstructor.Construct(ship, true);
             Assert.Equal(1320, buffed.ShipStats.GetBuffedFieldValue(ShipStatName.Health));
@@ -168,7 +158,9 @@ namespace Tests.Battle
         [Fact]
         public void BattleResult_AWonBattleEarnsTheWinShareMore()
         {
-            SharedLogicCore core = RegisterSharedLogic(SharedLogicFixture.NewProfile(), SharedLogicFixture.Defs());
+            Definitions defs = SharedLogicFixture.Defs();
+            MenuFixture.Definitions(defs);
+            SharedLogicCore core = SharedLogicFixture.Register(SharedLogicFixture.NewProfile(), defs);
 
             int Reward(bool win)
             {

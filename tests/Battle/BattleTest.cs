@@ -1,15 +1,12 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using DraviBex.ServerClientUtils;
 using DraviBex.SharedLogic;
 using DraviBex.SharedLogic.Modules;
-using DraviBex.SharedLogicBase;
-using DraviBex.SharedLogicClient;
+using Tests.Menu;
 using Tests.SharedLogic;
 using Tools;
-using Tools.Localization;
 using UnityDI;
 using UnityEngine;
 using Xunit;
@@ -35,17 +32,9 @@ namespace Tests.Battle
             defs.ShipWeaponDefs.Add(new ShipWeaponDef { Id = "ship_a_torpedo", ShipId = "ship_a", WeaponType = WeaponType.Torpedo, WeaponViewID = "torpedo_a", IsDefault = true });
             defs.ShipWeaponDefs.Add(new ShipWeaponDef { Id = "ship_a_rocket", ShipId = "ship_a", WeaponType = WeaponType.Rocket, WeaponViewID = "rocket_a", IsDefault = true });
             defs.ShipWeaponDefs.Add(new ShipWeaponDef { Id = "ship_a_plane", ShipId = "ship_a", WeaponType = WeaponType.Aviation, WeaponViewID = "plane_a", IsDefault = true });
-            defs.OnAfterDeserialize();
-
-            var definitions = new GameObject("Definitions").AddComponent<DefinitionsContainer>();
-            typeof(DefinitionsContainer).GetField("_Definitions", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(definitions, defs);
-            typeof(DefinitionsContainer).GetField("_localizationDefContainer", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(definitions, new LocalizationDefContainer { Tables = new List<LocalizationTable>() });
-            ContainerHolder.Container.RegisterInstance(definitions);
-            ContainerHolder.Container.RegisterInstance(new LocalizationData());
+            MenuFixture.Definitions(defs);
             SetColorConfig(ScriptableObject.CreateInstance<ColorConfig>());
-            ContainerHolder.Container.RegisterUnitySingleton<CommandProcessor>();
-            Core = new SharedLogicCore(DefaultState.CreateDefaultState(defs, Guid.NewGuid()), defs);
-            ContainerHolder.Container.RegisterInstance<ISharedLogic>(Core);
+            Core = SharedLogicFixture.Register(DefaultState.CreateDefaultState(defs, Guid.NewGuid()), defs);
             SetBackend("_RequestQueue", Activator.CreateInstance(typeof(RequestQueue), true));
             SetBackend("SharedLogic", Core);
             SetBackend("_ShipModule", Core.GetModule<ShipModule>());

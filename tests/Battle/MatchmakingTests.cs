@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Threading;
 using GameServerProtocol;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -22,9 +18,7 @@ namespace Tests.Battle
     /// </summary>
     public class MatchmakingTests : BattleTest
     {
-        private readonly List<string> _ServerLog = new List<string>();
         private readonly StringWriter _Log = new StringWriter();
-        private Process _Server;
 
         public MatchmakingTests()
         {
@@ -35,8 +29,6 @@ namespace Tests.Battle
 
         public override void Dispose()
         {
-            _Server?.Kill();
-            _Server?.WaitForExit();
             SceneManager.sceneLoaded -= FillScene;
             base.Dispose();
             EngineHost.SceneCount = 1;
@@ -71,39 +63,6 @@ namespace Tests.Battle
             return root;
         }
 
-        private static void RunFramesUntil(Func<bool> done, float seconds = 20f)
-        {
-            for (var wait = Stopwatch.StartNew(); !done() && wait.Elapsed.TotalSeconds < seconds;)
-            {
-                EngineHost.RunFrame(0.05f);
-                Thread.Sleep(5);
-            }
-            Assert.True(done());
-        }
-
-        private static int FreePort()
-        {
-            var portFinder = new TcpListener(IPAddress.Loopback, 0);
-            portFinder.Start();
-            int port = ((IPEndPoint)portFinder.LocalEndpoint).Port;
-            portFinder.Stop();
-            return port;
-        }
-
-        private int StartServer()
-        {
-            int port = FreePort();
-
-            var server = Path.Combine(AppContext.BaseDirectory, "MatchmakingServer.dll");
-            _Server = new Process { StartInfo = new ProcessStartInfo("dotnet", server + " " + port) { RedirectStandardOutput = true } };
-            _Server.OutputDataReceived += (s, e) => { lock (_ServerLog) _ServerLog.Add(e.Data); };
-            _Server.Start();
-            _Server.BeginOutputReadLine();
-            for (var i = 0; i < 200 && !_ServerLog.ToArray().Any(line => line != null && line.Contains("listening")); i++)
-                Thread.Sleep(50);
-            return port;
-        }
-
         /// <summary>
         /// The program's application manager, and the menu with its fade panel.
         /// </summary>
@@ -117,11 +76,12 @@ namespace Tests.Battle
         [Fact]
         public void FindMatch_FromTheMenu_LoadsTheLevel_AndStartsTheBattleAfterTheCountdown()
         {
-            MMServerConfig.Instance.Port = StartServer();
+            MMServerConfig.Instance.Port = FreePort();
+            StartServer("MatchmakingServer.dll", MMServerConfig.Instance.Port);
             OpenMenu();
 
             ApplicationManager.NavigateToGame();
-            RunFramesUntil(() => PhotonNetwork.inRoom && NetworkManager.Instance.MatchData.TeamData.All(a => a.ShipViewId > 0));
+            Assert.True(RunFramesUntil(() => PhotonNetwork.inRoom && NetworkManager.Instance.MatchData.TeamData.All(a => a.ShipViewId > 0)));
 
             // The room carries the match both ways: the clients' ship view ids come back in the match
             // data the room's server republishes.
@@ -162,7 +122,7 @@ namespace Tests.Battle
             OpenMenu();
 
             ApplicationManager.NavigateToGame();
-            RunFramesUntil(() => SceneManager.GetActiveScene().buildIndex == ApplicationManager.SceneIndexes.Menu);
+            Assert.True(RunFramesUntil(() => SceneManager.GetActiveScene().buildIndex == ApplicationManager.SceneIndexes.Menu));
             RunFor(0.5f);
 
             Assert.Equal(ApplicationState.Menu, ApplicationManager.State);

@@ -6,6 +6,7 @@ using DraviBex.SharedLogic.Modules;
 using DraviBex.SharedLogicBase;
 using DraviBex.SharedLogicClient;
 using MessagePack;
+using Tests.SharedLogic;
 using Tools.UI;
 using UnityDI;
 using UnityEngine;
@@ -24,10 +25,7 @@ namespace Tests.Menu
 
         public BadgeTests()
         {
-            var definitions = new GameObject("Definitions").AddComponent<DefinitionsContainer>();
-            typeof(DefinitionsContainer).GetField("_Definitions", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(definitions, _Defs);
-            ContainerHolder.Container.RegisterInstance(definitions);
-            ContainerHolder.Container.RegisterUnitySingleton<CommandProcessor>();
+            MenuFixture.Definitions(_Defs);
 
             // A captain of level 3 with three skill points to spend, the rest as for a new player.
             var profile = DefaultState.CreateDefaultState(_Defs, Guid.NewGuid());
@@ -35,9 +33,7 @@ namespace Tests.Menu
             {
                 CurrentLevel = 3, SkillPoints = 3, ActiveSkils = new Dictionary<string, int>(),
             });
-            var core = new SharedLogicCore(profile, _Defs);
-            ContainerHolder.Container.RegisterInstance<ISharedLogic>(core);
-            SetBackend("SharedLogic", core);
+            SetBackend("SharedLogic", SharedLogicFixture.Register(profile, _Defs));
 
             new GameObject("Badges", typeof(MainBadgeController), typeof(ShipBadgeController),
                 typeof(UpgradeBadgeController), typeof(CaptainSkillsBadgeController));

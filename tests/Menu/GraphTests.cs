@@ -1,11 +1,7 @@
-using System;
 using System.Linq;
-using System.Reflection;
 using DraviBex.SharedLogic;
 using DraviBex.SharedLogic.Modules;
 using GraphTool;
-using UnityDI;
-using UnityEngine;
 using Xunit;
 
 namespace Tests.Menu
@@ -19,9 +15,7 @@ namespace Tests.Menu
 
         public GraphTests()
         {
-            var definitions = new GameObject("Definitions").AddComponent<DefinitionsContainer>();
-            typeof(DefinitionsContainer).GetField("_Definitions", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(definitions, _Defs);
-            ContainerHolder.Container.RegisterInstance(definitions);
+            MenuFixture.Definitions(_Defs);
         }
 
         [Fact]

@@ -7,6 +7,7 @@ using DraviBex.SharedLogicClient;
 using DraviBex.ServerClientUtils;
 using MessagePack;
 using Tests.Menu;
+using UnityDI;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -242,7 +243,10 @@ namespace Tests.SharedLogic
             MenuFixture.Windows();
             // The port panel would pop the daily bonus window, whose calendar is not built here.
             MenuFixture.Panels("ShopMenu");
-            new GameObject("SharedTime").AddComponent<SharedTime>().Synchronize(DateTime.UtcNow.Ticks);
+            // The server's clock is two hours ahead of the device's; commands go by the server's.
+            ContainerHolder.Container.RegisterUnitySingleton<SharedTime>();
+            DateTime serverNow = DateTime.UtcNow.AddHours(2);
+            ContainerHolder.Container.Resolve<SharedTime>().Synchronize(serverNow.Ticks);
             new GameObject("Notifications").AddComponent<SystemNotificationsController>();
             // Only a player who has played a battle is given the bonus.
             PlayerPrefs.SetInt("MatchCount", 1);
@@ -260,7 +264,7 @@ namespace Tests.SharedLogic
             Assert.Equal("Windows/RewardNotificationWindow/DailyBonusHeader", rewards.HeadText.text);
             Assert.Equal(160, Currency.Hard);
             Assert.Equal(2, dailyBonus.CurrentStep);
-            Assert.True(dailyBonus.StepTimeOfEnd > DateTime.UtcNow.AddHours(23).Ticks);
+            Assert.True(dailyBonus.StepTimeOfEnd > serverNow.AddHours(23).Ticks);
 
             // The next step has not ended yet.
             Command.DailyBonusModule.CompleteStep();
@@ -307,7 +311,7 @@ namespace Tests.SharedLogic
             Assert.Equal(150, Currency.Hard);
 
             var unknownCommand = MessagePackSerializer.Serialize(new S.CommandContainer { CommandId = 1, CommandData = new byte[0] });
-            var processor = UnityDI.ContainerHolder.Container.Resolve<CommandProcessor>();
+            var processor = ContainerHolder.Container.Resolve<CommandProcessor>();
             Assert.Throws<KeyNotFoundException>(() => processor.ExecuteCommand<object>(unknownCommand, null));
         }
 

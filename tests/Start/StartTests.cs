@@ -1,10 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using DraviBex.ClientConfig;
 using DraviBex.SharedLogic;
 using DraviBex.SharedLogic.Modules;
@@ -21,58 +15,19 @@ namespace Tests.Start
     /// </summary>
     public class StartTests : GameTest
     {
-        private readonly List<string> _ServerLog = new List<string>();
-        private Process _Server;
-
         public override void Dispose()
         {
-            if (_Server != null)
-            {
-                _Server.Kill();
-                _Server.WaitForExit();
-            }
             // Its OnDisable takes its handlers off the static events of Photon and ApplicationManager.
             if (NetworkManager.Instance != null)
                 UnityEngine.Object.DestroyImmediate(NetworkManager.Instance.gameObject);
             base.Dispose();
         }
 
-        private int StartServer()
-        {
-            var portFinder = new TcpListener(IPAddress.Loopback, 0);
-            portFinder.Start();
-            var port = ((IPEndPoint)portFinder.LocalEndpoint).Port;
-            portFinder.Stop();
-
-            var server = Path.Combine(AppContext.BaseDirectory, "BackendServer.dll");
-            _Server = new Process { StartInfo = new ProcessStartInfo("dotnet", server + " " + port) { RedirectStandardOutput = true } };
-            _Server.OutputDataReceived += (s, e) => { lock (_ServerLog) _ServerLog.Add(e.Data); };
-            _Server.Start();
-            _Server.BeginOutputReadLine();
-            for (var i = 0; i < 200 && !ServerLogged("listening"); i++)
-                Thread.Sleep(50);
-            return port;
-        }
-
-        private bool ServerLogged(string text)
-        {
-            lock (_ServerLog)
-                return _ServerLog.Exists(line => line != null && line.Contains(text));
-        }
-
-        private static void RunFramesUntil(Func<bool> done, float seconds = 20f)
-        {
-            for (var wait = Stopwatch.StartNew(); !done() && wait.Elapsed.TotalSeconds < seconds;)
-            {
-                EngineHost.RunFrame(0.05f);
-                Thread.Sleep(5);
-            }
-        }
-
         [Fact]
         public void Start_ReachesBackendInitialized_WithTheProfileOverTheDefinitions()
         {
-            var port = StartServer();
+            var port = FreePort();
+            StartServer("BackendServer.dll", port);
             // The asset is kept once loaded, so the game's Config resolves to this one.
             Resources.Load<Config>("Config").ServerUrl = "http://127.0.0.1:" + port + "/";
 

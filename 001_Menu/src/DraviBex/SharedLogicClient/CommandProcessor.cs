@@ -17,6 +17,8 @@ namespace DraviBex.SharedLogicClient
     {
         [Dependency]
         private RequestQueue _RequestQueue;
+        [Dependency]
+        private SharedTime _SharedTime;
 
         private bool _Executing;
         private readonly Queue<byte[]> _PendingCommands = new Queue<byte[]>();
@@ -56,10 +58,11 @@ namespace DraviBex.SharedLogicClient
 
         private object Execute(byte[] serializedCommandContainer)
         {
-            // The time is stamped into the command, so the server's replay runs it at the same
-            // time.
+            // The server's time is stamped into the command, so the server's replay runs it at the
+            // same time and the menu's timers, which show the server's time, agree with it. The
+            // device's clock serves only where no SharedTime is registered.
             var commandContainer = MessagePackSerializer.Deserialize<S.CommandContainer>(serializedCommandContainer);
-            commandContainer.CommandTimestamp = DateTime.UtcNow.Ticks;
+            commandContainer.CommandTimestamp = (_SharedTime != null ? _SharedTime.Now : DateTime.UtcNow).Ticks;
             var serializedCommand = MessagePackSerializer.Serialize(commandContainer);
 
             var result = ContainerHolder.Container.Resolve<ISharedLogic>().ExecuteCommand(serializedCommand);

@@ -10,7 +10,7 @@ namespace UI.Markers
     private UpgradeRail _UpgradeRail;
 
     /// <summary>
-    /// Without a menu manager the provider removes itself, leaving no rail lookup or markers.
+    /// Without an upgrade rails manager the provider removes itself, leaving no rail lookup or markers.
     /// </summary>
     private void Start()
     {

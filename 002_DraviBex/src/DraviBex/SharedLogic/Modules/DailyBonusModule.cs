@@ -138,3 +138,11 @@ namespace DraviBex.SharedLogic.Modules
         }
     }
 }
+
+namespace S
+{
+    [MessagePack.MessagePackObject(keyAsPropertyName: false)]
+    public class DailyBonusModule_CompleteStep
+    {
+    }
+}

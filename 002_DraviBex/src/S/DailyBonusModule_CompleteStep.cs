@@ -1,7 +1,0 @@
-namespace S
-{
-    [MessagePack.MessagePackObject(false)]
-    public class DailyBonusModule_CompleteStep
-    {
-    }
-}
