@@ -124,23 +124,18 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
 
+        // The object called on is searched whatever its state; below it, inactive children only
+        // with includeInactive.
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
-            if (!includeInactive && !activeInHierarchy && !_IsAsset)
-                return null;
-            return FindInChildren(this, type, includeInactive);
-        }
-
-        static Component FindInChildren(GameObject go, Type type, bool includeInactive)
-        {
-            if (!includeInactive && !go._ActiveSelf)
-                return null;
-            Component found = go.GetComponent(type);
+            Component found = GetComponent(type);
             if (found != null)
                 return found;
-            foreach (Transform child in go._Transform._Children)
+            foreach (Transform child in _Transform._Children)
             {
-                found = FindInChildren(child._GameObject, type, includeInactive);
+                if (!includeInactive && !child._GameObject._ActiveSelf)
+                    continue;
+                found = child._GameObject.GetComponentInChildren(type, includeInactive);
                 if (found != null)
                     return found;
             }
@@ -166,13 +161,12 @@ namespace UnityEngine
 
         static void CollectInChildren<T>(GameObject go, bool includeInactive, List<T> results)
         {
-            if (!includeInactive && !go._ActiveSelf)
-                return;
             foreach (Component c in go._Components)
                 if (!c._Destroyed && c is T t)
                     results.Add(t);
             foreach (Transform child in go._Transform._Children)
-                CollectInChildren(child._GameObject, includeInactive, results);
+                if (includeInactive || child._GameObject._ActiveSelf)
+                    CollectInChildren(child._GameObject, includeInactive, results);
         }
 
         public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's API: Resources and TextAsset. Assets are files under <AppContext.BaseDirectory>/Resources:
 // path.json is a ScriptableObject (or other asset) or a prefab as JSON of its serialized fields (see README.md);
+// path.prefab, JSON too, is a prefab beside an asset of the same name, as the engine keeps them apart by type;
 // path.txt, path.bytes and other text files are TextAssets. A missing asset gives null. A loaded asset is kept, so
 // every load of a path returns the same object.
 using System;
@@ -27,7 +28,7 @@ namespace UnityEngine
 
     public static class Resources
     {
-        private static readonly string[] TextExtensions = { ".txt", ".bytes", ".json", ".csv", ".xml", ".html", ".htm", ".yaml", ".fnt" };
+        private static readonly string[] TextExtensions = { ".txt", ".bytes", ".json", ".prefab", ".csv", ".xml", ".html", ".htm", ".yaml", ".fnt" };
 
         // Loaded assets by file: the main asset first, then the sub-assets.
         private static readonly Dictionary<string, Object[]> _Loaded = new Dictionary<string, Object[]>(StringComparer.Ordinal);
@@ -41,14 +42,14 @@ namespace UnityEngine
 
         public static Object Load(string path, Type systemTypeInstance)
         {
-            string file = FindFile(path);
-            if (file == null)
-                return null;
-            foreach (Object asset in AssetsOf(file, systemTypeInstance))
+            foreach (string file in FindFiles(path))
             {
-                Object match = Match(asset, systemTypeInstance);
-                if (match != null)
-                    return match;
+                foreach (Object asset in AssetsOf(file, systemTypeInstance))
+                {
+                    Object match = Match(asset, systemTypeInstance);
+                    if (match != null)
+                        return match;
+                }
             }
             return null;
         }
@@ -58,13 +59,8 @@ namespace UnityEngine
         public static Object[] LoadAll(string path, Type systemTypeInstance)
         {
             List<Object> result = new List<Object>();
-            List<string> files = new List<string>();
-            string file = FindFile(path);
-            if (file != null)
-            {
-                files.Add(file);
-            }
-            else
+            List<string> files = FindFiles(path);
+            if (files.Count == 0)
             {
                 string directory = FindDirectory(path);
                 if (directory != null)
@@ -94,7 +90,7 @@ namespace UnityEngine
 
         static IEnumerable<Object> AssetsOf(string file, Type requested)
         {
-            bool json = file.EndsWith(".json", StringComparison.OrdinalIgnoreCase);
+            bool json = IsJson(file);
             if (json && requested.IsAssignableFrom(typeof(TextAsset)) && requested != typeof(Object))
             {
                 if (!_TextOfJson.TryGetValue(file, out TextAsset text))
@@ -132,28 +128,21 @@ namespace UnityEngine
                    && TextExtensions.Contains(ext.ToLowerInvariant());
         }
 
-        // The file of an asset path, the extension left out; letter case does not matter.
-        static string FindFile(string path)
+        static bool IsJson(string file) => file.EndsWith(".json", StringComparison.OrdinalIgnoreCase) || file.EndsWith(".prefab", StringComparison.OrdinalIgnoreCase);
+
+        // The files of an asset path, the extension left out; letter case does not matter. JSON assets come
+        // before text files of the same name, and the name as written before other letter cases.
+        static List<string> FindFiles(string path)
         {
             string relative = Normalize(path);
-            if (relative.Length == 0)
-                return null;
-            string directory = FindDirectory(Path.GetDirectoryName(relative));
+            string directory = relative.Length == 0 ? null : FindDirectory(Path.GetDirectoryName(relative));
             if (directory == null)
-                return null;
+                return new List<string>();
             string fileName = Path.GetFileName(relative);
-            string found = null;
-            foreach (string file in Directory.GetFiles(directory))
-            {
-                if (!IsAssetFile(file) || !Path.GetFileNameWithoutExtension(file).Equals(fileName, StringComparison.OrdinalIgnoreCase))
-                    continue;
-                // A JSON asset wins over a text file of the same name.
-                if (found == null || file.EndsWith(".json", StringComparison.OrdinalIgnoreCase))
-                    found = file;
-                if (Path.GetFileNameWithoutExtension(file) == fileName && found == file && file.EndsWith(".json", StringComparison.OrdinalIgnoreCase))
-                    break;
-            }
-            return found;
+            return Directory.GetFiles(directory)
+                .Where(f => IsAssetFile(f) && Path.GetFileNameWithoutExtension(f).Equals(fileName, StringComparison.OrdinalIgnoreCase))
+                .OrderBy(f => IsJson(f) ? 0 : 1).ThenBy(f => Path.GetFileNameWithoutExtension(f) == fileName ? 0 : 1)
+                .ThenBy(f => f.EndsWith(".json", StringComparison.OrdinalIgnoreCase) ? 0 : 1).ToList();
         }
 
         static string FindDirectory(string path)
