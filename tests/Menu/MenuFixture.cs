@@ -22,7 +22,7 @@ namespace Tests.Menu
         {
             typeof(GameObject), typeof(Transform), typeof(RectTransform), typeof(Text), typeof(Button),
             typeof(Image), typeof(InputField), typeof(CanvasGroup), typeof(PriceViewWidget), typeof(ChestHintWidget),
-            typeof(ChestRewardsPanel),
+            typeof(ChestRewardsPanel), typeof(Toggle), typeof(ShipWidget),
         };
 
         public static DefinitionsContainer Definitions(Definitions defs, params LocalizationTable[] tables)
@@ -44,6 +44,10 @@ namespace Tests.Menu
             windows.NotificationWindow = Template<NotificationWindow>();
             windows.PopUpDialogWindow = Template<PopUpDialogWindow>();
             windows.RewardNotificationWindow = Template<RewardNotificationWindow>();
+            windows.RewardNotificationWindow.RewardViewWidget = RewardTile();
+            windows.BuyShipWindow = Template<BuyShipWindow>();
+            // The slot price container holds the price's text.
+            new GameObject("Price", typeof(RectTransform), typeof(Text)).transform.SetParent(windows.BuyShipWindow.SlotPriceContainer);
             windows.ResetCaptainSkillsWindow = Template<ResetCaptainSkillsWindow>();
             windows.ChangeNickNameWindow = Template<ChangeNickNameWindow>();
             return windows;
@@ -78,8 +82,45 @@ namespace Tests.Menu
         public static ChestOpenController ChestOpening()
         {
             var opening = Build<ChestOpenController>();
+            var chestItem = Build<ChestItemWidget>();
+            chestItem.RewardViewWidget = RewardTile();
+            chestItem.AnimationCurve = new AnimationCurve();
+            chestItem.gameObject.SetActive(true);
+            opening.RewardsPanel.ChestItem = chestItem;
+            opening.RewardsPanel.PopAnimationCurve = new AnimationCurve();
             opening.gameObject.SetActive(true);
             return opening;
+        }
+
+        /// <summary>
+        /// A reward tile: under its first child a view for each kind of item, named as the
+        /// definitions name the kinds, each with a Text for the count; a blueprint shows its
+        /// preview.
+        /// </summary>
+        private static RewardViewWidget RewardTile()
+        {
+            var tile = Build<RewardViewWidget>();
+            var views = new GameObject("Views", typeof(RectTransform));
+            views.transform.SetParent(tile.transform);
+            foreach (string kind in new[] { "Currency", "CurrencySoft", "AddXp", "Premium", "Blueprint", "Chest" })
+            {
+                var view = new GameObject(kind, typeof(RectTransform));
+                view.transform.SetParent(views.transform);
+                new GameObject("Count", typeof(RectTransform), typeof(Text)).transform.SetParent(view.transform);
+            }
+            tile.BlueprintPreview = Build<BlueprintPreview>();
+            tile.BlueprintPreview.gameObject.SetActive(true);
+            tile.gameObject.SetActive(true);
+            return tile;
+        }
+
+        /// <summary>
+        /// The kind of item a reward tile shows: the name of its one active view.
+        /// </summary>
+        public static string TileKind(Component tile)
+        {
+            var views = tile.GetComponentInChildren<RewardViewWidget>().transform.GetChild(0);
+            return Enumerable.Range(0, views.childCount).Select(views.GetChild).Single(a => a.gameObject.activeSelf).name;
         }
 
         /// <summary>

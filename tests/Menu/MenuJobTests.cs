@@ -165,16 +165,23 @@ namespace Tests.Menu
             freeGoldButton.GetComponent<Button>().onClick.Invoke();
             chest.GetComponent<Button>().onClick.Invoke();
             Assert.Equal(155, core.GetModule<CurrencyModule>().Hard);
-            Assert.Equal("Windows/RewardNotificationWindow/AdRewardHeader", MenuFixture.Shown<RewardNotificationWindow>().HeadText.text);
+            var rewards = MenuFixture.Shown<RewardNotificationWindow>();
+            Assert.Equal("Windows/RewardNotificationWindow/AdRewardHeader", rewards.HeadText.text);
+            Assert.Equal("Currency", MenuFixture.TileKind(Assert.Single(rewards.ItemContainer.GetComponentsInChildren<RewardViewWidget>())));
             Assert.Equal("bp_gun", Assert.Single(opening.RewardsPanel.Rewards).ItemId);
+            rewards.ConfirmButton.onClick.Invoke();
             sharedTime.Synchronize(now.AddSeconds(1).Ticks);
-            EngineHost.RunFrame(0.02f);
+            EngineHost.RunFrame(0.5f);
+            Assert.False(rewards.gameObject.activeSelf);
             Assert.False(freeGold.LockFreeGold.gameObject.activeSelf);
             Assert.True(chest.GetComponent<Button>().interactable);
 
+            // The hidden reward window shows the second reward in place of the first.
             freeGoldButton.GetComponent<Button>().onClick.Invoke();
             chest.GetComponent<Button>().onClick.Invoke();
             EngineHost.RunFrame(0.02f);
+            Assert.Same(rewards, MenuFixture.Shown<RewardNotificationWindow>());
+            Assert.Equal("5", Assert.Single(rewards.ItemContainer.GetComponentsInChildren<RewardViewWidget>()).GetComponentInChildren<Text>().text);
             Assert.True(freeGold.LockFreeGold.gameObject.activeSelf);
             Assert.False(chest.GetComponent<Button>().interactable);
             Assert.Matches("^09:5[89]$", freeGold.LockTEXT.text);

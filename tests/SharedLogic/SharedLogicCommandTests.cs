@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using CommonProtocol;
 using DraviBex.SharedLogic;
 using DraviBex.SharedLogic.Modules;
@@ -44,6 +45,15 @@ namespace Tests.SharedLogic
             SetBackend("Initialized", true);
         }
 
+        /// <summary>
+        /// Long enough for a window's fade and the chest rewards' pop-in.
+        /// </summary>
+        private static void RunFrames()
+        {
+            for (var i = 0; i < 10; i++)
+                EngineHost.RunFrame(0.1f);
+        }
+
         private ShipModule Ships => _Core.GetModule<ShipModule>();
         private CurrencyModule Currency => _Core.GetModule<CurrencyModule>();
         private InventoryModule Inventory => _Core.GetModule<InventoryModule>();
@@ -61,20 +71,53 @@ namespace Tests.SharedLogic
         }
 
         [Fact]
-        public void BuyShip_NeedsAFreeSlot()
+        public void BuyShipWindow_NeedsAFreeSlot_OrBuysTheNextOne()
         {
             var hangarChanges = 0;
             Ships.OnHangarChanged.Subscribe(() => hangarChanges++);
-            PurchaseManager.PurchaseShip(_Defs.ShipDefDict["ship_b"], "ShipShop");
-            PurchaseManager.PurchaseShip(_Defs.ShipDefDict["ship_c"], "ShipShop");
+            MenuFixture.Windows();
+            MenuFixture.Panels("ShipsPanel", "PortPanel");
+            // The store, which the window asks for premium ships' prices, as DIHelper registers it.
+            ContainerHolder.Container.RegisterSingleton<IAP.IAPManager>();
+
+            // The slot is offered when the hard currency covers it; without it the ship takes the
+            // free slot.
+            WindowsIntializers.ShowBuyShipWindow(_Defs.ShipDefDict["ship_b"]);
+            var window = MenuFixture.Shown<BuyShipWindow>();
+            Assert.True(window.BuySlotToggle.isOn);
+            window.BuySlotToggle.isOn = false;
+            window.ApplyButton.onClick.Invoke();
             Assert.Equal(new[] { "ship_a", "ship_b" }, Ships.OwnedShips.ConvertAll(a => a.ShipModelID));
             Assert.Equal(4000, Currency.Soft);
+            Assert.False(window.IsVisible);
+            RunFrames();
 
-            // As the buy window does with its slot toggle on: the slot first, then the ship.
-            PurchaseManager.PurchaseSlot();
-            PurchaseManager.PurchaseShip(_Defs.ShipDefDict["ship_c"], "ShipShop");
+            // The hidden window is shown again for the next ship; with no free slot left it gives
+            // way to a notice, twice, until the slot is bought with the ship.
+            WindowsIntializers.ShowBuyShipWindow(_Defs.ShipDefDict["ship_c"]);
+            Assert.Same(window, MenuFixture.Shown<BuyShipWindow>());
+            Assert.Equal("ship_c", window.ShipWidget.ShipName.text);
+            Assert.Equal("10", window.SlotPriceContainer.GetComponentInChildren<Text>().text);
+            NotificationWindow notice = null;
+            for (var i = 0; i < 2; i++)
+            {
+                window.BuySlotToggle.isOn = false;
+                window.ApplyButton.onClick.Invoke();
+                Assert.False(window.IsVisible);
+                notice = notice ?? MenuFixture.Shown<NotificationWindow>();
+                Assert.Same(notice, MenuFixture.Shown<NotificationWindow>());
+                Assert.Equal("Windows/BuyShip/NoFreeSlots", notice.MainText.text);
+                Assert.Equal("OverTexts/Confirm", notice.ConfirmButton.GetComponentInChildren<Text>().text);
+                notice.ConfirmButton.onClick.Invoke();
+                RunFrames();
+                Assert.True(window.IsVisible);
+                Assert.True(window.ShouldBuySlot);
+            }
+            window.ApplyButton.onClick.Invoke();
+
             Assert.Equal(3, Ships.OwnedShips.Count);
             Assert.Equal(3000, Currency.Soft);
+            Assert.Equal(140, Currency.Hard);
             Assert.Equal(3, hangarChanges);
         }
 
@@ -231,6 +274,10 @@ namespace Tests.SharedLogic
             Assert.All(loot, a => Assert.Equal("bp_gun", a.ItemId));
             Assert.Equal(2, Inventory.GetItemCount("bp_gun"));
             Assert.Equal(4900, Currency.Soft);
+            // Once the chest is open, the rewards panel shows a blueprint tile for each.
+            opening.RewardsPanel.gameObject.SetActive(true);
+            RunFrames();
+            Assert.Equal(new[] { "Blueprint", "Blueprint" }, opening.RewardsPanel.RewardsWrapper.GetComponentsInChildren<ChestItemWidget>().Select(MenuFixture.TileKind));
             Assert.Null(Command.ChestModule.OpenChest("chest_small"));
         }
 
@@ -262,6 +309,7 @@ namespace Tests.SharedLogic
             DailyBonusManager.Instance.ClaimDailyBonusReward();
             var rewards = MenuFixture.Shown<RewardNotificationWindow>();
             Assert.Equal("Windows/RewardNotificationWindow/DailyBonusHeader", rewards.HeadText.text);
+            Assert.Equal("Currency", MenuFixture.TileKind(Assert.Single(rewards.ItemContainer.GetComponentsInChildren<RewardViewWidget>())));
             Assert.Equal(160, Currency.Hard);
             Assert.Equal(2, dailyBonus.CurrentStep);
             Assert.True(dailyBonus.StepTimeOfEnd > serverNow.AddHours(23).Ticks);

@@ -41,7 +41,7 @@ namespace Tests.SharedLogic
             {
                 defs.ShipDefs.Add(new ShipDef
                 {
-                    Id = id, IsDefault = id == "ship_a", CaptainLevel = 1,
+                    Id = id, Name = id, IsDefault = id == "ship_a", CaptainLevel = 1,
                     PriceSoft = id == "ship_big" ? 99999 : 1000, SellPriceSoft = 500,
                 });
                 defs.ShipPartDefs.Add(new ShipPartDef { Id = id + "_chassis", ShipId = id, PartType = ShipPartType.Chassis, IsDefault = true });
@@ -60,8 +60,8 @@ namespace Tests.SharedLogic
                 PriceSoft = 200, BlueprintId = "bp_gun", UpgradeSoft = 50, MultiplierSoft = 0.5f,
             });
 
-            defs.BlueprintDefs.Add(new BlueprintDef { Id = "bp_deck", HardCost = 2 });
-            defs.BlueprintDefs.Add(new BlueprintDef { Id = "bp_gun", HardCost = 3 });
+            defs.BlueprintDefs.Add(new BlueprintDef { Id = "bp_deck", BlueprintLevel = 1, HardCost = 2 });
+            defs.BlueprintDefs.Add(new BlueprintDef { Id = "bp_gun", BlueprintLevel = 1, HardCost = 3 });
             defs.ItemDefs.Add(new ItemDef { Id = "currency_soft", ItemType = ItemType.CurrencySoft });
             defs.ItemDefs.Add(new ItemDef { Id = "currency_hard", ItemType = ItemType.Currency });
             defs.ItemDefs.Add(new ItemDef { Id = "bp_gun", ItemType = ItemType.Blueprint });

@@ -25,28 +25,40 @@ namespace DraviBex.SharedLogic.Modules
     }
 
     /// <summary>
-    /// The names are also the names of the reward views' child objects, which are picked by
-    /// ItemType.ToString().
+    /// Kind of an item. The definitions, the reward window and the daily bonus calendar each name
+    /// the kinds their own way, so the names of one kind are aliases of one value. The
+    /// definitions' name comes first, as ToString() gives it and the reward views' child objects
+    /// are named by it.
     /// </summary>
     public enum ItemType
     {
+        // Hard currency
         Currency,
+        Ducat = Currency,
+
+        // Soft currency
         CurrencySoft,
-        Energy,
-        Equip,
-        Loot,
-        Material,
-        Modificator,
-        Ship,
-        Hardware,
-        GarageCard,
-        Squad,
-        Ducat,
-        WeaponShards,
+        Hardware = CurrencySoft,
+        Equip = CurrencySoft,
+
+        // Captain's experience
         AddXp,
-        Blueprint,
+        Energy = AddXp,
+
+        // Days of premium account
         Premium,
+        Squad = Premium,
+        Modificator = Premium,
+
+        Blueprint,
+        WeaponShards = Blueprint,
+        Material = Blueprint,
+
         Chest,
+        Loot = Chest,
+        GarageCard = Chest,
+
+        Ship,
     }
 
     [System.Serializable]
@@ -113,8 +125,8 @@ namespace DraviBex.SharedLogic.Modules
         }
 
         /// <summary>
-        /// Grants a reward. Currency, experience, premium days, ships, hangar slots (garage cards)
-        /// and chests go to their modules; any other item is stored here by id.
+        /// Grants a reward. Currency, experience, premium days, ships and chests go to their
+        /// modules; any other item is stored here by id.
         /// </summary>
         internal void TransferReward(InventoryItemData reward)
         {
@@ -152,10 +164,6 @@ namespace DraviBex.SharedLogic.Modules
                     case ItemType.Ship:
                         // A ship is owned once, whatever the count.
                         _ShipModule.TransferShip(reward.ItemId);
-                        return;
-                    case ItemType.GarageCard:
-                        for (var i = 0; i < reward.Count; i++)
-                            _ShipModule.AddSlot();
                         return;
                     case ItemType.Chest:
                         for (var i = 0; i < reward.Count; i++)
