@@ -28,10 +28,10 @@ namespace Tests.Battle
         {
             Definitions defs = SharedLogicFixture.Defs();
             defs.ShipDefs.Find(a => a.Id == "ship_a").ShipType = ShipType.Cruiser;
-            defs.ShipWeaponDefs.Find(a => a.Id == "ship_a_gun").WeaponViewID = "gun_a";
-            defs.ShipWeaponDefs.Add(new ShipWeaponDef { Id = "ship_a_torpedo", ShipId = "ship_a", WeaponType = WeaponType.Torpedo, WeaponViewID = "torpedo_a", IsDefault = true });
-            defs.ShipWeaponDefs.Add(new ShipWeaponDef { Id = "ship_a_rocket", ShipId = "ship_a", WeaponType = WeaponType.Rocket, WeaponViewID = "rocket_a", IsDefault = true });
-            defs.ShipWeaponDefs.Add(new ShipWeaponDef { Id = "ship_a_plane", ShipId = "ship_a", WeaponType = WeaponType.Aviation, WeaponViewID = "plane_a", IsDefault = true });
+            defs.ShipWeaponDefs.Find(a => a.Id == "ship_a_gun").WeaponViewID = "gun_small";
+            defs.ShipWeaponDefs.Add(new ShipWeaponDef { Id = "ship_a_torpedo", ShipId = "ship_a", WeaponType = WeaponType.Torpedo, WeaponViewID = "torpedo_tubes", IsDefault = true });
+            defs.ShipWeaponDefs.Add(new ShipWeaponDef { Id = "ship_a_rocket", ShipId = "ship_a", WeaponType = WeaponType.Rocket, WeaponViewID = "rocket_launcher", IsDefault = true });
+            defs.ShipWeaponDefs.Add(new ShipWeaponDef { Id = "ship_a_plane", ShipId = "ship_a", WeaponType = WeaponType.Aviation, WeaponViewID = "aircraft", IsDefault = true });
             MenuFixture.Definitions(defs);
             SetColorConfig(ScriptableObject.CreateInstance<ColorConfig>());
             Core = SharedLogicFixture.Register(DefaultState.CreateDefaultState(defs, Guid.NewGuid()), defs);
