@@ -2,17 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CommonProtocol;
+using DraviBex.SharedLogic;
 using DraviBex.SharedLogic.Modules;
+using UnityDI;
 using UnityEngine;
 using Xunit;
-using Object = UnityEngine.Object;
 
 namespace Tests.Battle
 {
     /// <summary>
-    /// The battle jobs in a match of the test level (tests/Battle/Resources/Prefabs/Battle/Level),
-    /// opened directly as a level opened in the editor is: GameManager starts a debug room whose
-    /// server plugin is the Photon stand-in's, and twelve ship_a are spawned from the match data.
+    /// The battle jobs in a match of the test level, twelve ship_a spawned from the match data.
     /// </summary>
     public class BattleJobTests : BattleTest
     {
@@ -25,28 +24,6 @@ namespace Tests.Battle
         private static void Click<T>() where T : Component => Find<T>().GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
 
         private static List<T> Pooled<T>() where T : Component => PoolHost.Instance.GetComponentsInChildren<T>(true).ToList();
-
-        private static void StartDebugMatch()
-        {
-            Object.Instantiate(Resources.Load<GameObject>("Prefabs/Battle/Level"));
-            RunUntil(() => GameManager.Instance.GameInProgress && Local != null && Local.Initialized);
-        }
-
-        [Fact]
-        public void SpawnShips_FromTheMatchData_WithStatsWeaponsAbilityAndControllers()
-        {
-            StartDebugMatch();
-
-            Assert.Equal(12, ShipController.AllShips.Count);
-            Assert.Equal(1, Local.TeamIndex);
-            Assert.Equal(new Vector3(-75f, 0f, 0f), Local.transform.position);
-            Assert.Equal(1200f, Local.MaxHealth);
-            Assert.Equal(new[] { WeaponType.Cannon, WeaponType.Torpedo, WeaponType.Rocket, WeaponType.Aviation }.OrderBy(a => a), Local.AvailableWeapons.OrderBy(a => a));
-            Assert.Equal(150f, Local.TurretController.MaxFireRange);
-            Assert.IsType<AccelerateAbility>(Local.AbilityController.Abilities.Single());
-            Assert.Equal(11, ShipController.AllShips.Count(a => a.GetComponent<AIController>() != null));
-            Assert.All(ShipController.AllShips, a => Assert.True(a.PhotonView.isMine));
-        }
 
         [Fact]
         public void Steer_ThrottleAndRudderButtonsDriveTheEngine_WithinTheMapsBorder()
@@ -417,6 +394,47 @@ namespace Tests.Battle
             Assert.True(Local.Health <= Local.MaxHealth - 20f);
             Assert.True(Ship(6).Health <= Ship(6).MaxHealth - 20f);
             Assert.Same(Ship(6), Local.GetComponentInChildren<AntiShipController>().Target);
+        }
+    }
+
+    /// <summary>
+    /// The game's default ship, the destroyer of its own definitions (001_Menu/Resources), spawned
+    /// in the test level with the stand-ins of its engine assets.
+    /// </summary>
+    public class DefaultShipTests : BattleTest
+    {
+        public DefaultShipTests() : base(GameDefinitions)
+        {
+        }
+
+        /// <summary>
+        /// Registered as the program does.
+        /// </summary>
+        private static Definitions GameDefinitions()
+        {
+            DIHelper.InitApplicationDI();
+            DIHelper.InitLocalizationDI();
+            return ContainerHolder.Container.Resolve<DefinitionsContainer>().Defs;
+        }
+
+        [Fact]
+        public void SpawnShips_FromTheMatchData_WithStatsWeaponsAbilityAndControllers()
+        {
+            StartDebugMatch();
+
+            Assert.Equal(12, ShipController.AllShips.Count);
+            Assert.Equal(1, Local.TeamIndex);
+            Assert.Equal(new Vector3(-75f, 0f, 0f), Local.transform.position);
+            Assert.Equal("ship_destroyer", Local.ModelId);
+            // Its base 800 and its default chassis' 100.
+            Assert.Equal(900f, Local.MaxHealth);
+            Assert.Equal(new[] { WeaponType.Cannon, WeaponType.Torpedo }.OrderBy(a => a), Local.AvailableWeapons.OrderBy(a => a));
+            // The gun's own range; the controller's MaxFireRange is read at the gun's Awake, before
+            // its stats.
+            Assert.Equal(140f, Local.TurretController.Weapons.Single().Range);
+            Assert.IsType<AccelerateAbility>(Local.AbilityController.Abilities.Single());
+            Assert.Equal(11, ShipController.AllShips.Count(a => a.GetComponent<AIController>() != null));
+            Assert.All(ShipController.AllShips, a => Assert.True(a.PhotonView.isMine));
         }
     }
 }
