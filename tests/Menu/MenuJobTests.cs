@@ -143,8 +143,7 @@ namespace Tests.Menu
             MenuFixture.Windows();
             var opening = MenuFixture.ChestOpening();
             var sharedTime = new GameObject("SharedTime").AddComponent<SharedTime>();
-            DateTime now = DateTime.UtcNow;
-            sharedTime.Synchronize(now.Ticks);
+            sharedTime.Synchronize(DateTime.UtcNow.Ticks);
 
             var root = new GameObject("Shop");
             root.SetActive(false);
@@ -162,6 +161,7 @@ namespace Tests.Menu
             Assert.Equal("+5", freeGoldButton.Gold_TEXT.text);
 
             // One use leaves the next one free a second later; the second locks for TimeDelta.
+            long firstUse = sharedTime.Now.TotalSeconds();
             freeGoldButton.GetComponent<Button>().onClick.Invoke();
             chest.GetComponent<Button>().onClick.Invoke();
             Assert.Equal(155, core.GetModule<CurrencyModule>().Hard);
@@ -170,7 +170,7 @@ namespace Tests.Menu
             Assert.Equal("Currency", MenuFixture.TileKind(Assert.Single(rewards.ItemContainer.GetComponentsInChildren<RewardViewWidget>())));
             Assert.Equal("bp_gun", Assert.Single(opening.RewardsPanel.Rewards).ItemId);
             rewards.ConfirmButton.onClick.Invoke();
-            sharedTime.Synchronize(now.AddSeconds(1).Ticks);
+            sharedTime.Synchronize(sharedTime.Now.AddSeconds(1).Ticks);
             EngineHost.RunFrame(0.5f);
             Assert.False(rewards.gameObject.activeSelf);
             Assert.False(freeGold.LockFreeGold.gameObject.activeSelf);
@@ -186,11 +186,11 @@ namespace Tests.Menu
             Assert.False(chest.GetComponent<Button>().interactable);
             Assert.Matches("^09:5[89]$", freeGold.LockTEXT.text);
             Assert.Matches("^09:5[89]$", adChest.LockTEXT.text);
-            Assert.InRange(PlayerPrefs.GetInt("FreeGoldTimeRest"), now.TotalSeconds() + 1200, now.TotalSeconds() + 1201);
+            Assert.InRange(PlayerPrefs.GetInt("FreeGoldTimeRest"), firstUse + 1200, firstUse + 1201);
             Assert.Equal(160, core.GetModule<CurrencyModule>().Hard);
             Assert.Equal(2, core.GetModule<InventoryModule>().GetItemCount("bp_gun"));
 
-            sharedTime.Synchronize(now.AddSeconds(602).Ticks);
+            sharedTime.Synchronize(sharedTime.Now.AddSeconds(601).Ticks);
             EngineHost.RunFrame(0.02f);
             Assert.False(freeGold.LockFreeGold.gameObject.activeSelf);
             Assert.True(chest.GetComponent<Button>().interactable);
