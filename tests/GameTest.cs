@@ -6,6 +6,8 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
+using DraviBex.SharedLogic;
+using DraviBex.SharedLogic.Modules;
 using DraviBex.SharedLogicClient;
 using UnityDI;
 using UnityEngine;
@@ -108,6 +110,17 @@ namespace Tests
                 property.SetValue(null, value);
             else
                 typeof(Backend).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, value);
+        }
+
+        /// <summary>
+        /// Sets Backend up over the shared logic as its start does once the profile has loaded.
+        /// </summary>
+        protected static void SetBackend(SharedLogicCore core)
+        {
+            SetBackend("SharedLogic", core);
+            SetBackend("_ShipModule", core.GetModule<ShipModule>());
+            SetBackend("_AccountInfoModule", core.GetModule<AccountInfoModule>());
+            SetBackend("Initialized", true);
         }
     }
 }

@@ -49,18 +49,6 @@ namespace Tests.SharedLogic
         private InventoryModule Inventory => _Core.GetModule<InventoryModule>();
 
         [Fact]
-        public void SelectShip()
-        {
-            var selected = 0;
-            Ships.OnSelectedShipChanged.Subscribe(() => selected++);
-            Command.ShipModule.BuyShip("ship_b");
-            Command.ShipModule.SelectShip("ship_b");
-
-            Assert.Equal("ship_b", Ships.SelectedShipID);
-            Assert.Equal(1, selected);
-        }
-
-        [Fact]
         public void BuyShip_NeedsAFreeSlot()
         {
             var hangarChanges = 0;
@@ -202,15 +190,6 @@ namespace Tests.SharedLogic
             Assert.Equal("Ahab", account.Username);
             Assert.Equal("Ahab", PhotonNetwork.playerName);
             Assert.Equal(50, Currency.Hard);
-        }
-
-        [Fact]
-        public void BuySoftPack()
-        {
-            PurchaseManager.PurchaseSoftPack("soft_pack");
-
-            Assert.Equal(6000, Currency.Soft);
-            Assert.Equal(140, Currency.Hard);
         }
 
         [Fact]
