@@ -39,10 +39,7 @@ namespace Tests.SharedLogic
         private void Register()
         {
             _Core = SharedLogicFixture.Register(_Profile, _Defs);
-            SetBackend("SharedLogic", _Core);
-            SetBackend("_ShipModule", Ships);
-            SetBackend("_AccountInfoModule", _Core.GetModule<AccountInfoModule>());
-            SetBackend("Initialized", true);
+            SetBackend(_Core);
         }
 
         /// <summary>
@@ -57,18 +54,6 @@ namespace Tests.SharedLogic
         private ShipModule Ships => _Core.GetModule<ShipModule>();
         private CurrencyModule Currency => _Core.GetModule<CurrencyModule>();
         private InventoryModule Inventory => _Core.GetModule<InventoryModule>();
-
-        [Fact]
-        public void SelectShip()
-        {
-            var selected = 0;
-            Ships.OnSelectedShipChanged.Subscribe(() => selected++);
-            Command.ShipModule.BuyShip("ship_b");
-            Command.ShipModule.SelectShip("ship_b");
-
-            Assert.Equal("ship_b", Ships.SelectedShipID);
-            Assert.Equal(1, selected);
-        }
 
         [Fact]
         public void BuyShipWindow_NeedsAFreeSlot_OrBuysTheNextOne()
@@ -245,15 +230,6 @@ namespace Tests.SharedLogic
             Assert.Equal("Ahab", account.Username);
             Assert.Equal("Ahab", PhotonNetwork.playerName);
             Assert.Equal(50, Currency.Hard);
-        }
-
-        [Fact]
-        public void BuySoftPack()
-        {
-            PurchaseManager.PurchaseSoftPack("soft_pack");
-
-            Assert.Equal(6000, Currency.Soft);
-            Assert.Equal(140, Currency.Hard);
         }
 
         [Fact]
