@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -54,6 +55,16 @@ namespace Tests
             {
                 field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
             }
+        }
+
+        /// <summary>
+        /// Destroys every object at once, for the static registries their OnDestroy clears (ships,
+        /// control points, spawn points).
+        /// </summary>
+        protected static void DestroyScene()
+        {
+            foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(a => a.parent == null).ToList())
+                UnityEngine.Object.DestroyImmediate(root.gameObject);
         }
 
         protected static int FreePort()

@@ -52,9 +52,7 @@ namespace Tests.Battle
             // Leaving the battle disconnects, and stops the reconnecting.
             ApplicationManager.ForceState(ApplicationState.Menu);
             RunUntil(() => PhotonNetwork.connectionStateDetailed == ClientState.PeerCreated);
-            // Ships, control points and spawn points keep static registries that their OnDestroy clears.
-            foreach (Transform root in Object.FindObjectsOfType<Transform>().Where(a => a.parent == null).ToList())
-                Object.DestroyImmediate(root.gameObject);
+            DestroyScene();
             foreach (FieldInfo field in typeof(ApplicationManager).GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).Where(a => !a.IsLiteral))
                 field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
             SetColorConfig(null);

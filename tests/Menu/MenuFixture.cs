@@ -22,7 +22,7 @@ namespace Tests.Menu
         {
             typeof(GameObject), typeof(Transform), typeof(RectTransform), typeof(Text), typeof(Button),
             typeof(Image), typeof(InputField), typeof(CanvasGroup), typeof(PriceViewWidget), typeof(ChestHintWidget),
-            typeof(ChestRewardsPanel), typeof(Toggle), typeof(ShipWidget),
+            typeof(ChestRewardsPanel), typeof(Toggle), typeof(ShipWidget), typeof(Tools.UI.BadgeNotificationWidget),
         };
 
         public static DefinitionsContainer Definitions(Definitions defs, params LocalizationTable[] tables)
@@ -50,6 +50,8 @@ namespace Tests.Menu
             new GameObject("Price", typeof(RectTransform), typeof(Text)).transform.SetParent(windows.BuyShipWindow.SlotPriceContainer);
             windows.ResetCaptainSkillsWindow = Template<ResetCaptainSkillsWindow>();
             windows.ChangeNickNameWindow = Template<ChangeNickNameWindow>();
+            windows.BuyBlueprintsWindow = Template<BuyBlueprintsWindow>();
+            windows.BuyBlueprintsWindow.BlueprintPreview = Preview();
             return windows;
         }
 
@@ -108,10 +110,23 @@ namespace Tests.Menu
                 view.transform.SetParent(views.transform);
                 new GameObject("Count", typeof(RectTransform), typeof(Text)).transform.SetParent(view.transform);
             }
-            tile.BlueprintPreview = Build<BlueprintPreview>();
-            tile.BlueprintPreview.gameObject.SetActive(true);
+            tile.BlueprintPreview = Preview();
             tile.gameObject.SetActive(true);
             return tile;
+        }
+
+        /// <summary>
+        /// A blueprint preview prefab: its count on a badge, which the preview hides for a single
+        /// blueprint.
+        /// </summary>
+        public static BlueprintPreview Preview()
+        {
+            var preview = Build<BlueprintPreview>();
+            var badge = new GameObject("Badge", typeof(RectTransform));
+            badge.transform.SetParent(preview.transform);
+            preview.ItemCount.transform.SetParent(badge.transform);
+            preview.gameObject.SetActive(true);
+            return preview;
         }
 
         /// <summary>
@@ -119,8 +134,15 @@ namespace Tests.Menu
         /// </summary>
         public static string TileKind(Component tile)
         {
-            var views = tile.GetComponentInChildren<RewardViewWidget>().transform.GetChild(0);
-            return Enumerable.Range(0, views.childCount).Select(views.GetChild).Single(a => a.gameObject.activeSelf).name;
+            return ActiveChild(tile.GetComponentInChildren<RewardViewWidget>().transform.GetChild(0));
+        }
+
+        /// <summary>
+        /// The name of the one active child, as of the views or states a widget switches between.
+        /// </summary>
+        public static string ActiveChild(Transform parent)
+        {
+            return Enumerable.Range(0, parent.childCount).Select(parent.GetChild).Single(a => a.gameObject.activeSelf).name;
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using DraviBex.SharedLogic;
 using DraviBex.SharedLogic.Modules;
+using Menu.UI.Graphs;
 using Menu.UI.Panels;
 using Tests.SharedLogic;
 using UnityDI;
@@ -30,8 +31,16 @@ namespace Tests.Menu
             SetBackend(_Core);
         }
 
+        public override void Dispose()
+        {
+            // The ships the hangar drew leave the static registry of ships.
+            DestroyScene();
+            base.Dispose();
+        }
+
         private ShipModule Ships => _Core.GetModule<ShipModule>();
         private CurrencyModule Currency => _Core.GetModule<CurrencyModule>();
+        private InventoryModule Inventory => _Core.GetModule<InventoryModule>();
 
         /// <summary>
         /// Job 3: a ship node of the hangar strip selects its ship.
@@ -93,6 +102,93 @@ namespace Tests.Menu
         }
 
         /// <summary>
+        /// Job 7: the deck's upgrade view buys the second deck, with the blueprint it lacks, and
+        /// equips it.
+        /// </summary>
+        [Fact]
+        public void UpgradeViewBuysAndEquipsADeck()
+        {
+            ShipUpgradePanel panel = UpgradePanel(UpgradeMenuType.Deck);
+
+            // The destroyer's deck graph, a row a grade, each node previewed by the sheet's first deck.
+            UpgradeNodeWidget[] nodes = panel.GetComponentsInChildren<UpgradeNodeWidget>();
+            Assert.Equal(new[] { "ship_destroyer_deck", "ship_destroyer_deck_2" }, nodes.Select(a => a.ShipPartId));
+            Assert.Equal(new[] { "MK-I", "MK-II" }, nodes.Select(a => a.GradeName.text));
+            Assert.Equal(new[] { "deck_0", "deck_0" }, nodes.Select(a => a.PartView.sprite.name));
+            Assert.Equal(new[] { true, false }, nodes.Select(a => a.EquipFrame.gameObject.activeSelf));
+            UpgradeNodeWidget deck = nodes[1];
+            Assert.False(deck.LockOverlay.enabled);
+
+            deck.Button.onClick.Invoke();
+
+            var button = panel.GetComponentInChildren<PurchaseUpgradePartButton>();
+            var blueprint = panel.GetComponentInChildren<BlueprintPriceView>();
+            Assert.Equal("Buy", MenuFixture.ActiveChild(button.StatesHost));
+            Assert.Equal("300", button.SoftPrice.text);
+            Assert.Equal("0/1", blueprint.BPCountText.text);
+            Assert.Equal("Deck", blueprint.ItemViewHost.GetComponentInChildren<BlueprintPreview>().ItemView.sprite.name);
+            Assert.Equal("Deck MK-II", panel.GetComponentInChildren<ShipPartDescription>().PartName.text);
+            // The hangar draws the ship with the deck the player looks at.
+            Assert.Equal("ship_destroyer_deck_2", HangarController.Instance.ViewedShip.GetComponentInChildren<ShipView>().Deck.name);
+
+            // The missing blueprint is offered for its hard price; buying it goes on with the click.
+            button.GetComponent<Button>().onClick.Invoke();
+            var offer = MenuFixture.Shown<BuyBlueprintsWindow>();
+            Assert.Equal("2", offer.PriceViewWidget.HardCurrencyAmount.text);
+            offer.ApplyButton.onClick.Invoke();
+
+            Assert.Equal("ship_destroyer_deck_2", Ships.SelectedShip.ShipDeckID);
+            Assert.Equal(4700, Currency.Soft);
+            Assert.Equal(148, Currency.Hard);
+            Assert.Equal(0, Inventory.GetItemCount("bp_deck"));
+            Assert.Equal(new[] { false, true }, nodes.Select(a => a.EquipFrame.gameObject.activeSelf));
+            Assert.Equal("Equipped", MenuFixture.ActiveChild(button.StatesHost));
+            Assert.False(blueprint.BlueprintViewHost.gameObject.activeSelf);
+        }
+
+        /// <summary>
+        /// Job 8: the main weapon's upgrade view buys and equips the second gun, then upgrades it
+        /// with a blueprint bought for it.
+        /// </summary>
+        [Fact]
+        public void UpgradeViewBuysEquipsAndUpgradesAGun()
+        {
+            ShipUpgradePanel panel = UpgradePanel(UpgradeMenuType.MainWeapon);
+
+            WeaponUpgradeNodeWidget[] nodes = panel.GetComponentsInChildren<WeaponUpgradeNodeWidget>();
+            Assert.Equal(new[] { "ship_destroyer_gun", "ship_destroyer_gun_2" }, nodes.Select(a => a.WeaponModelID));
+            WeaponUpgradeNodeWidget gun = nodes[1];
+            // A gun the ship does not have shows the first grade.
+            Assert.Equal("GUN-I", gun.GradeName.text);
+            gun.Button.onClick.Invoke();
+
+            var button = panel.GetComponentInChildren<PurchaseUpgradeWeaponButton>();
+            Assert.Equal("Buy", MenuFixture.ActiveChild(button.StatesHost));
+            Assert.Equal("600", button.SoftPrice.text);
+
+            // Bought and equipped in one click; the upgrade then needs a blueprint.
+            button.GetComponent<Button>().onClick.Invoke();
+            Assert.Equal("Upgrade", MenuFixture.ActiveChild(button.StatesHost));
+            Assert.Equal("150", button.SoftPrice.text);
+            Assert.Equal("0/1", panel.GetComponentInChildren<WeaponBlueprintPriceView>().BPCountText.text);
+            button.GetComponent<Button>().onClick.Invoke();
+            MenuFixture.Shown<BuyBlueprintsWindow>().ApplyButton.onClick.Invoke();
+
+            var ship = Ships.SelectedShip;
+            var weapon = ship.Weapons[ship.EquippedWeapons[WeaponType.Main]];
+            Assert.Equal("ship_destroyer_gun_2", weapon.WeaponModelID);
+            Assert.Equal(1, weapon.WeaponUpgradeIndex);
+            Assert.Equal(4250, Currency.Soft);
+            Assert.Equal(147, Currency.Hard);
+            Assert.Equal(0, Inventory.GetItemCount("bp_weapon"));
+            Assert.Equal(new[] { false, true }, nodes.Select(a => a.EquipFrame.gameObject.activeSelf));
+            Assert.Equal("GUN-II", gun.GradeName.text);
+            // The next step's price: e^0.3 times the first step's.
+            Assert.Equal("202", button.SoftPrice.text);
+            Assert.Equal("Main weapon MK-II", panel.GetComponentInChildren<ShipWeaponDescription>().PartName.text);
+        }
+
+        /// <summary>
         /// The hangar strip in its scroll view, with its node templates.
         /// </summary>
         private static HangarShipList Hangar()
@@ -108,6 +204,64 @@ namespace Tests.Menu
             hangar.BuySlotNode = new GameObject("BuySlotNode", typeof(RectTransform)).GetComponent<RectTransform>();
             content.SetActive(true);
             return hangar;
+        }
+
+        /// <summary>
+        /// The menu's windows, the hangar drawing the selected ship, and the upgrade panel with its
+        /// parts and weapons views, shown for the type as the hangar's upgrade marker shows it on
+        /// a click.
+        /// </summary>
+        private static ShipUpgradePanel UpgradePanel(UpgradeMenuType type)
+        {
+            MenuFixture.Windows();
+            // The drawn ship's weapons keep their shots' pools under the scene's pool host.
+            new GameObject("PoolHost", typeof(PoolHost));
+            new GameObject("Hangar").AddComponent<HangarController>();
+            EngineHost.RunFrame(0.02f);
+            var panel = MenuFixture.Build<ShipUpgradePanel>();
+            UpgradeView<ShipPartsUpgradeView, ShipPartsGraphHost, UpgradeNodeWidget>(panel,
+                typeof(ShipPartsStatsHost), typeof(PurchaseUpgradePartButton), typeof(BlueprintPriceView), typeof(ShipPartDescription))
+                .UpgradeRow = new GameObject("UpgradeRow", typeof(RectTransform)).GetComponent<RectTransform>();
+            UpgradeView<ShipWeaponsUpgradeView, WeaponsUpgradeHost, WeaponUpgradeNodeWidget>(panel,
+                typeof(WeaponsStatsHost), typeof(PurchaseUpgradeWeaponButton), typeof(WeaponBlueprintPriceView), typeof(ShipWeaponDescription));
+            panel.SetUpgradeType(type);
+            panel.gameObject.SetActive(true);
+            return panel;
+        }
+
+        /// <summary>
+        /// A view of the upgrade panel: the host of its nodes, with the node prefab, and the
+        /// widgets following the host's selection; the main button holds a child for each state
+        /// of either view's button, the blueprint price its preview prefab.
+        /// </summary>
+        private static THost UpgradeView<TView, THost, TNode>(Component panel, params Type[] widgets)
+            where TView : ShipUpgradeView where THost : MonoBehaviour where TNode : Component
+        {
+            var view = MenuFixture.Build<TView>(typeof(UpgradeBlockSizeController));
+            view.transform.SetParent(panel.transform);
+            var host = new GameObject(typeof(THost).Name, typeof(RectTransform));
+            host.transform.SetParent(view.transform);
+            THost upgradeHost = host.AddComponent<THost>();
+            // The node prefab, active as the host's copies of it are.
+            TNode node = MenuFixture.Build<TNode>();
+            node.gameObject.SetActive(true);
+            typeof(THost).GetField("UpgradeNode").SetValue(upgradeHost, node);
+
+            foreach (Type type in widgets)
+            {
+                var widget = new GameObject(type.Name, typeof(RectTransform));
+                widget.transform.SetParent(view.transform);
+                if (type.GetField("StatesHost") != null)
+                    widget.AddComponent<Button>();
+                var component = widget.AddComponent(type);
+                MenuFixture.Fill(component);
+                type.GetField("UpgradeHost").SetValue(component, upgradeHost);
+                type.GetField("BlueprintPreview")?.SetValue(component, MenuFixture.Preview());
+                if (type.GetField("StatesHost")?.GetValue(component) is Transform states)
+                    foreach (string state in new[] { "Buy", "Equip", "Equipped", "Locked", "Upgrade", "Upgraded" })
+                        new GameObject(state, typeof(RectTransform)).transform.SetParent(states);
+            }
+            return upgradeHost;
         }
     }
 }

@@ -140,39 +140,6 @@ namespace Tests.SharedLogic
         }
 
         [Fact]
-        public void BuyAndEquipPart()
-        {
-            var modified = new List<string>();
-            Ships.OnShipModified.Subscribe(modified.Add);
-            // As ShipPartsUpgradeView's main button does once the blueprint is bought.
-            PurchaseManager.PurchaseBlueprint("bp_deck", 1);
-            PurchaseManager.PurchaseShipPart("ship_a", "ship_a_deck2");
-            Command.ShipModule.EquipPart("ship_a", "ship_a_deck2");
-
-            Assert.Equal("ship_a_deck2", Ships.SelectedShip.ShipDeckID);
-            Assert.Equal(0, Inventory.GetItemCount("bp_deck"));
-            Assert.Equal(4900, Currency.Soft);
-            Assert.Equal(new[] { "ship_a" }, modified);
-        }
-
-        [Fact]
-        public void BuyEquipAndUpgradeWeapon()
-        {
-            // As ShipWeaponsUpgradeView's main button does, click by click.
-            PurchaseManager.PurchaseShipWeapon("ship_a", "ship_a_gun2");
-            Command.ShipModule.EquipWeapon("ship_a", "ship_a_gun2");
-            PurchaseManager.PurchaseBlueprint("bp_gun", 1);
-            PurchaseManager.UpgradeShipWeapon("ship_a", "ship_a_gun2");
-
-            var ship = Ships.SelectedShip;
-            var weapon = ship.Weapons[ship.EquippedWeapons[WeaponType.Main]];
-            Assert.Equal("ship_a_gun2", weapon.WeaponModelID);
-            Assert.Equal(1, weapon.WeaponUpgradeIndex);
-            Assert.Equal(4750, Currency.Soft);
-            Assert.Equal(0, Inventory.GetItemCount("bp_gun"));
-        }
-
-        [Fact]
         public void BuyBlueprint()
         {
             var changes = 0;
