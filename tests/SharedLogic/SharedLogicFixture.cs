@@ -49,18 +49,7 @@ namespace Tests.SharedLogic
                 defs.ShipPartDefs.Add(new ShipPartDef { Id = id + "_structure", ShipId = id, PartType = ShipPartType.Structure, IsDefault = true });
                 defs.ShipWeaponDefs.Add(new ShipWeaponDef { Id = id + "_gun", ShipId = id, WeaponType = WeaponType.Main, IsDefault = true });
             }
-            defs.ShipPartDefs.Add(new ShipPartDef
-            {
-                Id = "ship_a_deck2", ShipId = "ship_a", PartType = ShipPartType.Deck,
-                PriceSoft = 100, BlueprintId = "bp_deck", BlueprintCount = 1,
-            });
-            defs.ShipWeaponDefs.Add(new ShipWeaponDef
-            {
-                Id = "ship_a_gun2", ShipId = "ship_a", WeaponType = WeaponType.Main,
-                PriceSoft = 200, BlueprintId = "bp_gun", UpgradeSoft = 50, MultiplierSoft = 0.5f,
-            });
 
-            defs.BlueprintDefs.Add(new BlueprintDef { Id = "bp_deck", BlueprintLevel = 1, HardCost = 2 });
             defs.BlueprintDefs.Add(new BlueprintDef { Id = "bp_gun", BlueprintLevel = 1, HardCost = 3 });
             defs.ItemDefs.Add(new ItemDef { Id = "currency_soft", ItemType = ItemType.CurrencySoft });
             defs.ItemDefs.Add(new ItemDef { Id = "currency_hard", ItemType = ItemType.Currency });
