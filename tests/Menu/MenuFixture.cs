@@ -22,7 +22,7 @@ namespace Tests.Menu
         {
             typeof(GameObject), typeof(Transform), typeof(RectTransform), typeof(Text), typeof(Button),
             typeof(Image), typeof(InputField), typeof(CanvasGroup), typeof(PriceViewWidget), typeof(ChestHintWidget),
-            typeof(ChestRewardsPanel), typeof(Toggle), typeof(ShipWidget), typeof(Tools.UI.BadgeNotificationWidget),
+            typeof(ChestRewardsPanel), typeof(Toggle), typeof(Slider), typeof(ShipWidget), typeof(Tools.UI.BadgeNotificationWidget),
         };
 
         public static DefinitionsContainer Definitions(Definitions defs, params LocalizationTable[] tables)

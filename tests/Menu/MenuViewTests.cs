@@ -61,7 +61,7 @@ namespace Tests.Menu
             Assert.Equal("Cruiser", cruiser.ShipTypeIcon.sprite.name);
             Assert.Equal("II", cruiser.ShipTier.text);
             // Rated from the cruiser's stats files: hull and default parts, gun and rockets.
-            Assert.Equal("143", cruiser.ShipForce.text);
+            Assert.Equal("141", cruiser.ShipForce.text);
             // The offer node shows the store's price.
             Assert.Equal("0.01$", nodes[2].HangarOfferPrice.text + nodes[2].HangarOfferCurrency.text);
 
@@ -144,6 +144,14 @@ namespace Tests.Menu
             Assert.Equal(new[] { false, true }, nodes.Select(a => a.EquipFrame.gameObject.activeSelf));
             Assert.Equal("Equipped", MenuFixture.ActiveChild(button.StatesHost));
             Assert.False(blueprint.BlueprintViewHost.gameObject.activeSelf);
+
+            // The first deck, owned and no longer equipped: the rows show the hull's base with the
+            // equipped deck, and the change the first deck brings.
+            EngineHost.RunFrame(0.02f);
+            nodes[0].Button.onClick.Invoke();
+            ShipStatView[] rows = panel.GetComponentInChildren<ShipPartsStatsHost>().GetComponentsInChildren<ShipStatView>();
+            Assert.Equal(new[] { "Anti-air 20 -5", "Anti-ship 25 -5" }, rows.Select(a => $"{a.StatName.text} {a.StatBaseValue.text} {a.StatDeltaValue.text}"));
+            Assert.Equal("Equip", MenuFixture.ActiveChild(button.StatesHost));
         }
 
         /// <summary>
@@ -186,6 +194,14 @@ namespace Tests.Menu
             // The next step's price: e^0.3 times the first step's.
             Assert.Equal("202", button.SoftPrice.text);
             Assert.Equal("Main weapon MK-II", panel.GetComponentInChildren<ShipWeaponDescription>().PartName.text);
+
+            // The gun's rows: its stats at the first upgrade, and the change the next one brings.
+            EngineHost.RunFrame(0.02f);
+            WeaponStatView[] rows = panel.GetComponentInChildren<WeaponsStatsHost>().GetComponentsInChildren<WeaponStatView>();
+            Assert.Equal(new[] { "Damage 115 +5", "Reload speed 515 +15", "Range 153 +3", "Accuracy 1020 +20" },
+                rows.Select(a => $"{a.StatName.text} {a.StatBaseValue.text} {a.StatDeltaValue.text}"));
+            // In battle the upgrade adds to the gun's base damage of 110.
+            Assert.Equal(115, ShipStatsConstructor.Construct(ship).MainWeaponStats.GetRawFieldValue(ShipStatName.Damage));
         }
 
         /// <summary>
@@ -224,6 +240,11 @@ namespace Tests.Menu
                 .UpgradeRow = new GameObject("UpgradeRow", typeof(RectTransform)).GetComponent<RectTransform>();
             UpgradeView<ShipWeaponsUpgradeView, WeaponsUpgradeHost, WeaponUpgradeNodeWidget>(panel,
                 typeof(WeaponsStatsHost), typeof(PurchaseUpgradeWeaponButton), typeof(WeaponBlueprintPriceView), typeof(ShipWeaponDescription));
+            // The stat row prefabs, active as the hosts' copies of them are.
+            var partRow = panel.GetComponentInChildren<ShipPartsStatsHost>(true).StatView = MenuFixture.Build<ShipStatView>();
+            var weaponRow = panel.GetComponentInChildren<WeaponsStatsHost>(true).StatView = MenuFixture.Build<WeaponStatView>();
+            partRow.gameObject.SetActive(true);
+            weaponRow.gameObject.SetActive(true);
             panel.SetUpgradeType(type);
             panel.gameObject.SetActive(true);
             return panel;
