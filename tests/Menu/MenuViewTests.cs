@@ -196,7 +196,6 @@ namespace Tests.Menu
             Assert.Equal("Main weapon MK-II", panel.GetComponentInChildren<ShipWeaponDescription>().PartName.text);
 
             // The gun's rows: its stats at the first upgrade, and the change the next one brings.
-            EngineHost.RunFrame(0.02f);
             WeaponStatView[] rows = panel.GetComponentInChildren<WeaponsStatsHost>().GetComponentsInChildren<WeaponStatView>();
             Assert.Equal(new[] { "Damage 115 +5", "Reload speed 515 +15", "Range 153 +3", "Accuracy 1020 +20" },
                 rows.Select(a => $"{a.StatName.text} {a.StatBaseValue.text} {a.StatDeltaValue.text}"));
