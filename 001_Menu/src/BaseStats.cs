@@ -97,6 +97,7 @@ public abstract class BaseStats<T> where T : BaseStats<T>
     /// </summary>
     public void RecalculateBuffs()
     {
+        InitStatCache();
         ClearBuffs();
         foreach (var activeBuffKey in _ActiveBuffs.Keys)
         {
@@ -140,6 +141,7 @@ public abstract class BaseStats<T> where T : BaseStats<T>
 
     public float GetBuff(ShipStatName statName)
     {
+        InitStatCache();
         return _BuffCache[statName.ToString()];
     }
 
@@ -162,6 +164,7 @@ public abstract class BaseStats<T> where T : BaseStats<T>
     /// </summary>
     public void AddBuff(BuffDescriptor buff)
     {
+        InitStatCache();
         _ActiveBuffs[buff.BuffId] = buff;
     }
 
