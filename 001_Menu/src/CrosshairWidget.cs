@@ -48,7 +48,7 @@ public class CrosshairWidget : U.MonoBehaviour
 
     private U.Color GetTargetColor()
     {
-        if (PlayerController.LocalPlayer == null)
+        if (PlayerController.LocalPlayer == null || PlayerController.LocalPlayer.ShipController == null)
         {
             return DefaultColor;
         }
