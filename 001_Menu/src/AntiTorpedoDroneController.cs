@@ -140,7 +140,7 @@ public class AntiTorpedoDroneController
     public void DroneFree(Drone drone)
     {
         var pos = drone.transform.localPosition;
-        var pos2D = new Vector2(pos.x, pos.y);
+        var pos2D = new Vector2(pos.x, pos.z);
         Vector2 targetPos;
 
         var newPointDist = 0f;

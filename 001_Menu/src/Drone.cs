@@ -84,9 +84,9 @@ public class Drone : MonoBehaviour
 							_Path.Clear();
 							_Path.Add(targetLocalPosition);
 							var moved = MoveToPoint(time, Ability.DroneSpeed, Ability.DroneAcceleration);
-							// Closeness is measured on world x and y only.
-							var pos2 = new Vector2(_Target.transform.position.x, _Target.transform.position.y);
-							var pos1 = new Vector2(transform.position.x, transform.position.y);
+							// Closeness is measured on world x and z only.
+							var pos2 = new Vector2(_Target.transform.position.x, _Target.transform.position.z);
+							var pos1 = new Vector2(transform.position.x, transform.position.z);
 							var delta = (pos2 - pos1).magnitude;
 							if (!moved || delta < Ability.DestoryDistance)
 							{
@@ -142,9 +142,9 @@ public class Drone : MonoBehaviour
 		_Path.Clear();
 		// Samples the cubic curve at steps of 0.1, giving about eleven waypoints; spline must hold
 		// at least four control points.
-		for (float t = 0f; t <= 1; t += 0.1f)
+		for (int i = 0; i <= 10; i++)
 		{
-			_Path.Add(GetPoint(spline, t));
+			_Path.Add(GetPoint(spline, i / 10f));
 		}
 		_LastDistance = float.PositiveInfinity;
 	}
