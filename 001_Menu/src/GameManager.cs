@@ -78,7 +78,7 @@ public class GameManager : SingletonBehaviour<GameManager>
     private void Update()
     {
         // Pressing V ends the match as a draw with no winning team.
-        if (Input.GetKeyDown(KeyCode.V))
+        if (Debug.isDebugBuild && GameInProgress && Input.GetKeyDown(KeyCode.V))
             FinishGame(-1, EndGameReason.Draw);
     }
 
