@@ -34,6 +34,9 @@ namespace GraphData {
             for (int i = 0; i < AdditionalChildren.Count; i++)
             {
                 var child = AdditionalChildren[i];
+                if (child == null) {
+                    continue;
+                }
                 AddChild(child);
                 // Each side lists the other as a child, and neither becomes a parent.
                 child.AddChild(this);
