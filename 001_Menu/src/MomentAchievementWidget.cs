@@ -51,19 +51,19 @@ public class MomentAchievementWidget : SingletonBehaviour<MomentAchievementWidge
 
     private void Update()
     {
-        if (U.Input.GetKeyDown(U.KeyCode.K))
-        {
-            PlayerController.LocalPlayer.BattleStats.AddAchievement(AchievementType.AssistCapturePoint);
-        }
-        if (U.Input.GetKeyDown(U.KeyCode.L))
-        {
-            PlayerController.LocalPlayer.BattleStats.AddAchievement(AchievementType.TurretHit);
-        }
-
         if (PlayerController.LocalPlayer == null)
             return;
 
         var battleStats = PlayerController.LocalPlayer.BattleStats;
+        if (U.Debug.isDebugBuild && battleStats != null && U.Input.GetKeyDown(U.KeyCode.K))
+        {
+            PlayerController.LocalPlayer.BattleStats.AddAchievement(AchievementType.AssistCapturePoint);
+        }
+        if (U.Debug.isDebugBuild && battleStats != null && U.Input.GetKeyDown(U.KeyCode.L))
+        {
+            PlayerController.LocalPlayer.BattleStats.AddAchievement(AchievementType.TurretHit);
+        }
+
         if (battleStats != null && !battleStats.LastAddedAchievements.IsNullOrEmpty())
         {
 
