@@ -86,8 +86,10 @@ public sealed class NetworkConnector
         if (PhotonNetwork.connected)
             return;
 
-        // Calling Connect again while a task runs starts a second task, and _ConnectTask keeps
-        // only the latest.
+        // Calling Connect again while a task runs stops the earlier task first, so only one runs.
+        if (_ConnectTask != null)
+            _MonoBehaviour.StopCoroutine(_ConnectTask);
+
         _ConnectTask = _MonoBehaviour.StartCoroutine(ConnectTask());
     }
 
