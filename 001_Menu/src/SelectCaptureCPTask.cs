@@ -17,7 +17,7 @@ public class SelectCaptureCPTask : ShipControllerTask {
 		float maxDistance = distances.Max();
 
 		int bestIndex = -1;
-		float maxScore = 0.0f;
+		float maxScore = float.NegativeInfinity;
 		for (int i = 0; i < unownedCP.Count; i++) {
 			float distance = distances.ElementAt(i);
 			// Unreachable points carry -1 and are skipped.
@@ -25,7 +25,7 @@ public class SelectCaptureCPTask : ShipControllerTask {
 				continue;
 			}
 			// Shorter paths score higher, with each distance jittered by up to ±50%; the farthest
-			// point can score at or below zero and then is never chosen.
+			// point can score at or below zero.
 			float score = maxDistance - (distance + distance * Random.Range(-1f, 1f) * RandomFraction);
 			if (score > maxScore) {
 				maxScore = score;
