@@ -79,8 +79,12 @@ public static class ShipConstructor
             weaponResources.Add(a.Key, resources);
         });
 
-        // Only the four types handled below are assigned; a slot whose type is not equipped keeps
-        // whatever the prefab already held.
+        // Only the four types handled below are assigned; a slot whose type is not equipped is
+        // cleared.
+        shipView.Turret = null;
+        shipView.TorpedoLauncher = null;
+        shipView.RocketLauncher = null;
+        shipView.Aviation = null;
         if (weaponResources.ContainsKey(WeaponType.Cannon))
         {
             shipView.Turret = weaponResources[WeaponType.Cannon];

@@ -435,6 +435,13 @@ namespace Tests.Battle
             Assert.IsType<AccelerateAbility>(Local.AbilityController.Abilities.Single());
             Assert.Equal(11, ShipController.AllShips.Count(a => a.GetComponent<AIController>() != null));
             Assert.All(ShipController.AllShips, a => Assert.True(a.PhotonView.isMine));
+
+            // The ship's prefab is built again for a loadout without the torpedo tubes.
+            ShipData data = MessagePack.MessagePackSerializer.Deserialize<ShipData>(MessagePack.MessagePackSerializer.Serialize(Core.GetModule<ShipModule>().SelectedShip));
+            data.EquippedWeapons.Remove(WeaponType.Torpedo);
+            ShipView view = ShipConstructor.Construct(data).transform.GetChild(0).GetComponent<ShipView>();
+            Assert.NotNull(view.Turret);
+            Assert.Null(view.TorpedoLauncher);
         }
     }
 }
