@@ -171,7 +171,7 @@ public class SoftCurrencyShopWindow : PurchaseWindow
             this.PromoOrder.OnClick += this.PromoItemClick;
             this.RefreshButton(this.OfferOrderCost, this.OfferOrderCostCurrency, PromoOrder.Item.PackId);
         }
-        else
+        else if (_Parametrs.MaxSoftPack != null)
         {
             this.SoftPromoOrder = Instantiate(this.SoftShopItem, this.OfferOrderContainer);
             ((RectTransform)this.SoftPromoOrder.gameObject.transform).sizeDelta = new Vector2(100f, this.ItemHeight);
@@ -182,8 +182,8 @@ public class SoftCurrencyShopWindow : PurchaseWindow
             text.text = SoftPromoOrder.Item.ProductDef.PriceHard.ToSpacedString();
         }
 
-        // Selecting needs at least one regular pack: with none, the null item makes the price
-        // lookup fail.
+        // Selecting needs at least one regular pack: with none, the selection is cleared and the
+        // price is left blank.
         this.SetSelectedItem(_ActiveWidgets.FirstOrDefault());
 
         this.RefreshItems();
@@ -222,7 +222,7 @@ public class SoftCurrencyShopWindow : PurchaseWindow
         });
 
         var text = this.SelectdOrderCostContainer.gameObject.GetComponentInChildren<Text>();
-        text.text = item.Item.ProductDef.PriceHard.ToSpacedString();
+        text.text = item != null ? item.Item.ProductDef.PriceHard.ToSpacedString() : string.Empty;
     }
 
     private void OnShopItemClick(SoftShopItemWidget item)
