@@ -128,11 +128,12 @@ public class TorpedoWeapon : PrimaryWeapon
         // second, a 2 second recharge.
         RechargeTime = 1 / test1;
 
-        modifierValue = 0.001f * Owner.ShipStats.GetBuffedFieldValue(ShipStatName.WeaponRotationSpeed) + Owner.ShipStats.GetBuff(ShipStatName.WeaponRotationSpeed);
+        modifierValue = 0.001f * Owner.ShipStats.GetRawFieldValue(ShipStatName.WeaponRotationSpeed) + Owner.ShipStats.GetBuff(ShipStatName.WeaponRotationSpeed);
         RotationSpeed = (modifierValue + 1) * Owner.SecondWeaponStats.GetBuffedFieldValue(ShipStatName.WeaponRotationSpeed) / 1000f;
 
         _LifeTimeBuff = Owner.SecondWeaponStats.GetBuffedFieldValue(ShipStatName.Range);
         _SpeedBuff = Owner.SecondWeaponStats.GetBuffedFieldValue(ShipStatName.Speed);
+        FireRange = _LifeTimeBuff * _SpeedBuff;
     }
 
     [PunRPC]

@@ -146,10 +146,11 @@ public class TurretWeapon : PrimaryWeapon
 
         RechargeTime = (1f / reloadingSpeed);
 
-        float rotatingBuffers = (0.001f * Owner.ShipStats.GetBuffedFieldValue(ShipStatName.WeaponRotationSpeed) + Owner.ShipStats.GetBuff(ShipStatName.WeaponRotationSpeed));
+        float rotatingBuffers = (0.001f * Owner.ShipStats.GetRawFieldValue(ShipStatName.WeaponRotationSpeed) + Owner.ShipStats.GetBuff(ShipStatName.WeaponRotationSpeed));
         RotationSpeed = ((rotatingBuffers + 1f) * Owner.MainWeaponStats.GetBuffedFieldValue(ShipStatName.WeaponRotationSpeed)) / 1000;
 
         Range = Owner.MainWeaponStats.GetBuffedFieldValue(ShipStatName.Range);
+        FireRange = Range;
 
         float accuracyBuffers = (0.001f * Owner.ShipStats.GetBuffedFieldValue(ShipStatName.Accuracy) + Owner.ShipStats.GetBuff(ShipStatName.Accuracy));
         // Accuracy is a fraction, where 1000 with no buffs gives 1 and so no dispersion. Lerp

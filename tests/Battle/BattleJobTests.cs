@@ -429,9 +429,11 @@ namespace Tests.Battle
             // Its base 800 and its default chassis' 100.
             Assert.Equal(900f, Local.MaxHealth);
             Assert.Equal(new[] { WeaponType.Cannon, WeaponType.Torpedo }.OrderBy(a => a), Local.AvailableWeapons.OrderBy(a => a));
-            // The gun's own range; the controller's MaxFireRange is read at the gun's Awake, before
-            // its stats.
+            // The controllers' ranges are the weapons' stats: the gun's Range, and the torpedo's
+            // lifetime times its speed.
             Assert.Equal(140f, Local.TurretController.Weapons.Single().Range);
+            Assert.Equal(140f, Local.TurretController.MaxFireRange);
+            Assert.Equal(200f, Local.TorpedoController.MaxFireRange);
             Assert.IsType<AccelerateAbility>(Local.AbilityController.Abilities.Single());
             Assert.Equal(11, ShipController.AllShips.Count(a => a.GetComponent<AIController>() != null));
             Assert.All(ShipController.AllShips, a => Assert.True(a.PhotonView.isMine));
