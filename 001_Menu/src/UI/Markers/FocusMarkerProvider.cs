@@ -40,7 +40,8 @@ namespace UI.Markers
                 // the crosshair widens as the ship looms or turns. Offsets of 30 and 80 pixels
                 // give 160, and the widget keeps a minimum of 45.
                 data.Width = Mathf.Max(Math.Abs(p1sp.x - p0sp.x), Math.Abs(p2sp.x - p0sp.x)) * 2;
-                data.SelectedWeapon = ShipController.LocalPlayerShip.WeaponType;
+                if (ShipController.LocalPlayerShip != null)
+                    data.SelectedWeapon = ShipController.LocalPlayerShip.WeaponType;
             }
         }
 
