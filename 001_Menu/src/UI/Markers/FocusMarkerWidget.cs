@@ -78,7 +78,7 @@ namespace UI.Markers
 
         void DisplayReloading()
         {
-            if (PlayerController.LocalPlayer == null)
+            if (PlayerController.LocalPlayer == null || ShipController.LocalPlayerShip == null)
             {
                 ReloadingText.text = string.Empty;
             }
