@@ -61,7 +61,7 @@ public class UpgradeSelectionManager : SingletonBehaviour<UpgradeSelectionManage
 
     private void RefreshSelectionRoot(UpgradeSelectionRoot selectionRoot)
     {
-        selectionRoot.SetSelected(selectionRoot.UpgradeMenuType == SelectedUpgradeType);
+        selectionRoot.SetSelected(IsSomethingSelected && selectionRoot.UpgradeMenuType == SelectedUpgradeType);
     }
 
     /// <summary>
