@@ -11,6 +11,7 @@ public class UpgradeSelectionRoot : MonoBehaviour
     #endregion
 
     private List<MeshRenderer> _Renderers;
+    private Dictionary<MeshRenderer, Material> _OriginalMaterials;
 
     private void Start()
     {
@@ -22,12 +23,14 @@ public class UpgradeSelectionRoot : MonoBehaviour
         }
 
         _Renderers = new List<MeshRenderer>();
+        _OriginalMaterials = new Dictionary<MeshRenderer, Material>();
         GetComponentsInChildren(_Renderers);
 
         _Renderers.ForEach(a =>
         {
             // Every child renderer is moved to the SelectionBuffer layer.
             a.gameObject.layer = LayerMask.NameToLayer("SelectionBuffer");
+            _OriginalMaterials[a] = a.sharedMaterial;
         });
 
         SingletonBehaviour<UpgradeSelectionManager>.Instance.RegisterSelectionRoot(this);
@@ -44,9 +47,9 @@ public class UpgradeSelectionRoot : MonoBehaviour
     {
         _Renderers.ForEach(a =>
         {
-            // The lookup is keyed by the renderer's current material, so each call maps whatever
-            // material was last assigned.
-            a.sharedMaterial = UpgradeSelectionMaterialUtility.GetMaterial(a.sharedMaterial, selected);
+            // The lookup is keyed by the renderer's original material, so each call maps the
+            // material the renderer had at start.
+            a.sharedMaterial = UpgradeSelectionMaterialUtility.GetMaterial(_OriginalMaterials[a], selected);
         });
     }
 }
