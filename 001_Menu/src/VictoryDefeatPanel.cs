@@ -114,11 +114,13 @@ public class VictoryDefeatPanel : SingletonBehaviour<VictoryDefeatPanel>
     }
 
     /// <summary>
-    /// One widget is added per reward item. Unlike the achievements, the group is not cleared
-    /// first, so calling this again adds more widgets.
+    /// One widget is added per reward item. Like the achievements, the group is cleared
+    /// first, so calling this again replaces the widgets.
     /// </summary>
     private void FillBattleRewards(Transform host, List<InventoryItemData> rewards)
     {
+        Utils.ClearChildren(host);
+
         foreach (var info in rewards)
         {
             var rewardItemWidget = Instantiate(RewardTemplate, host);
