@@ -29,8 +29,8 @@ public class UseAbilityTask : ShipControllerTask {
 			}
 			switch (ability.Type) {
 				case AbilityType.AntiTorpedoWave: {
-						var asteroidWaveAbility = ShipController.AbilityController.GetAbility<AntiTorpedoWaveAbility>();
-						usable = asteroidWaveAbility.DetectTorpedoesInRange(false, false, true);
+						var antiTorpedoWaveAbility = ShipController.AbilityController.GetAbility<AntiTorpedoWaveAbility>();
+						usable = antiTorpedoWaveAbility.DetectTorpedoesInRange(false, false, true);
 					}
 					break;
 				case AbilityType.Shield: {

@@ -689,9 +689,9 @@ public class WindowsIntializers : MonoBehaviour
         });
 
 
-        foreach (var hardPackConfig in softPacks)
+        foreach (var softPackConfig in softPacks)
         {
-            resulPack.Add(hardPackConfig);
+            resulPack.Add(softPackConfig);
 
             if (resulPack.Count >= 3)
             {

@@ -129,8 +129,8 @@ namespace DraviBex.SharedLogic.Modules
             if (definition == null)
                 return;
 
-            int s_id = 0;
-            if (State.ActiveSkils.TryGetValue(definition.Id, out s_id) && s_id < definition.DepthMax)
+            int depth = 0;
+            if (State.ActiveSkils.TryGetValue(definition.Id, out depth) && depth < definition.DepthMax)
             {
                 if (UseSkillPoints(definition.Cost))
                 {
