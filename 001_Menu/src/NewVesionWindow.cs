@@ -44,12 +44,12 @@ public class NewVesionWindow : BaseWindow
     {
         var version = Application.version;
         version = version.Replace(".", "");
-        var intdresult = 0;
+        var versionNumber = 0;
         
-        if (int.TryParse(version, out intdresult))
+        if (int.TryParse(version, out versionNumber))
         {
-            Debug.Log(intdresult);
-            var versNumber = intdresult + 1;
+            Debug.Log(versionNumber);
+            var versNumber = versionNumber + 1;
             // "000" pads to at least three digits, e.g. 5 -> "005" -> "0.0.5".
             var strversNumber = versNumber.ToString("000");
             var pointedstr = "";

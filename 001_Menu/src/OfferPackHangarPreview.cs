@@ -89,11 +89,11 @@ public class OfferPackHangarPreview : MonoBehaviour
         NamePack.text = LocalizedString.GetValue("OfferPacks/" + _Item.PackId + "/DisplayName");
 
         var metadata = _Purchaser.GetProductData(_Item.PackId);
-        var statisticCurrency = metadata.isoCurrencyCode;
+        var isoCurrencyCode = metadata.isoCurrencyCode;
 
         var currency = SingletonBehaviour<DefinitionsContainer>.Instance.Defs.CurrencyCodeDefDict;
-        if (statisticCurrency != null && currency.ContainsKey(statisticCurrency))
-            PriceCurrency.text = currency[statisticCurrency].UnicodeArialSymbol;
+        if (isoCurrencyCode != null && currency.ContainsKey(isoCurrencyCode))
+            PriceCurrency.text = currency[isoCurrencyCode].UnicodeArialSymbol;
 
         // Only the digits of the store's localized price are kept, because the currency symbol is
         // shown in its own text field from the currency table.

@@ -98,9 +98,9 @@ public class OfferWindow : PurchaseWindow
         shipNode.Initialize();
         
         // добавляем другие продукты
-        foreach (var temp in products)
+        foreach (var otherProduct in products)
         {
-            if (temp == product)
+            if (otherProduct == product)
             {
                 continue;
             }
@@ -109,27 +109,27 @@ public class OfferWindow : PurchaseWindow
             // icon.
             var rt = Instantiate(OverItemPrefab, OverItemsContainer);
             
-            rt.GetComponentInChildren<Text>().text = temp.Count.ToSpacedString();
+            rt.GetComponentInChildren<Text>().text = otherProduct.Count.ToSpacedString();
 
             // выставляем иконку
             var icon = rt.GetComponentInChildren<Image>();
 
-            if (temp.ItemId == "currency_hard")
+            if (otherProduct.ItemId == "currency_hard")
             {
                 icon.sprite = HarSprite;
             }
-            else if (temp.ItemId == "currency_soft")
+            else if (otherProduct.ItemId == "currency_soft")
             {
                 icon.sprite = SoftSprite;
             }
-            else if (temp.ItemId == "experience")
+            else if (otherProduct.ItemId == "experience")
             {
                 icon.sprite = ExperieceSprite;
             }
-            else if (temp.ItemId == "premium_account")
+            else if (otherProduct.ItemId == "premium_account")
             {
                 icon.sprite = PremiumSprite;
-                rt.GetComponentInChildren<Text>().text = temp.Count.ToSpacedString() + " " + LocalizedString.GetValue("OverTexts/Days");
+                rt.GetComponentInChildren<Text>().text = otherProduct.Count.ToSpacedString() + " " + LocalizedString.GetValue("OverTexts/Days");
             }
         }
         

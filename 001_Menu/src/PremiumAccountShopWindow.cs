@@ -168,11 +168,11 @@ public class PremiumAccountShopWindow : PurchaseWindow
 
         if (_Purchaser.Initialized)
         {
-            var item1= _Purchaser.GetProductData(SelectedItem.Item.PackId);
+            var productData= _Purchaser.GetProductData(SelectedItem.Item.PackId);
             // The store's localized price is reduced to its digits, and the currency symbol is
             // shown separately from the definitions table.
-            SelectdOrderCost.text = item1.localizedPriceString.TrimNotNumericSymbols();
-            var currency = item1.isoCurrencyCode;
+            SelectdOrderCost.text = productData.localizedPriceString.TrimNotNumericSymbols();
+            var currency = productData.isoCurrencyCode;
             var currencyDict = SingletonBehaviour<DefinitionsContainer>.Instance.Defs.CurrencyCodeDefDict;
             // Unknown currency codes leave the symbol text as it was.
             if (currency != null && currencyDict.ContainsKey(currency))

@@ -148,21 +148,21 @@ public class RocketProjectile : AirProjectile
         Vector3 targetDiff = Target - transform.position;
         float frameDist = Vector3.Scale(targetDiff, new Vector3(1f, 0f, 1f)).magnitude;
         // Falls from 1 at launch to 0 over the target.
-        float completionPercentage = frameDist / _InitialDist;
+        float remainingFraction = frameDist / _InitialDist;
         // The curve is sampled on the remaining fraction, scaled by launch distance and capped at
         // MaxAltitude. For example, a curve value of 0.2 and a distance of 40 give 8.
-        float wantedAltitude = Mathf.Min(AltitudeGraph.Evaluate(completionPercentage) * _InitialDist, MaxAltitude);
-        float child = wantedAltitude - transform.position.y;
+        float wantedAltitude = Mathf.Min(AltitudeGraph.Evaluate(remainingFraction) * _InitialDist, MaxAltitude);
+        float altitudeError = wantedAltitude - transform.position.y;
         Vector3 resultDirection = targetDiff / frameDist;
         // The altitude correction fades to nothing as the rocket nears the target.
-        resultDirection += Vector3.up * child * AltitudeSteerIntensity * completionPercentage;
+        resultDirection += Vector3.up * altitudeError * AltitudeSteerIntensity * remainingFraction;
         
         return resultDirection.normalized;
     }
 
     private Vector3 GetSeparation(float fraction)
     {
-        float closestDist = 0f;
+        float pushStrength = 0f;
         Vector3 cumulativeVector = Vector3.zero;
         for (int i = 0; i < RocketPack.Count; i++)
         {
@@ -177,10 +177,10 @@ public class RocketProjectile : AirProjectile
             }
         }
         // The combined push is clamped to length 1 before SeparationSteerIntensity scales it.
-        closestDist = Mathf.Clamp01(cumulativeVector.magnitude);
+        pushStrength = Mathf.Clamp01(cumulativeVector.magnitude);
         cumulativeVector = cumulativeVector.normalized;
 
-        return cumulativeVector * closestDist * SeparationSteerIntensity;
+        return cumulativeVector * pushStrength * SeparationSteerIntensity;
     }
 
     #endregion Private Methods

@@ -105,16 +105,16 @@ public static class ShipDatabase
         _TierModels = new Dictionary<int, List<string>>();
         // Groups model ids by tier; each model appears once per tier because the keys are
         // distinct.
-        foreach (var shipData in _AggregatedTable.Keys)
+        foreach (var modelId in _AggregatedTable.Keys)
         {
-            var shipDef = shipDefs[shipData];
+            var shipDef = shipDefs[modelId];
             int tier = shipDef.Tier;
             if (!_TierModels.ContainsKey(tier))
             {
                 _TierModels.Add(tier, new List<string>());
             }
 
-            _TierModels[tier].Add(shipData);
+            _TierModels[tier].Add(modelId);
         }
     }
 

@@ -85,11 +85,11 @@ public class ShipNodeWidget : MonoBehaviour
                 HangarOfferPriceRoot.gameObject.SetActive(true);
                 HangarOfferFrame.gameObject.SetActive(true);
                 var metadata = _IAPManager.GetProductData(ShipId);
-                var statisticCurrency = metadata.isoCurrencyCode;
+                var isoCurrencyCode = metadata.isoCurrencyCode;
 
                 var currency = SingletonBehaviour<DefinitionsContainer>.Instance.Defs.CurrencyCodeDefDict;
-                if(statisticCurrency != null && currency.ContainsKey(statisticCurrency))
-                    HangarOfferCurrency.text = currency[statisticCurrency].UnicodeArialSymbol;
+                if(isoCurrencyCode != null && currency.ContainsKey(isoCurrencyCode))
+                    HangarOfferCurrency.text = currency[isoCurrencyCode].UnicodeArialSymbol;
 
                 var str = Utils.TrimNotNumericSymbols(metadata.localizedPriceString);
 

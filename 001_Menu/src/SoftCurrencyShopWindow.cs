@@ -246,9 +246,9 @@ public class SoftCurrencyShopWindow : PurchaseWindow
     {
         if (_Purchaser.Initialized)
         {
-            var item1 = _Purchaser.GetProductData(packId);
-            costText.text = item1.localizedPriceString.TrimNotNumericSymbols();
-            var currency = item1.isoCurrencyCode;
+            var productData = _Purchaser.GetProductData(packId);
+            costText.text = productData.localizedPriceString.TrimNotNumericSymbols();
+            var currency = productData.isoCurrencyCode;
             var currencyDict = SingletonBehaviour<DefinitionsContainer>.Instance.Defs.CurrencyCodeDefDict;
             if (currency != null && currency != null && currencyDict.ContainsKey(currency))
             {

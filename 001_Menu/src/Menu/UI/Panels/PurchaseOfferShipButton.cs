@@ -53,11 +53,11 @@ namespace Menu.UI.Panels
 
                     // The ship def Id is used as the store product id.
                     var metadata = purChaser.GetProductData(SingletonBehaviour<HangarController>.Instance.ViewedShipDef.Id);
-                    var statisticCurrency = metadata.isoCurrencyCode;
+                    var isoCurrencyCode = metadata.isoCurrencyCode;
 
                     var currency = SingletonBehaviour<DefinitionsContainer>.Instance.Defs.CurrencyCodeDefDict;
-                    if (statisticCurrency != null && currency.ContainsKey(statisticCurrency))
-                        Currency.text = currency[statisticCurrency].UnicodeArialSymbol;
+                    if (isoCurrencyCode != null && currency.ContainsKey(isoCurrencyCode))
+                        Currency.text = currency[isoCurrencyCode].UnicodeArialSymbol;
 
                     // Only the digits are kept; the symbol comes from the currency table.
                     var str = Utils.TrimNotNumericSymbols(metadata.localizedPriceString);

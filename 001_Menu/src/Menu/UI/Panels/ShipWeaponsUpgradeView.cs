@@ -49,12 +49,12 @@ namespace Menu.UI.Panels {
 			_CurrencyModule = sharedLogic.GetModule<CurrencyModule>();
 			_InventoryModule = sharedLogic.GetModule<InventoryModule>();
 
-			_ShipModule.OnShipModified.Subscribe(OnWeaponModified);
+			_ShipModule.OnShipModified.Subscribe(OnShipModified);
 			_InventoryModule.OnInventoryChanged.Subscribe(InventoryChange);
 			_UpgradeButton.OnClick += OnMainButtonClick;
 		}
 
-		private void OnWeaponModified(string weaponId)
+		private void OnShipModified(string shipId)
 		{
 			// Ignores modifications unless the equipped weapon is the one selected in the graph.
 			if (ShipUpgradePanel.Instance.GetEquippedPartId() != _GraphHost.SelectedNode.WeaponModelID)

@@ -194,9 +194,9 @@ namespace Menu.UI.Panels
         /// <summary>
         /// Parts priced in hard currency use the premium text color.
         /// </summary>
-        private Color GetTextColor(ShipPartDef shipDef)
+        private Color GetTextColor(ShipPartDef partDef)
         {
-            if (shipDef.PriceHard > 0)
+            if (partDef.PriceHard > 0)
             {
                 return Tools.SingletonScriptableObject<ColorConfig>.Instance.PremiumColor;
             }
