@@ -84,65 +84,65 @@ public sealed class FocusController : SingletonBehaviour<FocusController>
         {
             return;
         }
-        Vector3 vector = Vector3.ProjectOnPlane(SingletonBehaviour<CameraArm>.Instance.transform.forward, Vector3.up);
-        Vector3 vector2 = Vector3.ProjectOnPlane(SingletonBehaviour<CameraArm>.Instance.transform.right, Vector3.up);
-        int num = -1;
-        float num2 = float.NegativeInfinity;
+        Vector3 cameraForward = Vector3.ProjectOnPlane(SingletonBehaviour<CameraArm>.Instance.transform.forward, Vector3.up);
+        Vector3 cameraRight = Vector3.ProjectOnPlane(SingletonBehaviour<CameraArm>.Instance.transform.right, Vector3.up);
+        int bestIndex = -1;
+        float bestScore = float.NegativeInfinity;
         for (int i = 0; i < ShipController.ActiveShips.Count; i++)
         {
             ShipController shipController = ShipController.ActiveShips[i];
-            float magnitude = (shipController.transform.position - base.transform.position).magnitude;
-            bool flag = shipController.TeamIndex == this.Owner.TeamIndex;
-            if (!flag && shipController.IsVisible)
+            float distance = (shipController.transform.position - base.transform.position).magnitude;
+            bool isAlly = shipController.TeamIndex == this.Owner.TeamIndex;
+            if (!isAlly && shipController.IsVisible)
             {
-                if (magnitude <= this.GetMaxDist())
+                if (distance <= this.GetMaxDist())
                 {
-                    if (magnitude >= this.GetMinDist())
+                    if (distance >= this.GetMinDist())
                     {
                         // Torpedoes and rockets are scored toward their predicted hit point, while
                         // the range checks above use the ship's own position.
-                        Vector3 vector3 = this.GetShipPos(shipController) - base.transform.position;
-                        Vector3 normalized = vector3.normalized;
+                        Vector3 toTarget = this.GetShipPos(shipController) - base.transform.position;
+                        Vector3 toTargetDir = toTarget.normalized;
                         // The distance weight falls linearly from 1 at zero to 0 at 200 units. 100
                         // units gives 0.5.
-                        float num3 = Mathf.Clamp01(1f - magnitude / 200f);
-                        float num4 = Vector3.Dot(vector3, vector2);
-                        // The offset is in world units because vector3 is not normalized. 5 units
+                        float distanceWeight = Mathf.Clamp01(1f - distance / MaxDistance);
+                        float sideOffset = Vector3.Dot(toTarget, cameraRight);
+                        // The offset is in world units because toTarget is not normalized. 5 units
                         // gives 0.5, and beyond 10 units this weight turns negative.
-                        float num5 = 1f - Mathf.Abs(num4 / 10f);
-                        float num6 = Vector3.Dot(vector, normalized);
+                        float sideWeight = 1f - Mathf.Abs(sideOffset / MaxProj);
+                        float facingDot = Vector3.Dot(cameraForward, toTargetDir);
                         // The facing weight is 0 at a dot of 0.5 or less and 1 straight ahead. A
                         // dot of 0.75 gives 0.5.
-                        float num7 = Mathf.Clamp01((num6 - 0.5f) / 0.5f);
+                        float facingWeight = Mathf.Clamp01((facingDot - FocusDot) / (1f - FocusDot));
                         // With the example weights below, the score is 0.5 * 0.5 * 0.5 = 0.125.
                         // The bonus is added after the product, so the current target keeps 0.2
                         // even outside the facing cone and stays focused while in range unless
                         // another ship scores higher.
-                        float num8 = num5 * num7 * num3 + this.GetStickyFactor(shipController);
-                        if (num2 < num8)
+                        float score = sideWeight * facingWeight * distanceWeight + this.GetStickyFactor(shipController);
+                        if (bestScore < score)
                         {
-                            num2 = num8;
-                            num = i;
-                            this.FocusedShipDistance = magnitude;
+                            bestScore = score;
+                            bestIndex = i;
+                            this.FocusedShipDistance = distance;
                         }
                     }
                 }
             }
         }
-        bool flag2 = true;
-        if (num != -1)
+        bool clearFocus = true;
+        if (bestIndex != -1)
         {
-            this.MaxValueShip = ShipController.ActiveShips[num];
+            this.MaxValueShip = ShipController.ActiveShips[bestIndex];
             // Only a positive score takes focus. Anything else clears all focus state.
-            if (num2 > 0f)
+            if (bestScore > 0f)
             {
-                flag2 = false;
+                clearFocus = false;
                 this.FocusedShip = this.MaxValueShip;
-                this.FocusedShipReachable = this.Owner.CheckReachability(this.FocusedShip, 200f);
+                this.FocusedShipReachable = this.Owner.CheckReachability(this.FocusedShip, MaxDistance);
                 this.FocusedShipVisible = this.CheckVisibility(this.FocusedShip);
             }
         }
-        if (flag2)
+        if (clearFocus)
         {
             this.ResetFocus();
         }
@@ -160,11 +160,11 @@ public sealed class FocusController : SingletonBehaviour<FocusController>
     {
         if (SingletonBehaviour<CameraArm>.Instance != null)
         {
-            Vector3 position = SingletonBehaviour<CameraArm>.Instance.transform.position;
-            Vector3 position2 = ship.transform.position;
-            Vector3 vector = position2 - position;
-            Ray ray = new Ray(position, vector);
-            if (Physics.Raycast(ray, vector.magnitude, Layers.Masks.DamageObstacle))
+            Vector3 cameraPosition = SingletonBehaviour<CameraArm>.Instance.transform.position;
+            Vector3 shipPosition = ship.transform.position;
+            Vector3 toShip = shipPosition - cameraPosition;
+            Ray ray = new Ray(cameraPosition, toShip);
+            if (Physics.Raycast(ray, toShip.magnitude, Layers.Masks.DamageObstacle))
             {
                 return false;
             }
@@ -175,7 +175,7 @@ public sealed class FocusController : SingletonBehaviour<FocusController>
 
     private float GetStickyFactor(ShipController ship)
     {
-        return (!(ship == this.FocusedShip)) ? 0f : 0.2f;
+        return (!(ship == this.FocusedShip)) ? 0f : StickyFactor;
     }
 
     private float GetMaxDist()
