@@ -46,25 +46,25 @@ public class TEMPShowTutorialTips : MonoBehaviour
             // True means default tips. That happens for Type None, a count already at ShowCount,
             // or captain level below 2. For example, ShowCount 1 with a stored 1 gives default
             // tips.
-            bool isForTutorialShowing = Type == TutorialType.None || showTimes >= ShowCount || module.Level < CaptainLevelTutComplite;
+            bool showDefaultTips = Type == TutorialType.None || showTimes >= ShowCount || module.Level < CaptainLevelTutComplite;
             //TEMP(локализация на месте
             var tempLocalizationTips = GetComponentsInChildren<TempLocalizationTip>();
             for(int i = 0; i < tempLocalizationTips.Length; ++i)
             {
                 var tip = tempLocalizationTips[i];
                 // Language images count as tutorial objects and are shown with them.
-                tip.gameObject.SetActive(!isForTutorialShowing);
+                tip.gameObject.SetActive(!showDefaultTips);
             }
             foreach(Transform t in TutorialObjects)
             {
-                t.gameObject.SetActive(!isForTutorialShowing);
+                t.gameObject.SetActive(!showDefaultTips);
             }
             foreach(Transform t in DefaultTipObjects)
             {
-                t.gameObject.SetActive(isForTutorialShowing);
+                t.gameObject.SetActive(showDefaultTips);
             }
             // Only tutorial showings are counted.
-            if(!isForTutorialShowing)
+            if(!showDefaultTips)
             {
                 PlayerPrefs.SetInt(key, showTimes + 1);
             }

@@ -122,11 +122,11 @@ public class TorpedoWeapon : PrimaryWeapon
         }
 
         float modifierValue = 0.001f * Owner.ShipStats.GetRawFieldValue(ShipStatName.WeaponReloadSpeed) + Owner.ShipStats.GetBuff(ShipStatName.WeaponReloadSpeed);
-        float test1 = (modifierValue + 1) * 0.001f * Owner.SecondWeaponStats.GetBuffedFieldValue(ShipStatName.WeaponReloadSpeed);
+        float reloadingSpeed = (modifierValue + 1) * 0.001f * Owner.SecondWeaponStats.GetBuffedFieldValue(ShipStatName.WeaponReloadSpeed);
 
         // Reload stat is per thousand seconds, e.g. 500 with no modifiers gives 0.5 shots per
         // second, a 2 second recharge.
-        RechargeTime = 1 / test1;
+        RechargeTime = 1 / reloadingSpeed;
 
         modifierValue = 0.001f * Owner.ShipStats.GetRawFieldValue(ShipStatName.WeaponRotationSpeed) + Owner.ShipStats.GetBuff(ShipStatName.WeaponRotationSpeed);
         RotationSpeed = (modifierValue + 1) * Owner.SecondWeaponStats.GetBuffedFieldValue(ShipStatName.WeaponRotationSpeed) / 1000f;

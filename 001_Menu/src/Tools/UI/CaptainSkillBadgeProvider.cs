@@ -40,16 +40,15 @@ namespace Tools.UI
             int activeSkillDepth = activeSkills.ContainsKey(SkillId) ? activeSkills[SkillId] : 0;
 
             bool hasNoParentSkill = node.Parents.Count == 0;
-            // Despite the name, true means the skill is reachable: a root, or at least one parent
-            // has a level above zero.
-            bool needMoreExpToSpendMoreSkillPoints = hasNoParentSkill || node.Parents.Any(p => activeSkills.ContainsKey(p.Id) && activeSkills[p.Id] > 0);
+            // True when the skill is a root, or at least one parent has a level above zero.
+            bool isReachable = hasNoParentSkill || node.Parents.Any(p => activeSkills.ContainsKey(p.Id) && activeSkills[p.Id] > 0);
             // How many levels the free points buy, capped by remaining depth, e.g. 5 free points
             // at cost 2 with 1 of 3 depth left gives 1. Cost 0 would divide by zero.
             int possibleSkillPointsToSpendInThisSkill = Mathf.Clamp(unusedSkillPoints / _SkillDef.Cost, 0, _SkillDef.DepthMax - activeSkillDepth);
             // The badge needs at least one affordable level that is still unfilled.
-            bool skillIsNotFilledAndHasNotZeroCostInSkillPoints = needMoreExpToSpendMoreSkillPoints && activeSkillDepth < _SkillDef.DepthMax && _SkillDef.Cost <= unusedSkillPoints;
+            bool canSpendPoints = isReachable && activeSkillDepth < _SkillDef.DepthMax && _SkillDef.Cost <= unusedSkillPoints;
 
-            return skillIsNotFilledAndHasNotZeroCostInSkillPoints == true ? possibleSkillPointsToSpendInThisSkill : 0;
+            return canSpendPoints == true ? possibleSkillPointsToSpendInThisSkill : 0;
         }
     }
 }
