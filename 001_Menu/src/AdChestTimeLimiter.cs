@@ -20,7 +20,7 @@ public class AdChestTimeLimiter : MonoBehaviour
   private Button _ChestButton;
   private ChestPreview _ChestPreview;
   private SharedTime _SharedTime;
-  private const string FreeGoldTimeRestKey = "AdChestTimeRest";
+  private const string AdChestTimeRestKey = "AdChestTimeRest";
   private long _TimeRest;
 
   private void OnEnable()
@@ -56,7 +56,7 @@ public class AdChestTimeLimiter : MonoBehaviour
 
     _ChestButton = GetComponent<Button>();
     _SharedTime = FindObjectOfType<SharedTime>();
-    _TimeRest = PlayerPrefs.GetInt(FreeGoldTimeRestKey);
+    _TimeRest = PlayerPrefs.GetInt(AdChestTimeRestKey);
   }
 
   public void UseChest()
@@ -67,7 +67,7 @@ public class AdChestTimeLimiter : MonoBehaviour
     var newTRest = (int)(t + TimeDelta);
 
     _TimeRest = newTRest;
-    PlayerPrefs.SetInt(FreeGoldTimeRestKey, newTRest);
+    PlayerPrefs.SetInt(AdChestTimeRestKey, newTRest);
   }
 
   void Update()
@@ -79,17 +79,17 @@ public class AdChestTimeLimiter : MonoBehaviour
 
     // The chest stays usable until TimeRest minus one TimeDelta, so AttemptCount (2) uses fit
     // before it locks.
-    var adModeCount = _TimeRest - TimeDelta;
-    var resultTimeUnix = adModeCount - _SharedTime.Now.TotalSeconds();
+    var unlockTime = _TimeRest - TimeDelta;
+    var secondsUntilUnlock = unlockTime - _SharedTime.Now.TotalSeconds();
 
-    var isReadyToUse = resultTimeUnix < 0;
+    var isReadyToUse = secondsUntilUnlock < 0;
     _ChestButton.interactable = isReadyToUse;
     LockFrame.gameObject.SetActive(!isReadyToUse);
 
     if (!isReadyToUse)
     {
-      // resultTimeUnix is not negative here, so Abs only drops the sign from the cast.
-      var restTime = Math.Abs((int) resultTimeUnix);
+      // secondsUntilUnlock is not negative here, so Abs only drops the sign from the cast.
+      var restTime = Math.Abs((int) secondsUntilUnlock);
       LockTEXT.text = Utils.GetFormattedTimeMMSS(restTime);
     }
   }

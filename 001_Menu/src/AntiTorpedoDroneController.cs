@@ -89,22 +89,22 @@ public class AntiTorpedoDroneController
                     if (freeDrones.Count == 0)
                         break;
 
-                    Drone minDist = null;
-                    var minDistValue = float.PositiveInfinity;
+                    Drone nearestDrone = null;
+                    var minDist = float.PositiveInfinity;
                     foreach (var freeDron in freeDrones)
                     {
                         var mag = (torped.transform.position - freeDron.transform.position).magnitude; ;
-                        if (minDist == null || mag < minDistValue)
+                        if (nearestDrone == null || mag < minDist)
                         {
-                            minDist = freeDron;
-                            minDistValue = mag;
+                            nearestDrone = freeDron;
+                            minDist = mag;
                         }
                     }
 
-                    if (minDist != null)
+                    if (nearestDrone != null)
                     {
                         FolowingTorpedoes.Add(torped);
-                        minDist.SetTarget(torped);
+                        nearestDrone.SetTarget(torped);
                     }
                 }
             }
@@ -183,9 +183,9 @@ public class AntiTorpedoDroneController
     /// </summary>
     private Vector3[] GenerateSpline(Transform dronTransform, Vector3 targetPoint)
     {
-        var tmp = dronTransform.forward + dronTransform.position;
-        var vector3 = Owner.transform.InverseTransformPoint(tmp) - dronTransform.localPosition;
-        var n = vector3.normalized;
+        var pointAhead = dronTransform.forward + dronTransform.position;
+        var localForward = Owner.transform.InverseTransformPoint(pointAhead) - dronTransform.localPosition;
+        var n = localForward.normalized;
 
         var p1 = dronTransform.localPosition;
         var p2 = n * 4 + dronTransform.localPosition;

@@ -37,8 +37,8 @@ public class AntiTorpedoWaveAbility : Ability
         base.Update();
         if (State == AbilityState.Applied)
         {
-            var middle = (1 - NormalizedActiveTime);
-            CurrentRadius = Mathf.Lerp(_MinRadius, _MaxRadius, middle);
+            var progress = (1 - NormalizedActiveTime);
+            CurrentRadius = Mathf.Lerp(_MinRadius, _MaxRadius, progress);
             _SqrCurrentRadius = CurrentRadius * CurrentRadius;
             if (DetectTorpedoesInRange(true, true, false))
             {

@@ -179,9 +179,9 @@ public class BuoyancyController : MonoBehaviour {
     /// </summary>
     private float CalculateAngularDragShoulder(BuoyancySensor sensor)
     {
-        var sensorSur = Vector3.Scale(sensor.transform.position - _Rigidbody.worldCenterOfMass, new Vector3(1f, 0f, 1f));
-        var sensorLength = sensorSur.magnitude;
-        var sensorDir = sensorSur.normalized;
+        var sensorOffset = Vector3.Scale(sensor.transform.position - _Rigidbody.worldCenterOfMass, new Vector3(1f, 0f, 1f));
+        var sensorLength = sensorOffset.magnitude;
+        var sensorDir = sensorOffset.normalized;
         var forwardness = Mathf.Abs(Vector3.Dot(sensorDir, _Transform.forward));
         var horizontalness = Mathf.Abs(Vector3.Dot(sensorDir, _Transform.right));
         var dragCoeff = forwardness * HorizontalDrag + horizontalness * ForwardDrag;

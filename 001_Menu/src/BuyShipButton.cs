@@ -153,13 +153,13 @@ public class BuyShipButton : MonoBehaviour
         ProductMetadata productData = iap.GetProductData(shipDef.Id);
         txtPrice.text = Utils.TrimNotNumericSymbols(productData.localizedPriceString);
 
-        var codeF = productData.isoCurrencyCode;
+        var isoCurrencyCode = productData.isoCurrencyCode;
         var definitionsById = SingletonBehaviour<DefinitionsContainer>.Instance.Defs.CurrencyCodeDefDict;
         // The currency symbol is shown only when the store code appears in the currency
         // definitions.
-        if (codeF != null && definitionsById.ContainsKey(codeF))
+        if (isoCurrencyCode != null && definitionsById.ContainsKey(isoCurrencyCode))
         {
-          txtCurrency.text = " " + definitionsById[codeF].UnicodeArialSymbol;
+          txtCurrency.text = " " + definitionsById[isoCurrencyCode].UnicodeArialSymbol;
         }
       }
     }

@@ -14,7 +14,7 @@ public static class Caches {
         SoftShopPreviews = new SpriteSheetCache("Textures/UI/SoftShop/SoftShopPreview");
         OfferShopPreviews = new SpriteSheetCache("Textures/UI/OfferShop/OfferShopPreview");
         OfferPromoPreviews = new SpriteSheetCache("Textures/UI/OfferShop/OfferPromoPreview");
-        PremiumAccountShopWindow = new SpriteSheetCache("Textures/UI/PremiumAccountShop/PremiumAccountShopPreview");
+        PremiumAccountShopPreviews = new SpriteSheetCache("Textures/UI/PremiumAccountShop/PremiumAccountShopPreview");
 
         CaptainSkillPreviews = new SpriteSheetCache("Textures/UI/CaptainSkills/SkillsPreview");
 
@@ -34,7 +34,7 @@ public static class Caches {
     public static SpriteSheetCache ShipPartPreviews { get; private set; }
     public static SpriteSheetCache HardShopPreviews { get; private set; }
     public static SpriteSheetCache SoftShopPreviews { get; private set; }
-    public static SpriteSheetCache PremiumAccountShopWindow { get; private set; }
+    public static SpriteSheetCache PremiumAccountShopPreviews { get; private set; }
     public static SpriteSheetCache OfferShopPreviews { get; private set; }
     public static SpriteSheetCache OfferPromoPreviews { get; private set; }
     public static SpriteSheetCache CaptainSkillPreviews { get; private set; }

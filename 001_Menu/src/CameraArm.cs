@@ -224,12 +224,12 @@ public class CameraArm : SingletonBehaviour<CameraArm>
         ShipController focus = PlayerController.LocalPlayer.FocusController.FocusedShip;
         bool focusVisible = PlayerController.LocalPlayer.FocusController.FocusedShipVisible;
 
-        float targetFocus = UnfocusedFOV;
+        float targetFOV = UnfocusedFOV;
         if (focus != null && focusVisible)
         {
             float distance = Vector3.Distance(PlayerController.LocalPlayer.transform.position, focus.transform.position);
             // FOV narrows with focus distance: 100 units gives 30°, and 200 or more gives 15°.
-            targetFocus = Mathf.Lerp(UnfocusedFOV, FocusedFOV, distance / 200f);
+            targetFOV = Mathf.Lerp(UnfocusedFOV, FocusedFOV, distance / 200f);
         }
 
         // ForceZoom skips the visibility check and uses the aim point when nothing is focused.
@@ -237,17 +237,17 @@ public class CameraArm : SingletonBehaviour<CameraArm>
         {
             Vector3 lookPosition = focus != null ? focus.transform.position : GetLookPosition();
             float distance = Vector3.Distance(PlayerController.LocalPlayer.transform.position, lookPosition);
-            targetFocus = Mathf.Lerp(UnfocusedFOV, FocusedFOV, distance / 200f);
+            targetFOV = Mathf.Lerp(UnfocusedFOV, FocusedFOV, distance / 200f);
         }
 
         // A rocket weapon always gets the wide 65° view, whatever the focus.
         if(ShipController.LocalPlayerShip.WeaponType == WeaponType.ROCKET)
         {
-            targetFocus = RocketFOV;
+            targetFOV = RocketFOV;
         }
 
         // All cameras found under the arm share one eased FOV.
-        _FOV = Mathf.Lerp(_FOV, targetFocus, Time.deltaTime * FOVDamping);
+        _FOV = Mathf.Lerp(_FOV, targetFOV, Time.deltaTime * FOVDamping);
         _Cameras.ForEach(a => a.fieldOfView = _FOV);
     }
 

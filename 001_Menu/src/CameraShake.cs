@@ -21,7 +21,7 @@ public class CameraShake
     //PRIVATE FIELDS:
     float _NoiseOffset;
 
-    const float sqr2 = 1.41421356237f;
+    const float Sqrt2 = 1.41421356237f;
 
     float _ShakeDurationTimeLeft;
     float _TargetIntensity;
@@ -91,7 +91,7 @@ public class CameraShake
         // and y.
         result.x = Mathf.PerlinNoise(offset, 0.0f) - 0.5f;
         result.y = Mathf.PerlinNoise(0.0f, offset) - 0.5f;
-        result.z = Mathf.PerlinNoise(offset / sqr2, offset / sqr2) - 0.5f;
+        result.z = Mathf.PerlinNoise(offset / Sqrt2, offset / Sqrt2) - 0.5f;
 
         return result;
     }

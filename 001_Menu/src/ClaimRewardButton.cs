@@ -91,8 +91,8 @@ public class ClaimRewardButton : MonoBehaviour
             {
                 WindowsIntializers.ShowPremiumAccountShopWindow(() =>
                 {
-                    var winDefeatPanels = FindObjectsOfType<ClaimRewardButton>();
-                    Utils.ForEach(winDefeatPanels, x => x.UpdateState());
+                    var claimButtons = FindObjectsOfType<ClaimRewardButton>();
+                    Utils.ForEach(claimButtons, x => x.UpdateState());
                 });
             });
         }

@@ -162,10 +162,10 @@ public class ControlPoint : MonoBehaviour
 
                 // The owner, or a defending team that is not the takeover team, drains the
                 // attacker's progress instead of adding its own.
-                int takeoverInterval = maxInteractorsTeam == TakeoverTeam ? 1 : -1;
+                int takeoverDirection = maxInteractorsTeam == TakeoverTeam ? 1 : -1;
                 float delta = TakeoverSpeed * progressDiff * Time.deltaTime;
 
-                TakeoverProgress = Mathf.Clamp01(TakeoverProgress + takeoverInterval * delta);
+                TakeoverProgress = Mathf.Clamp01(TakeoverProgress + takeoverDirection * delta);
 
                 if (TakeoverProgress == 1f)
                 {

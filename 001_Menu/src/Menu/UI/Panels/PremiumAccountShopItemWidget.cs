@@ -63,7 +63,7 @@ namespace Menu.UI.Panels
 	        var bonusAmount = premiumAccountDuration - basePrice;
 
 	        // assign picture
-			Preview.sprite = Caches.PremiumAccountShopWindow.Get(Item.PreviewIndex);
+			Preview.sprite = Caches.PremiumAccountShopPreviews.Get(Item.PreviewIndex);
 
 			// full price
 			if (FullValue != null)
