@@ -121,10 +121,10 @@ public class DailyStepWidget : MonoBehaviour
         _CurrentState = state;
         for (int i = 0; i < FrameContainer.childCount; i++)
         {
-            var ccGo = FrameContainer.GetChild(i).gameObject;
+            var childObject = FrameContainer.GetChild(i).gameObject;
             // Frame children must be named "Done", "Select" and "Wait" to match the states.
             var activateChild = FrameContainer.GetChild(i).name == state;
-            ccGo.SetActive(activateChild);
+            childObject.SetActive(activateChild);
         }
 
         if (state == "Wait")

@@ -148,10 +148,10 @@ public class EnergyShieldEffect : VisualEffect
 
 	private bool AddBurst(Burst burst)
 	{
-		int foundBurst = _CurrentBursts.FirstIndex(a => a == null);
-		if (foundBurst != -1)
+		int freeIndex = _CurrentBursts.FirstIndex(a => a == null);
+		if (freeIndex != -1)
 		{
-			_CurrentBursts[foundBurst] = burst;
+			_CurrentBursts[freeIndex] = burst;
 			return true;
 		}
 

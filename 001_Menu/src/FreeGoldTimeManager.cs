@@ -67,16 +67,16 @@ public class FreeGoldTimeManager : SingletonBehaviour<FreeGoldTimeManager>
         // Ready once now passes _TimeRest minus 600. Example: after a single use, _TimeRest is now
         // + 600, so it is ready at once; a second use pushes it to +1200, locking for 600 seconds.
         // This matches AttemptCount of 2.
-        var differenceSeconds = _TimeRest - TimeDelta;
-        var secondsPassed = differenceSeconds - _SharedTime.Now.TotalSeconds();
-        var isFreeGoldReady = secondsPassed < 0;
+        var readyTime = _TimeRest - TimeDelta;
+        var secondsLeft = readyTime - _SharedTime.Now.TotalSeconds();
+        var isFreeGoldReady = secondsLeft < 0;
         _FreeGoldWidget.gameObject.SetActive(true);
         _FreeGoldWidget.EnableButton(isFreeGoldReady);
         LockFreeGold.gameObject.SetActive(!isFreeGoldReady);
         if (!isFreeGoldReady)
         {
-            var time = (int) secondsPassed;
-            // secondsPassed is positive while locked, so Abs leaves the remaining seconds as they
+            var time = (int) secondsLeft;
+            // secondsLeft is positive while locked, so Abs leaves the remaining seconds as they
             // are.
             time = Mathf.Abs(time);
             LockTEXT.text = Utils.GetFormattedTimeMMSS(time);

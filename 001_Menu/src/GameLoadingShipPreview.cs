@@ -28,20 +28,20 @@ public class GameLoadingShipPreview : MonoBehaviour
         {
             DefinitionsContainer container = ContainerHolder.Container.Resolve<DefinitionsContainer>();
             // The dictionary index throws if the selected ship's model ID has no definition.
-            ShipDef defshp = container.Defs.ShipDefDict[Backend.SelectedShip.ShipModelID];
-            var shp = Backend.SelectedShip;
+            ShipDef shipDef = container.Defs.ShipDefDict[Backend.SelectedShip.ShipModelID];
+            var ship = Backend.SelectedShip;
 
-            int force = ShipStrengthCalculator.Calculate(shp);
+            int force = ShipStrengthCalculator.Calculate(ship);
      
-            ShipView.sprite = Caches.ShipPreviews.Get(defshp.PreviewIndex);
-            ShipName.text = defshp.Name;
-            ShipTier.text = defshp.Tier.ToRomanString();
+            ShipView.sprite = Caches.ShipPreviews.Get(shipDef.PreviewIndex);
+            ShipName.text = shipDef.Name;
+            ShipTier.text = shipDef.Tier.ToRomanString();
             ShipForce.text = force.ToSpacedString();
-            ShipTypeIcon.sprite = Caches.ShipIcons.Get(defshp.ShipType);
+            ShipTypeIcon.sprite = Caches.ShipIcons.Get(shipDef.ShipType);
 
             // ShipForce is left out of the recolouring and keeps its own colour.
-            Color textColor = GetTextColor(defshp);
-            Color backgroundColor = GetBackgroundColor(defshp);
+            Color textColor = GetTextColor(shipDef);
+            Color backgroundColor = GetBackgroundColor(shipDef);
 
             ShipName.color = textColor;
             ShipTier.color = textColor;

@@ -106,13 +106,13 @@ public class HealDroneEffect : VisualEffect
     /// </summary>
     private Vector3 GetRandomOffset()
     {
-        var x = UnityEngine.Random.onUnitSphere;
-        x = Vector3.Scale(x, new Vector3(Target.Owner.Length * 0.5f, 0.0f, Target.Owner.Length * 0.5f));
-        x += Target.Owner.Width * new Vector3(1, 0, 1);
+        var offset = UnityEngine.Random.onUnitSphere;
+        offset = Vector3.Scale(offset, new Vector3(Target.Owner.Length * 0.5f, 0.0f, Target.Owner.Length * 0.5f));
+        offset += Target.Owner.Width * new Vector3(1, 0, 1);
 
-        x.y = UnityEngine.Random.Range(3, 4);
+        offset.y = UnityEngine.Random.Range(3, 4);
 
-        return x;
+        return offset;
     }
 
     private Vector3 GetLookPos(Vector3 offset)

@@ -26,9 +26,9 @@ public class LightBeamAnimator : ConstructedBehaviour
 	    _TimeCounter += Time.deltaTime * Speed;
 	    // InitialPosition maps -1..1 to a phase of -π/2..π/2. With 1 the beam starts at +Amplitude
 	    // degrees about AnimationAxis.
-	    var position = AnimationAxis*Mathf.Sin(_TimeCounter + Mathf.PI*InitialPosition/2f)*Amplitude;
+	    var swayAngles = AnimationAxis*Mathf.Sin(_TimeCounter + Mathf.PI*InitialPosition/2f)*Amplitude;
 
-	    transform.localRotation = _InitialRotation*Quaternion.Euler(position);
+	    transform.localRotation = _InitialRotation*Quaternion.Euler(swayAngles);
 	}
 
   protected override void OnConstruct()

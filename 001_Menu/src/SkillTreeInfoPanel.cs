@@ -186,12 +186,12 @@ public class SkillTreeInfoPanel : SingletonBehaviour<SkillTreeInfoPanel>
             }
         }
 
-        var skillConfig = SingletonScriptableObject<CaptainSkillConfig>.Instance.CaptainSkills.
+        var skillConfigIndex = SingletonScriptableObject<CaptainSkillConfig>.Instance.CaptainSkills.
             FindIndex(x => x.Id == skillDef.Id);
 
         // Without a config entry the slider scale falls back to 1.0, meaning a full bar equals a
         // 100% buff.
-        var maxValue = skillConfig >= 0 ? SingletonScriptableObject<CaptainSkillConfig>.Instance.CaptainSkills[skillConfig].MaxBuffValue : 1.0f;
+        var maxValue = skillConfigIndex >= 0 ? SingletonScriptableObject<CaptainSkillConfig>.Instance.CaptainSkills[skillConfigIndex].MaxBuffValue : 1.0f;
 
         BuffSlider.gameObject.SetActive(true);
         BuffSlider.value = activeBuff / maxValue;

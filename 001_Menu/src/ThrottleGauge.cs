@@ -50,24 +50,24 @@ public class ThrottleGauge : MonoBehaviour
         {
             // This is the share of the gauge below zero. MinValue -1 and MaxValue 4 put the zero
             // mark at 0.2.
-            var val = (float)Mathf.Abs(ThrottleAxis.MinValue) / (float)(Mathf.Abs(ThrottleAxis.MinValue) + Mathf.Abs(ThrottleAxis.MaxValue));
+            var zeroMark = (float)Mathf.Abs(ThrottleAxis.MinValue) / (float)(Mathf.Abs(ThrottleAxis.MinValue) + Mathf.Abs(ThrottleAxis.MaxValue));
 
-            var speedRatio = ShipController.LocalPlayerShip.Speed;
-            speedRatio = Mathf.Clamp(speedRatio, ShipController.LocalPlayerShip.MinSpeed, ShipController.LocalPlayerShip.MaxSpeed);
+            var speed = ShipController.LocalPlayerShip.Speed;
+            speed = Mathf.Clamp(speed, ShipController.LocalPlayerShip.MinSpeed, ShipController.LocalPlayerShip.MaxSpeed);
 
-            var ratio = val;
+            var ratio = zeroMark;
             // Forward speed fills the span above the zero mark and reverse speed the span below.
-            // With val 0.2, MaxSpeed gives ratio 1.
-            if (speedRatio > 0)
-                ratio += (speedRatio / ShipController.LocalPlayerShip.MaxSpeed) * (1 - val);
+            // With zeroMark 0.2, MaxSpeed gives ratio 1.
+            if (speed > 0)
+                ratio += (speed / ShipController.LocalPlayerShip.MaxSpeed) * (1 - zeroMark);
             else
             {
-                ratio -= (speedRatio / ShipController.LocalPlayerShip.MinSpeed) * val;
+                ratio -= (speed / ShipController.LocalPlayerShip.MinSpeed) * zeroMark;
             }
 
             Pointer.anchoredPosition = new Vector2(0, ratio * (Pointer.parent as RectTransform).rect.height);
             // The displayed knots are the ship's Speed multiplied by 30.
-            SpeedText.text = (speedRatio * 30).ToString("0.0") + " Kts";
+            SpeedText.text = (speed * 30).ToString("0.0") + " Kts";
         }
     }
 }

@@ -77,8 +77,8 @@ public class TorpedoSegmentView : MonoBehaviour
             float frac = i / 4f;
             // Example with Angle 60 and MinClipFraction -0.25: i=0 gives -0.5, clamped to -0.25,
             // so -15°. Clipped directions stack on the same edge.
-            float clippedFrac = Mathf.Clamp(frac - 0.5f, MinClipFraction, MaxClipFraction) * Angle;
-            Vector3 direction = Quaternion.Euler(0, clippedFrac, 0) * Vector3.forward;
+            float clippedAngle = Mathf.Clamp(frac - 0.5f, MinClipFraction, MaxClipFraction) * Angle;
+            Vector3 direction = Quaternion.Euler(0, clippedAngle, 0) * Vector3.forward;
 
             if (i % 2 == 0)
             {

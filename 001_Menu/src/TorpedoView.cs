@@ -68,13 +68,13 @@ public class TorpedoView : MonoBehaviour
 
                             // True when the side and forward components share a sign, choosing
                             // which end of the arc to clip.
-                            var dot1 = Mathf.Sign(Vector3.Dot(AimSegment.transform.forward, transform.right)) == Mathf.Sign(Vector3.Dot(AimSegment.transform.forward, transform.forward));
+                            var sameSign = Mathf.Sign(Vector3.Dot(AimSegment.transform.forward, transform.right)) == Mathf.Sign(Vector3.Dot(AimSegment.transform.forward, transform.forward));
 
                             clipAngle /= TorpedoController.ViewAngle;
                             // Converts the overshoot to a fraction of ViewAngle and measures it
                             // from the arc's edge at 0.5.
                             clipAngle = 0.5f - clipAngle;
-                            if (dot1)
+                            if (sameSign)
                             {
                                 AimSegment.MinClipFraction = -clipAngle;
                                 AimSegment.MaxClipFraction = 0.5f;

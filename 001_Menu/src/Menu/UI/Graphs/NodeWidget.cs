@@ -155,7 +155,7 @@ namespace Menu.UI.Graphs
         /// Maxed wins over equipped; a skill that is not active always gets the locked colour,
         /// whether or not it can be unlocked.
         /// </summary>
-        private Color GetBackgroundColor(CaptainSkillDef partDef)
+        private Color GetBackgroundColor(CaptainSkillDef skillDef)
         {
             if (Pumped) return PumpedColor;
             if (Equipped) return EquippedColor;

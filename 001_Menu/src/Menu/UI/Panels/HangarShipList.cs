@@ -119,13 +119,13 @@ namespace Menu.UI.Panels
                 RefreshShipsHashSet();
             }
             else {
-                var contains = _ShipModule.OwnedShips;
+                var ownedShips = _ShipModule.OwnedShips;
                 string lastAddedShip = string.Empty;
                 // Only the first new ship found is selected; if several arrive at once the rest
                 // are just added.
-                foreach (var ships in contains) {
-                    if (!_Ships.Contains(ships.ShipModelID)) {
-                        lastAddedShip = ships.ShipModelID;
+                foreach (var ship in ownedShips) {
+                    if (!_Ships.Contains(ship.ShipModelID)) {
+                        lastAddedShip = ship.ShipModelID;
                         break;
                     }
                 }
