@@ -50,31 +50,31 @@ public sealed class TeamShipsStatus : MonoBehaviour
 			return;
 
 		// idenfying free space in the end of the current list
-		ShipStatusMarker minPositionMyShips = null;
-		var maxPositionEnemyShip = -1;
-		var isPositionInTheMiddleAlliedShip = false;
-		foreach (var ship1 in _ShipsStatus)
+		ShipStatusMarker nextDeadMarker = null;
+		var maxLivingSortPosition = -1;
+		var hasDeadMarkerBefore = false;
+		foreach (var marker in _ShipsStatus)
 		{
-			if (!ship1.IsActive)
+			if (!marker.IsActive)
 				continue;
 
-			if (ship1.IsDead)
+			if (marker.IsDead)
 			{
-				if (ship.SortPosition < ship1.SortPosition)
+				if (ship.SortPosition < marker.SortPosition)
 				{
-					if (minPositionMyShips == null)
-						minPositionMyShips = ship1;
+					if (nextDeadMarker == null)
+						nextDeadMarker = marker;
 					else
-						minPositionMyShips = minPositionMyShips.SortPosition < ship1.SortPosition ? minPositionMyShips : ship1;
+						nextDeadMarker = nextDeadMarker.SortPosition < marker.SortPosition ? nextDeadMarker : marker;
 				}
 				else
 				{
-					isPositionInTheMiddleAlliedShip = true;
+					hasDeadMarkerBefore = true;
 				}
 			}
 			else
 			{
-				maxPositionEnemyShip = ship1.SortPosition > maxPositionEnemyShip ? ship1.SortPosition : maxPositionEnemyShip;
+				maxLivingSortPosition = marker.SortPosition > maxLivingSortPosition ? marker.SortPosition : maxLivingSortPosition;
 			}
 		}
 
@@ -87,9 +87,9 @@ public sealed class TeamShipsStatus : MonoBehaviour
 		dataShip.IsAlied = AliedStatus;
 
 		// if (there is no free space after current position)
-		if (minPositionMyShips == null && maxPositionEnemyShip == ship.SortPosition && !isPositionInTheMiddleAlliedShip)
+		if (nextDeadMarker == null && maxLivingSortPosition == ship.SortPosition && !hasDeadMarkerBefore)
 		{
-			dataShip.SortPos = maxPositionEnemyShip;
+			dataShip.SortPos = maxLivingSortPosition;
 			ship.SetData(dataShip);
 			ship.AnimLastShip();
 			return;
@@ -98,7 +98,7 @@ public sealed class TeamShipsStatus : MonoBehaviour
 		var newShip = Instantiate(ShipStatus, LayoutGroup.transform);
 		// Insert before the first dead marker that follows. Otherwise index 1000 puts the marker
 		// last among its siblings.
-		newShip.transform.SetSiblingIndex(minPositionMyShips != null ? minPositionMyShips.transform.GetSiblingIndex() : 1000);
+		newShip.transform.SetSiblingIndex(nextDeadMarker != null ? nextDeadMarker.transform.GetSiblingIndex() : 1000);
 		newShip.SetData(dataShip);
 		_ShipsStatus.Add(newShip);
 
