@@ -44,7 +44,7 @@ public class BuyBlueprintsWindow : BaseWindow
         }
 
         ISharedLogic sharedLogic = ContainerHolder.Container.Resolve<ISharedLogic>();
-        CaptainModule captainModule = (CaptainModule)sharedLogic.GetModule<CaptainModule>();
+        CaptainModule captainModule = sharedLogic.GetModule<CaptainModule>();
 
         // A new preview is created on every Refresh; only one is removed in Clear, so Clear has to
         // run between refreshes.

@@ -98,7 +98,7 @@ public class BuyShipWindow : PurchaseWindow
         FreeSlot.gameObject.SetActive(isPremium);
 
         ISharedLogic sharedLogic = ContainerHolder.Container.Resolve<ISharedLogic>();
-        ShipModule shipModule = (ShipModule)sharedLogic.GetModule<ShipModule>();
+        ShipModule shipModule = sharedLogic.GetModule<ShipModule>();
         SlotPriceContainer.GetComponentInChildren<Text>().text = shipModule.NextSlotPrice.ToString();
 
         ShipWidget.Refresh(def);
@@ -192,7 +192,7 @@ public class BuyShipWindow : PurchaseWindow
         else
         {
             ISharedLogic sharedLogic = ContainerHolder.Container.Resolve<ISharedLogic>();
-            ShipModule shipModule = (ShipModule)sharedLogic.GetModule<ShipModule>();
+            ShipModule shipModule = sharedLogic.GetModule<ShipModule>();
 
             PriceViewWidget.Soft = _Parametrs.Ship.PriceSoft;
             // Hard price adds the next slot price when a slot is chosen; 50 plus 30 gives 80.

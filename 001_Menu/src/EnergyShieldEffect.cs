@@ -142,8 +142,7 @@ public class EnergyShieldEffect : VisualEffect
 
 	public bool RegisterBurst(Vector3 worldPos, float scale)
 	{
-		var added = AddBurst(new Burst(worldPos, transform, scale));
-		return added;
+		return AddBurst(new Burst(worldPos, transform, scale));
 	}
 
 	private bool AddBurst(Burst burst)

@@ -143,8 +143,7 @@ public class NetworkManager : Photon.PunBehaviour
             _DebugRoomCreated = true;
         }
 
-        var roomCreated = PhotonNetwork.CreateRoom(roomName, roomOptions, null);
-        return roomCreated;
+        return PhotonNetwork.CreateRoom(roomName, roomOptions, null);
     }
 
     private Hashtable CreateRoomProperties(MatchData matchData)

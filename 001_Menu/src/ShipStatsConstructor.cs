@@ -110,8 +110,7 @@ public static class ShipStatsConstructor
             var weaponIndex = 0;
             if (equippedWeapons.TryGetValue(WeaponType.Cannon, out weaponIndex))
             {
-                var weaponData = ship.Weapons[weaponIndex];
-                return weaponData;
+                return ship.Weapons[weaponIndex];
             }
         }
         else

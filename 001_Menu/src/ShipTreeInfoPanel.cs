@@ -87,7 +87,6 @@ public class ShipTreeInfoPanel : MonoBehaviour
     private string GetShipName(ShipDef shipDef)
     {
         var article = new LocalizedString("Ships/" + shipDef.Id);
-        var value = article.Value;
-        return value;
+        return article.Value;
     }
 }

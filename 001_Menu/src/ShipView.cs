@@ -138,11 +138,10 @@ public class ShipView : MonoBehaviour
     {
         Reflection = Instantiate(Lod, transform);
 
-        GameObject o = Reflection;
         Renderer renderer = Reflection.GetComponentInChildren<Renderer>();
         Material material = new Material(renderer.sharedMaterial);
 
-        o.name = "ReflectionView";
+        Reflection.name = "ReflectionView";
         material.name = material.name + "_reflection";
         material.shader = Shader.Find("Environment/Water/Reflections/ShipReflectionSampler");
         renderer.sharedMaterial = material;

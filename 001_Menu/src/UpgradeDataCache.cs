@@ -79,8 +79,7 @@ public static class UpgradeDataCache
         where T : UnityEngine.Object
     {
         var dataPath = GetDataPath(key);
-        var data = Resources.Load<T>(dataPath);
-        return data;
+        return Resources.Load<T>(dataPath);
     }
 
     /// <summary>

@@ -22,8 +22,7 @@ public static class UpgradeGraphCache
             // never added twice.
             _Graphs.Add(key, LoadGraph(key));
         }
-        var graph = _Graphs[key];
-        return graph;
+        return _Graphs[key];
     }
 
     private struct GraphSelector
@@ -35,8 +34,7 @@ public static class UpgradeGraphCache
     private static GraphInfo LoadGraph(GraphSelector key)
     {
         var graphName = GetGraphName(key);
-        var graph = GraphLinkConstructor.ConstructGraph(GraphType.GRAPH_UPGRADE, graphName);
-        return graph;
+        return GraphLinkConstructor.ConstructGraph(GraphType.GRAPH_UPGRADE, graphName);
     }
 
     /// <summary>

@@ -100,8 +100,7 @@ public static class UpgradeWeaponDataCache
         where T : UnityEngine.Object
     {
         var dataPath = GetDataPath(key);
-        var data = Resources.Load<T>(dataPath);
-        return data;
+        return Resources.Load<T>(dataPath);
     }
 
     /// <summary>

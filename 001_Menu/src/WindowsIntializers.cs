@@ -531,8 +531,7 @@ public class WindowsIntializers : MonoBehaviour
     {
         var defsContainer = UnityDI.ContainerHolder.Container.Resolve<DefinitionsContainer>();
         var defs = defsContainer.Defs;
-        var defBeasiery = defs.BlueprintDefDict[blueprintId];
-        return defBeasiery;
+        return defs.BlueprintDefDict[blueprintId];
     }
 
     /// <summary>

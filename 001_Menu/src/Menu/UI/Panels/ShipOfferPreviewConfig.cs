@@ -40,8 +40,7 @@ namespace Menu.UI.Panels
             }
             // The int overload of Random.Range excludes the upper bound, so with 3 offers the
             // index is 0, 1 or 2.
-            var result = availableOffers[Random.Range(0, availableOffers.Count)];
-            return result;
+            return availableOffers[Random.Range(0, availableOffers.Count)];
         }
 
         /// <summary>

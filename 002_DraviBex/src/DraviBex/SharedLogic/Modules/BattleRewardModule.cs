@@ -97,10 +97,10 @@ namespace DraviBex.SharedLogic.Modules
             var RewardSettingsDef = _RewardSettingsDefs[0];
             decimal rewardQuality = 0.0m;
 
-            decimal minPercent = (decimal)(RewardSettingsDef.MinPercent / 1000.0m);
-            decimal winPercent = (decimal)(RewardSettingsDef.WinPercent / 1000.0m);
-            decimal achivmentMaxPercent = (decimal)(RewardSettingsDef.MaxAchivmentPercent / 1000.0m);
-            decimal damageMaxPercent = (decimal)(RewardSettingsDef.MaxDamagePercent / 1000.0m);
+            decimal minPercent = RewardSettingsDef.MinPercent / 1000.0m;
+            decimal winPercent = RewardSettingsDef.WinPercent / 1000.0m;
+            decimal achivmentMaxPercent = RewardSettingsDef.MaxAchivmentPercent / 1000.0m;
+            decimal damageMaxPercent = RewardSettingsDef.MaxDamagePercent / 1000.0m;
 
             rewardQuality += minPercent;
             rewardQuality += battleResult.HasWin ? winPercent : 0.0m;
@@ -128,7 +128,7 @@ namespace DraviBex.SharedLogic.Modules
                 var premiumExperienceMax = (int)(rewardQuality * battleRewardDef.ExperienceMax * PremiumMultiplier);
 
                 var RewardSettingsDef = _RewardSettingsDefs[0];
-                decimal fixedMinPercent = (decimal)(RewardSettingsDef.MinPercent / 1000.0m);
+                decimal fixedMinPercent = RewardSettingsDef.MinPercent / 1000.0m;
                 decimal fixedRewardQuality = rewardQuality >= fixedMinPercent ? rewardQuality : 0.0m;
 
                 int lootCountMax = (int)System.Math.Ceiling(fixedRewardQuality * battleRewardDef.LootCountMax);

@@ -69,8 +69,7 @@ namespace DraviBex.SharedLogic.Modules
 
             if (ExtractChest(chestId)) 
             {
-                var drop = _LootModule.GenerateLoot(chestDef.LootPoolId, chestDef.LootItemCount, true);
-                return drop;
+                return _LootModule.GenerateLoot(chestDef.LootPoolId, chestDef.LootItemCount, true);
             }
             return null;
         }
