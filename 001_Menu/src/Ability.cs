@@ -99,7 +99,7 @@ public abstract class Ability : MonoBehaviour
         _CurrentTimeout = ActivatedDelayTime + ActiveTime + RechargeTime;
         // Time since the request on the server clock, in seconds, is simulated at once so every
         // client reaches the same phase despite RPC latency. A 250 ms gap simulates 0.25 s.
-        var extraSimulationTime = (PhotonNetwork.ServerTimestamp - requestTimeStamp)/1000.0f;
+        var extraSimulationTime = (PhotonNetwork.ServerTimestamp - requestTimeStamp)/Constants.MillisecondsInSecond;
         Simulate(extraSimulationTime);
     }
 

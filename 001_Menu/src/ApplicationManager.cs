@@ -52,7 +52,7 @@ public class ApplicationManager : MonoBehaviour
     /// Counts scenes after the first three non-level scenes (initialization, menu, loading), e.g. 6
     /// scenes in build gives 3 levels.
     /// </summary>
-    public static int LevelScenesCount => SceneManager.sceneCountInBuildSettings - 3;
+    public static int LevelScenesCount => SceneManager.sceneCountInBuildSettings - SceneIndexes.Level;
 
     public static GraphicsController GraphicsController => ContainerHolder.Container.Resolve<GraphicsController>();
 

@@ -25,7 +25,7 @@ public abstract class BaseWindow : UIBehaviour
         gameObject.SetActive(true);
         // Any fade still running is stopped first so that show and hide never animate the same
         // CanvasGroup together.
-        _Coroutine = StartCoroutine(UIAnimationTools.ActivateCanvasGroup(GetComponent<CanvasGroup>(), true, 0.25f));
+        _Coroutine = StartCoroutine(UIAnimationTools.ActivateCanvasGroup(GetComponent<CanvasGroup>(), true, UIAnimationTools.DefaultFadeDuration));
         IsVisible = true;
     }
 
@@ -39,7 +39,7 @@ public abstract class BaseWindow : UIBehaviour
         StopCoroutine();
         // Hide only fades the group out; the GameObject stays active, so Update still checks the
         // Escape key.
-        _Coroutine = StartCoroutine(UIAnimationTools.ActivateCanvasGroup(GetComponent<CanvasGroup>(), false, 0.25f));
+        _Coroutine = StartCoroutine(UIAnimationTools.ActivateCanvasGroup(GetComponent<CanvasGroup>(), false, UIAnimationTools.DefaultFadeDuration));
         IsVisible = false;
     }
 

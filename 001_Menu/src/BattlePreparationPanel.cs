@@ -57,6 +57,6 @@ public class BattlePreparationPanel : SingletonBehaviour<BattlePreparationPanel>
 
     private void Hide()
     {
-        StartCoroutine(UIAnimationTools.ActivateCanvasGroup(_CanvasGroup, false, 0.25f));
+        StartCoroutine(UIAnimationTools.ActivateCanvasGroup(_CanvasGroup, false, UIAnimationTools.DefaultFadeDuration));
     }
 }

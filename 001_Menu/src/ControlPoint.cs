@@ -35,7 +35,7 @@ public class ControlPoint : MonoBehaviour
     /// <summary>
     /// -1 means no owner; team indices are 1 and 2.
     /// </summary>
-    private int _OwnerTeam = -1;
+    private int _OwnerTeam = Constants.NeitherTeam;
 
     public int OwnerTeam
     {
@@ -62,7 +62,7 @@ public class ControlPoint : MonoBehaviour
     /// <summary>
     /// Ship counts per team inside the zone, with slot 0 for team 1 and slot 1 for team 2.
     /// </summary>
-    private readonly int[] _Interactors = new int[2];
+    private readonly int[] _Interactors = new int[Constants.TeamCount];
 
     private static readonly Dictionary<int, ControlPoint> _ControlPoints = new Dictionary<int, ControlPoint>();
 
@@ -87,8 +87,8 @@ public class ControlPoint : MonoBehaviour
     private void Awake()
     {
         _SqrRadius = Radius * Radius;
-        OwnerTeam = -1;
-        TakeoverTeam = -1;
+        OwnerTeam = Constants.NeitherTeam;
+        TakeoverTeam = Constants.NeitherTeam;
 
         // Ids come from Name in OnValidate, so two points with the same Name make Add throw on the
         // second.
@@ -136,7 +136,7 @@ public class ControlPoint : MonoBehaviour
     {
         if (_InteractingShips.Count > 0)
         {
-            int maxInteractorsTeam = -1;
+            int maxInteractorsTeam = Constants.NeitherTeam;
             int max = 0;
 
             for (int i = 0; i < _Interactors.Length; i++)
@@ -151,11 +151,11 @@ public class ControlPoint : MonoBehaviour
             // Lead over all other ships in the zone; with 3 of team 1 and 1 of team 2 it is 3*2-4
             // = 2, and it is 0 on a tie.
             int progressDiff = Mathf.Max(0, max * 2 - _InteractingShips.Count);
-            maxInteractorsTeam = progressDiff > 0 ? maxInteractorsTeam : -1;
+            maxInteractorsTeam = progressDiff > 0 ? maxInteractorsTeam : Constants.NeitherTeam;
 
             // Progress only moves while every ship inside belongs to one team; a contested zone
             // freezes it.
-            if (max == _InteractingShips.Count && maxInteractorsTeam != -1)
+            if (max == _InteractingShips.Count && maxInteractorsTeam != Constants.NeitherTeam)
             {
                 if (TakeoverProgress == 0f && maxInteractorsTeam != OwnerTeam)
                     TakeoverTeam = maxInteractorsTeam;
@@ -170,7 +170,7 @@ public class ControlPoint : MonoBehaviour
                 if (TakeoverProgress == 1f)
                 {
                     TakeoverProgress = 0f;
-                    TakeoverTeam = -1;
+                    TakeoverTeam = Constants.NeitherTeam;
                     OwnerTeam = maxInteractorsTeam;
 
                     if (_InteractingShips.Find(x => x == ShipController.LocalPlayerShip) != null)
@@ -183,7 +183,7 @@ public class ControlPoint : MonoBehaviour
                 }
 
                 if (TakeoverProgress == 0f)
-                    TakeoverTeam = -1;
+                    TakeoverTeam = Constants.NeitherTeam;
             }
         }
         else

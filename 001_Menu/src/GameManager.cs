@@ -79,7 +79,7 @@ public class GameManager : SingletonBehaviour<GameManager>
     {
         // Pressing V ends the match as a draw with no winning team.
         if (Debug.isDebugBuild && GameInProgress && Input.GetKeyDown(KeyCode.V))
-            FinishGame(-1, EndGameReason.Draw);
+            FinishGame(Constants.NeitherTeam, EndGameReason.Draw);
     }
 
     private void OnStartGame()
@@ -113,7 +113,7 @@ public class GameManager : SingletonBehaviour<GameManager>
         {
             // The countdown is shortened by the time already passed on the server; starting 3000
             // ms late leaves 7 seconds.
-            float deltaSeconds = (currentServerTimestamp - serverTimestamp) / 1000.0f;
+            float deltaSeconds = (currentServerTimestamp - serverTimestamp) / Constants.MillisecondsInSecond;
             duration -= deltaSeconds;
         }
 

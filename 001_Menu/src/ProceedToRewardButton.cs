@@ -15,7 +15,7 @@ public class ProceedToRewardButton : MonoBehaviour
         GetComponent<UnityEngine.UI.Button>().onClick.AddListener(
             () =>
             {
-                GameManager.Instance.FinishGame(-1, EndGameReason.PlayerQuit);
+                GameManager.Instance.FinishGame(Constants.NeitherTeam, EndGameReason.PlayerQuit);
             });
     }
 }

@@ -20,7 +20,7 @@ public class TeamBattleStatus : MonoBehaviour
         _CurrentScore = GetScore();
 
         // The bar is full at 1000 points; for example, 250 gives 0.25.
-        this.ProgressBar.Value = _CurrentScore / 1000f;
+        this.ProgressBar.Value = _CurrentScore / (float)GameManager.TargetScore;
         ScoreView.text = _CurrentScore.ToString();
     }
 

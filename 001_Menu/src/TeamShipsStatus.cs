@@ -114,7 +114,7 @@ public sealed class TeamShipsStatus : MonoBehaviour
 		if (!_Initialized)
 		{
 			// Waits until exactly 12 ships are registered. Until then, Update does nothing.
-			yield return new WaitUntil(() => ShipController.AllShips.Count == 12);
+			yield return new WaitUntil(() => ShipController.AllShips.Count == Constants.PlayersCount);
 
 			var allShips = new List<ShipStatusData>();
 			var teamIndex = ShipController.LocalPlayerShip.TeamIndex;

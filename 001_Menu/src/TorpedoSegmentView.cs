@@ -72,7 +72,7 @@ public class TorpedoSegmentView : MonoBehaviour
     public void RefreshMesh()
     {
         int vertex = 0;
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < Divisions; i++)
         {
             float frac = i / 4f;
             // Example with Angle 60 and MinClipFraction -0.25: i=0 gives -0.5, clamped to -0.25,

@@ -128,7 +128,7 @@ public class VFXDroneController : MonoBehaviour
     {
         // Looks half a second ahead along the current velocity, so throttle drops before the drone
         // overshoots.
-        Vector3 position = transform.position + Velocity * 0.5f;
+        Vector3 position = transform.position + Velocity * PredictionTime;
         float columnHeight = position.y;
         Vector3 groundPosition = Vector3.Scale(position, new Vector3(1, 0, 1));
         

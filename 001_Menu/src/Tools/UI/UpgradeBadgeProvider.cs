@@ -75,7 +75,7 @@ namespace Tools.UI
             int upgradeIndex = weaponData == null ? 0 : weaponData.WeaponUpgradeIndex + 1;
 
             // Indices above 10 are treated as beyond the last upgrade.
-            if (upgradeIndex > 10)
+            if (upgradeIndex > ShipModule.WeaponUpgradeCount)
                 return 0;
 
             int softCost = ShipModule.GetWeaponUpgradeSoft(_ShipWeaponDef, upgradeIndex);

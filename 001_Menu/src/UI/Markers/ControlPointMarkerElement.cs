@@ -57,7 +57,7 @@ namespace UI.Markers
                 return _AliedColor;
 
             // An owner of -1 is shown as neutral.
-            if (_Data.ControlPoint.OwnerTeam == -1)
+            if (_Data.ControlPoint.OwnerTeam == Constants.NeitherTeam)
                 return _NeutralColor;
 
             return _HostileColor;
@@ -68,7 +68,7 @@ namespace UI.Markers
             if (_Data.ControlPoint.TakeoverTeam == _LocalPlayerShip.TeamIndex)
                 return _AliedColor;
 
-            if (_Data.ControlPoint.TakeoverTeam == -1)
+            if (_Data.ControlPoint.TakeoverTeam == Constants.NeitherTeam)
                 return _NeutralColor;
 
             return _HostileColor;

@@ -73,7 +73,7 @@ namespace UI.Markers
         {
             // The distance is scaled by 20 and shown in kilometres, so 1500 units shows as 30.00
             // KM.
-            return string.Format("{0:N2} ", 20 * distance/1000) + " KM";
+            return string.Format("{0:N2} ", Constants.MetersInUnit * distance/1000) + " KM";
         }
 
         void DisplayReloading()

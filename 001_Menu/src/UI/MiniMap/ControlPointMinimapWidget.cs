@@ -44,7 +44,7 @@ namespace UI.MiniMap
 
             // An owner of -1 gets the neutral colours. Any other owner is shown allied or hostile
             // relative to the local player's team.
-            if (data.ControlPoint.OwnerTeam == -1)
+            if (data.ControlPoint.OwnerTeam == Constants.NeitherTeam)
             {
                 Sprite.color = _MiniMapControlPoint;
                 Name.color = _NormalColor;

@@ -93,7 +93,7 @@ namespace Menu.UI.Panels {
 
 			var id = weaponDef.BlueprintId;
 			// Each upgrade step consumes exactly one blueprint.
-			var needed = 1;
+			var needed = ShipModule.WeaponUpgradeBlueprintCount;
 			var blueprints = _InventoryModule.GetItemCount(id);
 
 			if (node.Purchased == false)

@@ -66,7 +66,7 @@ namespace Menu.UI.Panels {
 
 			if (visible)
 			{
-				var needed = 1;
+				var needed = ShipModule.WeaponUpgradeBlueprintCount;
 				var available = _InventoryModule.GetItemCount(weaponDef.BlueprintId);
 
 				// Gray marks a shortage, e.g. "0/1"; white means the next upgrade has its

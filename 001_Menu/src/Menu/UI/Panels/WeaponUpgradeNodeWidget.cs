@@ -150,7 +150,7 @@ namespace Menu.UI.Panels
             CommonProtocol.WeaponData weaponData = Backend.SelectedShip.Weapons.Find(x => x.WeaponModelID == WeaponModelID);
             // True at upgrade index 10 or above, and also when the ship has no entry for this
             // weapon.
-            return weaponData == null || weaponData.WeaponUpgradeIndex >= 10;
+            return weaponData == null || weaponData.WeaponUpgradeIndex >= ShipModule.WeaponUpgradeCount;
         }
 
         public void SetSelected(bool selected)

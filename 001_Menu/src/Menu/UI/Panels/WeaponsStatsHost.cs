@@ -51,7 +51,7 @@ namespace Menu.UI.Panels {
 				upgradeIndex = weapon.WeaponUpgradeIndex;
 				// The preview step is capped at 10; at the cap it can match the current index,
 				// showing no change.
-				weaponIndex = Mathf.Min(10, weapon.WeaponUpgradeIndex + 1);
+				weaponIndex = Mathf.Min(ShipModule.WeaponUpgradeCount, weapon.WeaponUpgradeIndex + 1);
 			}
 
 			// Stats are taken for the equipped weapon, while the selected node only picks the
