@@ -43,7 +43,7 @@ namespace Tests.Menu
         private InventoryModule Inventory => _Core.GetModule<InventoryModule>();
 
         /// <summary>
-        /// Job 3: a ship node of the hangar strip selects its ship.
+        /// A ship node of the hangar strip selects its ship.
         /// </summary>
         [Fact]
         public void HangarShipNodeSelectsItsShip()
@@ -72,7 +72,7 @@ namespace Tests.Menu
         }
 
         /// <summary>
-        /// Job 13: a tile of the soft currency shop chooses its pack, which the view's button buys.
+        /// A tile of the soft currency shop chooses its pack, which the view's button buys.
         /// </summary>
         [Fact]
         public void SoftShopTileChoosesThePackTheButtonBuys()
@@ -102,7 +102,7 @@ namespace Tests.Menu
         }
 
         /// <summary>
-        /// Job 7: the deck's upgrade view buys the second deck, with the blueprint it lacks, and
+        /// The deck's upgrade view buys the second deck, with the blueprint it lacks, and
         /// equips it.
         /// </summary>
         [Fact]
@@ -155,7 +155,7 @@ namespace Tests.Menu
         }
 
         /// <summary>
-        /// Job 8: the main weapon's upgrade view buys and equips the second gun, then upgrades it
+        /// The main weapon's upgrade view buys and equips the second gun, then upgrades it
         /// with a blueprint bought for it.
         /// </summary>
         [Fact]
