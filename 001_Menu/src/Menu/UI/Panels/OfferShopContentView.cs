@@ -95,7 +95,7 @@ namespace Menu.UI.Panels
             // After a forced rebuild SelectedItem can still point at a destroyed widget from the
             // old list, so the same pack is looked up among the new widgets instead.
             var previousItem = SelectedItem;
-            var itemToSelect = ActiveWidgets.FirstOrDefault(w => !ReferenceEquals(previousItem, null) && previousItem.Item != null && w.Item != null && Equals(w.Item.PackId, previousItem.Item.PackId)) ?? ActiveWidgets.FirstOrDefault();
+            var itemToSelect = ActiveWidgets.FirstOrDefault(w => !ReferenceEquals(previousItem, null) && w.Item.PackId == previousItem.Item.PackId) ?? ActiveWidgets.FirstOrDefault();
             SetSelectedItem(itemToSelect);
 
             _Populated = true;
