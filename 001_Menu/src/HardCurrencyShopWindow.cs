@@ -119,17 +119,16 @@ public class HardCurrencyShopWindow : PurchaseWindow
             PromoOrder.Refresh();
             PromoOrder.OnClick += PromoItemClick;
             RefreshButton(OfferOrderCost, OfferOrderCostCurrency, PromoOrder.Item.PackId);
-        } else {
+        } else if (_Parametrs.MaxHardPack != null) {
             HardPromoOrder = Instantiate(HardShopItem, OfferOrderContainer);
             HardPromoOrder.gameObject.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(100, ItemHeight);
-            // Without an OfferItem, MaxHardPack must be set or reading PackId below fails.
             HardPromoOrder.Item = _Parametrs.MaxHardPack;
             HardPromoOrder.Refresh();
             HardPromoOrder.OnClick += PromoItemClick;
 			RefreshButton(OfferOrderCost, OfferOrderCostCurrency, HardPromoOrder.Item.PackId);
         }
 
-        // With no packs FirstOrDefault yields null and SetSelectedItem dereferences it.
+        // With no packs nothing is selected and no price is looked up.
         SetSelectedItem(_ActiveWidgets.FirstOrDefault());
 		RefreshItems();
     }
@@ -164,7 +163,9 @@ public class HardCurrencyShopWindow : PurchaseWindow
             a.RefreshSelection();
         });
         // Keeps the buy button's price in step with the selection.
-        RefreshButton(SelectdOrderCost, SelectdOrderCurrency, SelectedItem.Item.PackId);
+        if (SelectedItem != null) {
+            RefreshButton(SelectdOrderCost, SelectdOrderCurrency, SelectedItem.Item.PackId);
+        }
     }
 
 	/// <summary>

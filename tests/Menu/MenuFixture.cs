@@ -52,6 +52,8 @@ namespace Tests.Menu
             windows.ChangeNickNameWindow = Template<ChangeNickNameWindow>();
             windows.BuyBlueprintsWindow = Template<BuyBlueprintsWindow>();
             windows.BuyBlueprintsWindow.BlueprintPreview = Preview();
+            windows.HardCurrencyShopWindow = Template<HardCurrencyShopWindow>();
+            windows.HardCurrencyShopWindow.HardShopItem = Build<global::Menu.UI.Panels.HardShopItemWidget>();
             return windows;
         }
 

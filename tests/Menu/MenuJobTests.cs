@@ -216,6 +216,13 @@ namespace Tests.Menu
             Assert.Equal(new[] { false, false }, results);
             Assert.Equal(150, core.GetModule<CurrencyModule>().Hard);
             Assert.Single(core.GetModule<ShipModule>().OwnedShips);
+
+            // With no packs on sale, the hard currency shop still opens, with nothing selected.
+            SetBackend("Initialized", true);
+            SingletonScriptableObject<HardShopConfig>.Instance.BasicPacks.Clear();
+            MenuFixture.Windows();
+            WindowsIntializers.ShowHardCurrencyShopWindow(100);
+            Assert.Null(MenuFixture.Shown<HardCurrencyShopWindow>().SelectedItem);
         }
 
         [Fact]
