@@ -61,9 +61,6 @@ public class RocketHitView : MonoBehaviour
 
     void SetVisibility(bool value)
     {
-        // Overrides the argument, so every call hides these pieces whatever is passed in.
-        value = false;
-
         HitSegment.gameObject.SetActive(value);
         TorpedoLine.enabled = value;
         ShipLine.enabled = value;

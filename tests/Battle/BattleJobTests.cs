@@ -133,6 +133,19 @@ namespace Tests.Battle
             Assert.All(rockets, a => Assert.True(Vector3.Distance(Vector3.ProjectOnPlane(a.transform.position, Vector3.up), aim) < 15f));
             RunFor(1.5f);
             Assert.All(Pooled<TrailEffect>(), a => Assert.False(a.gameObject.activeSelf));
+
+            // With rockets selected, the player's launcher shows where they would meet the ship in
+            // focus, the enemy brought within their 60.
+            Ship(6).transform.position = Local.transform.position + Vector3.forward * 40f;
+            var hitView = new GameObject("RocketHitView").AddComponent<RocketHitView>();
+            hitView.HitSegment = new GameObject("HitSegment", typeof(MeshFilter), typeof(MeshRenderer)).AddComponent<RocketSegmentView>();
+            hitView.TorpedoLine = new GameObject("TorpedoLine").AddComponent<LineRenderer>();
+            hitView.ShipLine = new GameObject("ShipLine").AddComponent<LineRenderer>();
+            hitView.transform.SetParent(Local.RocketController.transform);
+            Local.SetWeaponType(WeaponType.Rocket);
+            RunFor(0.5f);
+            Assert.True(Local.RocketController.CanHit(PlayerController.LocalPlayer.FocusController.MaxValueShip));
+            Assert.True(hitView.ShipLine.enabled && hitView.TorpedoLine.enabled && hitView.HitSegment.gameObject.activeSelf);
         }
 
         [Fact]
