@@ -368,6 +368,16 @@ namespace Tests.Battle
             Assert.Equal(new Vector3(0f, 60f, 0f), Find<UI.MiniMap.ControlPointMiniMapWidget>().transform.localPosition);
             Assert.Equal(6, Find<TeamShipsStatus>().LayoutGroup.transform.childCount);
 
+            // On the minimap a sunk ship's marker draws under the control point's, the others' over
+            // it, and the followed ship's over all.
+            Ship(1).ApplyDamage(new Damage(5000f, Ship(6)) { Position = Ship(1).transform.position });
+            RunFor(0.1f);
+            List<UI.MiniMap.ShipMiniMapWidget> shipMarkers = UnityEngine.Object.FindObjectsOfType<UI.MiniMap.ShipMiniMapWidget>().OrderBy(a => a.transform.GetSiblingIndex()).ToList();
+            Assert.Equal(12, shipMarkers.Count);
+            int controlPointMarker = Find<UI.MiniMap.ControlPointMiniMapWidget>().transform.GetSiblingIndex();
+            Assert.True(shipMarkers[0].transform.GetSiblingIndex() < controlPointMarker && controlPointMarker < shipMarkers[1].transform.GetSiblingIndex());
+            Assert.True(shipMarkers.Last().SectorView.gameObject.activeSelf);
+
             // The crosshair is white while the gun is on target and ready, red while it reloads.
             var crosshair = Find<CrosshairWidget>();
             RunUntil(() => Local.TurretController.LockedAtTarget);

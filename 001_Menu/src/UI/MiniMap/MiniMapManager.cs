@@ -38,6 +38,12 @@ namespace UI.MiniMap
             base.Awake();
             _MapBackGroundImage = GetComponent<RawImage>();
             _Mask = GetComponentInChildren<Mask>();
+            // The bands are sibling indices, so the mask holds an empty slot for each index up to
+            // the last band; with fewer children every index would clamp to the last one.
+            while (_Mask.transform.childCount <= LocalPlayerIndexMax)
+            {
+                new GameObject("Slot", typeof(RectTransform)).transform.SetParent(_Mask.transform, false);
+            }
         }
 
         private void Start()
@@ -107,9 +113,9 @@ namespace UI.MiniMap
 
         private MiniMapMarkerWidget AddMarker(Type type)
         {
-            MiniMapMarkerWidget obj = Instantiate(MiniMapMarkerResourcesCache.GetMarker(type));
-            // Parenting under the mask clips markers to the map. Scale is reset because SetParent
-            // keeps world scale by default.
+            // Made under the mask, which clips markers to the map, so that a widget taking its
+            // band's sibling index on Awake takes it among the markers. Scale is reset to the map's.
+            MiniMapMarkerWidget obj = Instantiate(MiniMapMarkerResourcesCache.GetMarker(type), _Mask.transform);
             obj.transform.SetParent(_Mask.transform);
             obj.transform.localScale = Vector3.one;
             _MarkerWidgets.Add(obj);
