@@ -134,8 +134,8 @@ namespace Tests.Battle
             RunFor(1.5f);
             Assert.All(Pooled<TrailEffect>(), a => Assert.False(a.gameObject.activeSelf));
 
-            // With rockets selected, the player's launcher shows where they would meet the ship in
-            // focus, the enemy brought within their 60.
+            // An enemy moved within the rockets' range of 60: with rockets selected, the player's
+            // launcher shows where they would meet it.
             Ship(6).transform.position = Local.transform.position + Vector3.forward * 40f;
             var hitView = new GameObject("RocketHitView").AddComponent<RocketHitView>();
             hitView.HitSegment = new GameObject("HitSegment", typeof(MeshFilter), typeof(MeshRenderer)).AddComponent<RocketSegmentView>();
